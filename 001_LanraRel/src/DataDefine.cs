@@ -1,0 +1,216 @@
+public class PlayerPrefDefine
+{
+    public static readonly string GUIDE = "GuideData";
+    public static readonly string PLAYER = "PLAYER";                                // 玩家存档
+    public static readonly string BAG = "BAG";                                      // 背包存档
+    public static readonly string PET = "PET";                                      // 宠物存档
+    public static readonly string DAILYMISSION = "DAILYMISSION";                    // 日常任务存档
+    public static readonly string COTTAGE = "COTTAGE";                              // 小屋存档
+    public static readonly string DUNGEON = "DUNGEON";                              // 关卡存档
+    public static readonly string CreateDay = "CreateDay";
+    public static readonly string PlayerName = "PlayerName";                        // 玩家名字
+    public static readonly string PlayerBuyGold = "PlayerBuyGold";
+    public static readonly string LastQuitDay = "LastQuitDay";                      // 上次退出游戏日期
+    public static readonly string SIGNREWARD = "SIGHREWARD";                        // 领取天数
+    public static readonly string SIGNDAY = "SIGNDAY";                              // 今日开始领取天数
+    public static readonly string CURACTIVITY = "CURACTIVITY";                      // 当前活动
+    public static readonly string ACTIVITYTIMESTART = "ACTIVITYTIMESTART";          // 活动开始时间
+    public static readonly string GIFT2LEVEL = "GIFT2LEVEL";                        // 礼包2出现关卡
+    public static readonly string GIFT3LEVEL = "GIFT3LEVEL";                        // 礼包3出现关卡
+    public static readonly string ACTIVITYTIME = "ACTIVITYTIME";                    //下个活动开始时间
+    public static readonly string DAILYMISSIONDAY = "DAILYMISSIONDAY";              //日常任务刷新日期
+    public static readonly string MAIL = "MAIL";                                    //邮件
+    public static readonly string UNLIMITEDLIFE = "UNLIMITEDLIFE";                  //无限生命
+    public static readonly string PROGRESSION = "PROGRESSION";                      //首次过关
+    public static readonly string NEWBIETASK = "NEWBIETASK";                        //新手任务
+    public static readonly string SCORERANK = "SCORERANK";                          //排行榜
+    public static readonly string SCORERANKJOIN = "SCORERANKJOIN";                  //排行榜加入
+    public static readonly string ADTERTISE = "ADTERTISE";                          //广告数量及时间
+    public static readonly string SHARE = "SHARE";                                  //分享
+    public static readonly string SUPPLYREWARD = "SUPPLYREWARD";                    //补领新手奖励
+    public static readonly string SHAREDATA = "SHAREDATA";                          //分享数据
+    public static readonly string VERSION = "Version";                              //当前版本号
+    public static readonly string VERSIONINFO = "VersionInfo";                      //当前存储版本信息
+    public static readonly string NEEDCHECKSAVE = "NeedCheckSave";                  //是否需要查找存档
+}
+public class ItemDefine
+{
+    public static readonly int GOLD = 9;                                            //金币资源Id
+}
+public class ParticleDefine
+{
+    public static readonly string COMMON_DESTROY = "BasicElement_elimination";      //基础物件正常消除
+    public static readonly string COMMON_2_DESTROY = "BasicElement_elimination_02";  //基础物件激光消除
+    public static readonly string REMINDER = "BasicElement_reminder";               //提示
+    public static readonly string BOMB_CROSS = "Bomb_bottle01";                     //十字魔法瓶
+    public static readonly string BOMB_PACKAGE = "Bomb_bottle02";                   //魔法盒（3x3）
+    public static readonly string BOMB_PACKAGE_1 = "Bomb_bottle03";                 //魔法盒（4x4）
+    public static readonly string BOMB_PACKAGE_2 = "Bomb_bottle04";                 //魔法盒（5x5）
+    public static readonly string GRASS_DESTROY = "Leaf";                           //草
+    public static readonly string ICE_DESTROY = "Ice";                              //冰
+    public static readonly string WOOD_DESTROY = "Timber_box";                      //木板（十字）
+    public static readonly string WOOD_2_DESTROY = "Timber_box_02";                 //木板（两排（横））
+    public static readonly string WOOD_3_DESTROY = "Timber_box_03";                 //木板（两排（竖））
+    public static readonly string CLAY_DESTROY = "Stone";                           //泥土
+    public static readonly string NUT_DESTROY = "nut";                              //硬果
+    public static readonly string WIRE_DESTROY = "Chain";                           //手铐（横）
+    public static readonly string WIRE_2_DESTROY = "Chain_02";                      //手铐（竖）
+    public static readonly string HIDDEN_DESTROY_S = "Statue_1x2_H";                //隐藏物（1x2）
+    public static readonly string HIDDEN_DESTROY_M = "Statue_2x4_H";                //隐藏物（5x5）
+    public static readonly string HIDDEN_DESTROY_L = "Statue_3x6_H";                //隐藏物（7x7）
+    public static readonly string BOMB_TRANSFER = "Transform_bomb";                 //基础魔法转换
+    public static readonly string HIDDEN_REMIDER_S = "Reveal_location_1x2";         //隐藏物提示1
+    public static readonly string HIDDEN_REMIDER_M = "Reveal_location_2x4";         //隐藏物提示2
+    public static readonly string HIDDEN_REMIDER_L = "Reveal_location_3x6";         //隐藏物提示3
+    public static readonly string LOTTERY_BOX = "Extraction_box";                   //抽奖盒生成
+    public static readonly string TARGET_CHANGE = "Objective_change";               //任务目标改变
+    public static readonly string PET_SKILL_TIME = "Box_time";                  //宠物时间奖励
+    public static readonly string LIFE_REGEN = "Regain";                        //失败界面回复
+    public static readonly string GOLD_FOLLOW = "Gold_follow";                  //金币跟着
+    public static readonly string BOMB_EXPLODE_1 = "Explode_03_3x3";            //魔法爆炸
+    public static readonly string BOMB_EXPLODE_2 = "Explode_03_5x5";            //魔法爆炸
+    public static readonly string BOMB_EXPLODE_3 = "Explode_03_7x7";            //魔法爆炸
+    public static readonly string BOMB_EXPLODE_4 = "Explode_03_9x9";            //魔法爆炸
+    public static readonly string RAINBOW_IDLE = "Rainbow_stand";               //彩虹待机
+    public static readonly string PORTAL_EXIT = "portal_exit";                  //待机1
+    public static readonly string PORTAL_ENTRY = "portal_entry";                //待机1
+    public static readonly string PORTAL_DROP = "portal_drop";                  //掉落发射1
+    public static readonly string BUTTON_HINT = "Award_hint";                   //按钮提示
+    public static readonly string ADDMOVE_DESTROY = "Candy";             //额5步粒子
+    public static readonly string RESETMISSION = "Renovate";            //重置任务
+    public static readonly string ITEMCOUNTADD = "Purchase_prop";       //金币购买道具后内物品增加
+    public static readonly string PURCHASE_LIFE = "Purchase_Life01";    //生命购买
+    public static readonly string PUECHASE_LIFE_TAIL = "Purchase_Life02";//生命交换拖尾
+    public static readonly string PWOERRECOVER = "Regain_energy";//体力回复
+    public static readonly string INGREDIENT_DROP = "mangosteen";  //材料掉落
+    public static readonly string MAGICUSE = "Witchcraft";  //使用魔法道具
+    public static readonly string CONTRACTPASS = "Flash03";//宠物技能闪光
+    public static readonly string STATUE_CREATE = "Statue_create"; //雕像生成
+    public static readonly string RAINBOW_TAIL = "Magic_Fly"; //魔法飞行
+    public static readonly string RAINBOW_EXPLODE = "Rainbow_explode";   //彩虹爆炸
+    public static readonly string RAINBOW_FRUIT = "Rainbow_fruit";   //彩虹掉落材料 
+    public static readonly string RAINBOW_REACH = "RainbowReach";//彩虹触及零件时粒子特效
+    public static readonly string LIMIT_TAIL = "Magic_Fly_step";   //魔法飞行拖尾
+    public static readonly string LIMIT_REACH = "Steptobomb";//步数转换触及物件
+    public static readonly string ITEMEFFECT = "SpeedUP_prop";//道具内购提示
+    public static readonly string PET_BUY_BACK = "Pet_background_circulation";//购买特殊宠物后 背景特效
+    public static readonly string SHANZHU_TAIL = "Shanzhu_tail"; //山猪跑动拖尾特效
+    public static readonly string LIMITFLY_SOURCE = "Figure_change"; //步数魔法飞行尾迹粒子
+    public static readonly string PETEQUIP_EFFECT = "Pet_install"; //选择宠物界面宠物选中粒子
+    public static readonly string DOUBLE_RAINBOW_EXPLODE = "Double_rainbow"; //合成双彩虹瓶时粒子
+    public static readonly string DOUBLE_RAINBOW_ELIMATION = "Double_rainbow_explode"; //双彩虹效果粒子
+    public static readonly string DECORATION_SET = "DecorationPut"; //建造装饰粒子特效
+    public static readonly string UNLOCKSCENSE = "ScenseUnlock";//解锁新场景的新功能
+    public static readonly string LIGHTING_CIRCLE = "fruit_power"; //道具闪电瓶形成时旋转特效
+    public static readonly string LIGHTING_BORN = "Double_rainbow"; //道具闪电瓶合成特效
+    public static readonly string LIGHTING_FLY = "Magic_Fly_step"; //道具闪电瓶飞行特效
+    public static readonly string LIGHTING_DESTROY = "power_hit"; //道具闪电瓶转化特效
+    public static readonly string SCORE_DESTROY = "Candy"; //分数物件破碎特效
+    public static readonly string BATTERY_DESTROY = "leaf_hit"; //电池破碎特效
+}
+public class SoundDefine
+{
+    public static readonly string BG_HOME = "MainTheme"; //主界面BGM
+    public static readonly string BG_BATTLE = "LevelBGM_1"; //战斗BGM
+    public static readonly string BG_STORY = "story_bgm"; //剧情BGM
+    public static readonly string DROP = "ElementDrop"; //物件下落
+    public static readonly string GAMEOVER = "Failed"; //失败
+    public static readonly string LEVELCOMPLETE = "Victory"; //胜利
+    public static readonly string WRONG_MATCH = "Wrong_match"; //连接错误
+    public static readonly string NO_MATCH = "No_match"; //无匹配
+    public static readonly string BOMB_APPEAR = "GetMagicBomb"; //生成十字魔法
+    public static readonly string PACKAGE_DESTROY = "MagicExplode"; //魔法礼包爆炸
+    public static readonly string BUTTON_CONFIRM = "ClickButtonOk"; //按钮点击确认
+    public static readonly string BUTTON_BACK = "ClickButtonBack"; //返回按钮点击
+    public static readonly string OPEN_WINDOW = "PopUpWindow"; //弹出界面
+    public static readonly string BUY_ITEM = "BuyItem"; //购买道具
+    public static readonly string TIP_POPUP = "TipPopup"; //提示弹窗
+    public static readonly string TIP_POPOFF = "TipOff"; //提示弹窗关闭
+    public static readonly string MISSION_REFRESH = "MissionRefresh"; //任务刷新
+    public static readonly string GETREWARD = "GetReward"; //领取奖励
+    public static readonly string PETEQUIP = "PetEquip"; //宠物装备
+    public static readonly string PETEUNQUIP = "PetUnequip"; //宠物卸载
+    public static readonly string SWITCHSCENE = "SwitchScene"; //场景界面对换
+    public static readonly string ITEMEQUIP = "ItemEquip"; //物品使用
+    public static readonly string ITEMUNEQUIP = "ItemUnequip"; //物品移除
+    public static readonly string PLANEFLY = "PlaneFly"; //飞机飞行
+    public static readonly string COINGET = "GetCoin"; //钻石获取
+    public static readonly string COINFLY = "CoinFly"; //钻石飞行
+    public static readonly string OPENTREASUREBOX = "OpenTreasureBox"; //打开宝箱
+    public static readonly string TREASUREBOXLOTTERY = "TreasureBoxLottery"; //宝箱转动
+    public static readonly string TREASUREBOXSTOP = "TreasureBoxStop"; //宝箱停止
+    public static readonly string LEVELCONTINUE = "LevelContinue"; //连续关卡音效
+    public static readonly string LIFE_RECOVERY = "BuyLifeRecovery"; //体力回复
+    public static readonly string MISSIONFINISHTIP = "MissionFinishTip"; //任务完成提示
+    public static readonly string SCENEUPGRADE = "SceneUpgrade"; //场景升级
+    public static readonly string PETUNLOCK = "PetUnlock"; //宠物解锁
+    public static readonly string PAYMONEY = "PayMoney"; //钻石消耗
+    public static readonly string MAGICCOLLECT = "CollectMagic"; //魔法宝瓶收集
+    public static readonly string Remove = "ElementRemove"; //一般元件消除
+    public static readonly string Continue = "ContinuousRemove"; //连续消除
+    public static readonly string FINDHIDDEN = "StoneFound"; //赏石发现
+    public static readonly string GRASS = "GrassRemove"; //草消失
+    public static readonly string Track_move = "RailMove"; //轨道移动
+    public static readonly string NutRemove = "NutRemove"; //硬果击碎
+    public static readonly string CupDrop = "CupDrop"; //瓶子被放下
+    public static readonly string UseRainBow = "UseSuperMagic"; //使用魔法宝瓶
+    public static readonly string UseAddMove = "CandyRemove"; //使用额5步
+    public static readonly string ClayRemove = "BoardRemove"; //泥土破碎
+    public static readonly string GemRemove = "LeafFound"; //赏叶发现
+    public static readonly string ChainRemove = "ChainRemove"; //锁链消失
+    public static readonly string IceRemove = "IceRemove"; //冰块破碎
+    public static readonly string BoxRemove = "BoxRemove"; //木板消失
+    public static readonly string AcrossPortal = "AcrossPortal"; //传送门传送
+    public static readonly string StepToBomb = "StepSwitchMagicBomb"; //步数转化魔法宝瓶
+    public static readonly string ConditionReached = "ConditionReached"; //目标达成
+    public static readonly string CloudIn = "Cloud"; //云朵遮盖
+    public static readonly string CloudOut = "Cloud_2"; //云朵不遮盖
+    public static readonly string Goal = "Goal"; //达成目标
+    public static readonly string TipPop = "TipPopup"; //提示弹出
+    public static readonly string GetGold = "GetReward"; //获得金币
+    public static readonly string GetRainbow = "GetRainbow"; //获得魔法宝瓶
+    public static readonly string GetRainbowFly = "GetRainbowFly"; //获得魔法宝瓶出现
+    public static readonly string MagicEliminate = "MagicEliminate"; //魔法消除
+    public static readonly string MagicFly = "MagicFly"; //魔法飞行
+    public static readonly string CollectMagic = "CollectMagic"; //魔法收集
+    public static readonly string GoldCost = "BuyItem"; //购买道具
+    public static readonly string GemGet = "CoinFly"; //购买宝石
+    public static readonly string ScenseUnlock = "FunctionUnlock"; //场景新功能界面
+    public static readonly string LightingFly = "lighting_fly"; //闪电飞行
+    public static readonly string LightingHit = "lighting_hit"; //闪电击中
+    public static readonly string LightingIcon = "lighting_icon"; //使用操作
+
+    public static readonly string WormGetLeaf = "WormGetLeaf"; //吃叶子
+    public static readonly string WormJump = "WormJump"; //跳跃
+    public static readonly string WormToButterfly = "WormToButterfly"; //破蛹
+}
+public class LayerDefine
+{
+    public static readonly int LAYER_default = 0;
+    public static readonly int LAYER_water = 4;
+}
+public class ProjectDefine
+{
+    public static readonly string ResPathURL = "jar:file://" + UnityEngine.Application.dataPath + "!/assets/"; //资源路径
+    public static readonly string ResPathNoAffixURL = UnityEngine.Application.dataPath + "!/assets/"; //资源路径
+    public static readonly string ResDownloadURL = "file:///" + UnityEngine.Application.persistentDataPath + "/"; //资源下载路径
+    public static readonly string ResDownloadFile = UnityEngine.Application.persistentDataPath + "/"; //资源下载路径
+    public const string GAME_SERVER_PATH = "http://203.0.113.10:8081/";    //游戏服务器
+    public const string DOWNLOAD_SERVER_PATH = "http://203.0.113.10:8083/";  //下载服务器
+    public const int TIME_ZONE_INTERVAL = 0;  //世界标准时间与中国大陆所在东八区的时区间隔
+    public const int GAME_SERVER_PORT = 9865;  //连接游戏服务器的端口
+    public const int GAME_SERVER_HEARTBREAK_INTERVAL = 0;  //游戏服务器心跳间隔,为了防止服务器被攻击,0表示游戏服务器不支持心跳
+    public const int GAME_SERVER_CONNECT_RETRY = 3;        //游戏服务器重试连接次数
+    public const string NET_CHANNEL_SHORTCONN = "ShortConn";  //短连接
+
+    public const string UIPrefabInResPath = "Prefabs/UI/";   //资源目录
+    public const string ParticleInResPath = "Particles/";   //资源目录
+    public const string SoundInResPath = "Sound/";          //资源目录
+    public const string Item3DResPath = "Prefabs/Item3d/"; //资源目录
+    public const string BGResPath = "Prefabs/BattleBg/"; //资源目录
+    public const string BigPetResPath = "Prefabs/petBattleShow/"; //资源目录
+    public const string LocalizationAtlasPath = "Prefabs/Atlas/Localization/"; //资源目录
+    public const string LocalizationTexturePath = "Localization/{0}/"; //资源目录
+    public const string SpineResPath = "Prefabs/Spine/"; //资源目录
+    public const string ScenseUpgradeResPath = "Prefabs/Scense/Upgrade/";//场景升级界面资源
+}

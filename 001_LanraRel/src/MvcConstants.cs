@@ -1,0 +1,5 @@
+public class MvcConstants
+{
+    //programe command
+    public const string CMD_InitGame = "CMD_InitGame";
+}

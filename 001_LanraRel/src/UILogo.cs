@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class UILogo : UIDialogBase {
+    public const string UIName = "UILogo";
+
+    public Animator anim_story;
+    public Animation anim_mask;
+    public UILabel lb_npc;
+    public UIButton btn_block;
+	public TypewriterEffect typer;
+	public UIButton btn_skip;
+
+    public override string GetUIName()
+    {
+        return UIName;
+    }
+
+    protected override void Init()
+    {
+		InitMediator (new UILogoMediator (this));
+    }
+    
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+    }
+}
