@@ -1,7 +1,18 @@
 using System;
 using System.Collections.Generic;
 using UNetPkg;
+using LanraRel;
 using System.Text;
+
+public enum Activity_Type
+{
+    Gift,
+    SevenDaySign,
+    UnlimitedLife,
+    SevenDayTask,
+    Progression,
+    ScoreRank,
+}
 
 public class BasicActivity
 {
@@ -461,7 +472,7 @@ public class Progression : BasicActivity
             this.curRewardGet = 0;
             return;
         }
-        ToStruct(UNetPkg.Utility.ToHexBytes(datastr)); 
+        ToStruct(Utility.ToHexBytes(datastr)); 
     }
     
     public override void UpdateActivity(long timeDelta)
@@ -485,7 +496,7 @@ public class Progression : BasicActivity
     {
         ByteStreamWriter bsw = new ByteStreamWriter();
         ToDataSteamWriter(ref bsw);
-        result = UNetPkg.Utility.ToHexString(bsw.GetBuffer());
+        result = Utility.ToHexString(bsw.GetBuffer());
         bsw.Dispose();
     }
     
@@ -523,7 +534,7 @@ public class Progression : BasicActivity
 
     public override void RecoverFromNet(string data)
     {
-        ToStruct(UNetPkg.Utility.ToHexBytes(data));
+        ToStruct(Utility.ToHexBytes(data));
     }
 }
 
@@ -640,14 +651,14 @@ public class ScoreRank : BasicActivity
         {
             return;
         }
-        ToStruct(UNetPkg.Utility.ToHexBytes(datastr)); 
+        ToStruct(Utility.ToHexBytes(datastr)); 
     }
 
     public void ToDataSteam(ref string result)
     {
         ByteStreamWriter bsw = new ByteStreamWriter();
         ToDataSteamWriter(ref bsw);
-        result = UNetPkg.Utility.ToHexString(bsw.GetBuffer());
+        result = Utility.ToHexString(bsw.GetBuffer());
         bsw.Dispose();
     }
 
@@ -687,7 +698,7 @@ public class ScoreRank : BasicActivity
     
     public override void RecoverFromNet(string data)
     {
-        ToStruct(UNetPkg.Utility.ToHexBytes(data));
+        ToStruct(Utility.ToHexBytes(data));
     }
 
     public void SetRank(RankPlayer[] pArray)

@@ -4,6 +4,7 @@ using PureMVC.Patterns;
 using Data;
 using UnityEngine.SocialPlatforms;
 using UNetPkg;
+using LanraRel;
 
 public class Ad
 {

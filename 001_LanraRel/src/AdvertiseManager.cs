@@ -5,6 +5,19 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
 
+public enum AD_PLATFORM
+{
+    FACEBOOK,
+    IRONSOURCE,
+}
+
+public enum FbLoadStatu
+{
+    Unload,
+    Loading,
+    Loaded,
+}
+
 internal class FBRewardVideo
 {
     public admob.Admob rewardVideoAd;

@@ -2,6 +2,14 @@ using UnityEngine;
 using System.Collections.Generic;
 using Spine.Unity;
 
+public enum BGMusicType
+{
+    BGMusicType_None,
+    BGMusicType_Home,
+    BGMusicType_Battle,
+    BGMusicType_Story,
+}
+
 public class AudioManager : MonoBehaviour
 {
 

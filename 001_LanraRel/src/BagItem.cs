@@ -7,6 +7,11 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 
+public enum BagItemType
+{
+    None,
+}
+
 [Serializable]
 public class BagItem
 {
@@ -86,7 +91,7 @@ public class BagItem
 
     public int ToDataSteam(out byte[] result)
     {
-        UNetPkg.ByteStreamWriter bs = new UNetPkg.ByteStreamWriter();
+        LanraRel.ByteStreamWriter bs = new LanraRel.ByteStreamWriter();
         ToDataSteamWriter(ref bs);
         result = bs.GetBuffer();
         bs.Dispose();
@@ -95,18 +100,18 @@ public class BagItem
 
     public void ToStruct(byte[] data)
     {
-        UNetPkg.ByteStreamReader bs = new UNetPkg.ByteStreamReader(data);
+        LanraRel.ByteStreamReader bs = new LanraRel.ByteStreamReader(data);
         ToStructReader(ref bs);
         bs.Dispose();
     }
 
-    public void ToDataSteamWriter(ref UNetPkg.ByteStreamWriter bsw)
+    public void ToDataSteamWriter(ref LanraRel.ByteStreamWriter bsw)
     {
         bsw.WriteInt(itemId);
         bsw.WriteInt(count);
     }
 
-    public void ToStructReader(ref UNetPkg.ByteStreamReader bsr)
+    public void ToStructReader(ref LanraRel.ByteStreamReader bsr)
     {
         itemId = bsr.ReadInt();
         count = bsr.ReadInt();

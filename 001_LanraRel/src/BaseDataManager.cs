@@ -2,6 +2,16 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum LOAD_STEP
+{
+    LOAD_STEP_BASEDATA,
+    LOAD_STEP_MAX,
+}
+
+public enum BASEDATA_STATE
+{
+}
+
 public class BaseDataManager : MonoBehaviour 
 {
     public int mCurrentLoadingStep;

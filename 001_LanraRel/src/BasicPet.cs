@@ -7,6 +7,13 @@ using UnityEngine.SceneManagement;
 using DG.Tweening;
 
 
+public enum PET_STATE
+{
+    LOCK,
+    UNEQUIP,
+    EQUIP,
+}
+
 [Serializable]
 public class BasicPet
 {
@@ -56,7 +63,7 @@ public class BasicPet
     public virtual void Work()
     {
         UNetPkg.PetTemplate template = ProxyManager.petTemplateProxy.GetTemplateById( petId );
-		if ( int.Parse ( template.skill_id ) == 22 && LevelManager.Instance.limitType == LIMIT.TIME )
+		if ( int.Parse ( template.skill_id ) == 22 && LevelManager.Instance.limitType == LevelManager.LIMIT.TIME )
 		{
 			skillRound = template.skill_round * 30 / 5;
 		}
@@ -323,7 +330,7 @@ public class BasicPet
 
     public int ToDataSteam(out byte[] result)
     {
-        UNetPkg.ByteStreamWriter bs = new UNetPkg.ByteStreamWriter();
+        LanraRel.ByteStreamWriter bs = new LanraRel.ByteStreamWriter();
         ToDataSteamWriter(ref bs);
         result = bs.GetBuffer();
         bs.Dispose();
@@ -332,19 +339,19 @@ public class BasicPet
 
     public void ToStruct(byte[] data)
     {
-        UNetPkg.ByteStreamReader bs = new UNetPkg.ByteStreamReader(data);
+        LanraRel.ByteStreamReader bs = new LanraRel.ByteStreamReader(data);
         ToStructReader(ref bs);
         bs.Dispose();
     }
 
-    public void ToDataSteamWriter(ref UNetPkg.ByteStreamWriter bsw)
+    public void ToDataSteamWriter(ref LanraRel.ByteStreamWriter bsw)
     {
         bsw.WriteInt(petId);
         bsw.WriteInt((int)status);
         bsw.WriteInt(skillPoints);
     }
 
-    public void ToStructReader(ref UNetPkg.ByteStreamReader bsr)
+    public void ToStructReader(ref LanraRel.ByteStreamReader bsr)
     {
         petId = bsr.ReadInt();
         status = (PET_STATE)bsr.ReadInt();

@@ -73,7 +73,7 @@ public class CottageProxy : Proxy, IDataSyncable
 
     public void CottageStart()
     {
-        if (curType == BATTLE_TYPE.Cottage)
+        if (curType == BATTLE_TYPE.COTTAGE)
         {
             if (cottage.current != cottage.prev)
             {
@@ -89,7 +89,7 @@ public class CottageProxy : Proxy, IDataSyncable
 
     public void CottageFinish(bool isHardLevel)
     {
-        if (curType == BATTLE_TYPE.Cottage)
+        if (curType == BATTLE_TYPE.COTTAGE)
         {
             ProxyManager.versionProxy.cottage_lastStart = ProxyManager.cottageProxy.Current;
             ProxyManager.versionProxy.ResetCottageFail();

@@ -7,7 +7,7 @@ public class GuideChecker
     public delegate bool GUIDE_CHECKER(string uiname, bool focus);
     public GuideChecker() {}
 
-    public static bool GuideStepChecker(GuideType type, GuideStep step, bool focus)
+    public static bool GuideStepChecker(GuideType type, GuideStep step, bool focus = false)
     {
         if (GuideDefine.OpenGuide == false) { return false; }
         if (focus) {

@@ -122,7 +122,7 @@ public partial class LevelManager : MonoBehaviour
 			{
 				if (_item.GetComponent<Item>() != null)
 				{
-					if (_item.GetComponent<Item>().currentType == ItemsTypes.NORMAL)
+					if (_item.GetComponent<Item>().currentType == ItemsTypes.NONE)
 					{
 						if (_item.GetComponent<Item>().color == (int)collectItems[i] - 1)
 						{

@@ -149,7 +149,7 @@ public partial class LevelManager : MonoBehaviour {
                                 // A normal piece clears every piece of its colour and a nut clears
                                 // nuts. Drag is blocked and the state goes back to Playing before
                                 // FindMatchDelay runs the follow-up match pass.
-                                if (square.item.currentType == ItemsTypes.NORMAL1) {
+                                if (square.item.currentType == ItemsTypes.NONE) {
                                     DragBlocked = true;
                                     gameStatus = GameState.Playing;
                                     DestroyColor(square.item.color);

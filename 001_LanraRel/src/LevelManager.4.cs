@@ -210,8 +210,8 @@ public partial class LevelManager : MonoBehaviour
         component.col = col;
         // EMPTY is the default. The block branches below may change it to BLOCK or NONE.
         component.type = SquareTypes.EMPTY;
-        component.obstacleType = (int)levelSquaresFile[row * this.maxCols + col].obstacle;
-        component.woodenboxType = (int)levelSquaresFile[row * this.maxCols + col].woodenbox;
+        component.obstacleType = levelSquaresFile[row * this.maxCols + col].obstacle;
+        component.woodenboxType = levelSquaresFile[row * this.maxCols + col].woodenbox;
         component.portalID = levelSquaresFile[row * this.maxCols + col].portalID;
         component.isPortalEntry = levelSquaresFile[row * this.maxCols + col].PortalIsEntry;
         component.hasBar1 = levelSquaresFile[row * this.maxCols + col].HasBar1;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 public partial class LevelManager:MonoBehaviour
 {
     public delegate void GameStateEvents ();
-    public delegate void RoundEndHandler();
 
     public void SetExceptColor()
     {
@@ -17,11 +16,11 @@ public partial class LevelManager:MonoBehaviour
         int clltz = -1;
         int chhyk = -1;
 
-        if (target == Target.COLLECTITEM)
+        if (target == Target.COLLECT)
         {
             clltz = (int)collectItems[0] - 1;
         }
-        if (target2 == Target.COLLECTITEM)
+        if (target2 == Target.COLLECT)
         {
             chhyk = (int)collectItems[1] - 1;
         }

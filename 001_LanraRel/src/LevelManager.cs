@@ -822,7 +822,7 @@ public partial class LevelManager : MonoBehaviour
 
     public void LoadLevel()
     {
-        if (ProxyManager.cottageProxy.curType == TableManager.COTTAGE_TYPE.COTTAGE_TYPE_REGULAR)
+        if (ProxyManager.cottageProxy.curType == BATTLE_TYPE.COTTAGE)
         {
             currentLevel = ProxyManager.cottageProxy.Current;
         }
@@ -995,7 +995,7 @@ public partial class LevelManager : MonoBehaviour
         RainbowEnergy = 0;
         StartCoroutine(StartLoadingFinish());
         ScoreRank srank = ProxyManager.activityProxy.GetActivityT<ScoreRank>(Activity_Type.ScoreRank);
-        if (srank.HasState(RankState.Running))
+        if (srank.HasState(UNetPkg.RankState.Running))
         {
             SetFlag(32768);
         }

@@ -6,6 +6,14 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 using UNetPkg;
+using LanraRel;
+
+public enum Mail_Type
+{
+	Supply = 1,
+	UpdateReward = 2,
+	Announce = 3,
+}
 
 public class Mail
 {

@@ -1,6 +1,7 @@
 using PureMVC.Patterns;
 using System.Collections.Generic;
 using UNetPkg;
+using LanraRel;
 using UnityEngine;
 
 public class MailProxy : Proxy, IDataSyncable

@@ -269,7 +269,7 @@ public class MapManager : MonoBehaviour
 		return -1;
 	}
 	
-	public void ShowBuildings(bool show)
+	public void ShowBuildings(bool show = true)
 	{
 		if (show)
 		{

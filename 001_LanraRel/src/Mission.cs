@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 using UNetPkg;
+using LanraRel;
 
 [Serializable]
 public class Mission

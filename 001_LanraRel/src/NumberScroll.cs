@@ -17,7 +17,7 @@ public class NumberScroll : MonoBehaviour {
     public bool setStartValue = false;
     public UITweener[] tw_effect;
     public System.Action callback;
-    public void SetValue(int _s, int _e, System.Action _c)
+    public void SetValue(int _s, int _e, System.Action _c = null)
     {
         counter = 0.0f;
         start = _s;
@@ -32,7 +32,7 @@ public class NumberScroll : MonoBehaviour {
             tw_effect[i].PlayForward();
         }
     }
-    public void SetValue(int factor, System.Action _c)
+    public void SetValue(int factor, System.Action _c = null)
     {
         int targetvalue = 0;
         if (needFormat)

@@ -9,6 +9,7 @@ using PureMVC.Patterns;
 using Data;
 
 using UNetPkg;
+using LanraRel;
 
 public class PlayerProxy : PureMVC.Patterns.Proxy ,IDataSyncable
 {

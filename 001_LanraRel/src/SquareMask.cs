@@ -16,4 +16,8 @@ public class SquareMask
     public static readonly int ButterflyTarget = 256; //是否是蝴蝶的目标
     public static readonly int UnDropable = 512;   //是否可以掉落
     public static readonly int IsCorner = 1024;  //是否部分出界
+    // level flags (LevelManager.SetFlag)
+    public static readonly int Track = 64;          // level has tracks
+    public static readonly int TIMECHANGE = 4096;   // pet skill: moves/time do not run down
+    public static readonly int Track_Double = 8192; // tracks move twice a round
 }

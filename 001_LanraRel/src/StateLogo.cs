@@ -6,6 +6,16 @@
  */
 using UnityEngine;
 
+public enum ELoginState
+{
+    E_Logo,
+    E_GameStart,
+    E_WaitLoading,
+    E_GameDataLoading,
+    E_ScenceLoading,
+    E_ReadyToTown,
+}
+
 public class StateLogo : BasicState
 {
     /// <summary>

@@ -4,6 +4,11 @@
  */
 using UnityEngine;
 
+public enum EResettate
+{
+    E_Start,
+    E_End,
+}
 
 public class StateReset : BasicState
 {

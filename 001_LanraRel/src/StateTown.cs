@@ -7,6 +7,14 @@
 using UnityEngine;
 using System;
 
+public enum ETownState
+{
+    E_EnterTwon,
+    E_GameBaseDataLoading,
+    E_GameAdvanceDataLoading,
+    E_ReadyToTown,
+}
+
 public class StateTown : BasicState
 {
     public static void SetStateCreated(bool flag)
@@ -81,7 +89,7 @@ public class StateTown : BasicState
                     }
 
 
-                    ProxyManager.cottageProxy.curType = BATTLE_TYPE.Common;
+                    ProxyManager.cottageProxy.curType = BATTLE_TYPE.COTTAGE;
                     ProxyManager.bagProxy.ClearUseState();
 
                     // 加载主城 
@@ -121,7 +129,7 @@ public class StateTown : BasicState
         }
         else
         {
-            ProxyManager.cottageProxy.curType = BATTLE_TYPE.Common;
+            ProxyManager.cottageProxy.curType = BATTLE_TYPE.COTTAGE;
             ProxyManager.bagProxy.ClearUseState();
 
             ScenseManager.Instance.LoadLevel("as", UnityEngine.SceneManagement.LoadSceneMode.Additive, () =>

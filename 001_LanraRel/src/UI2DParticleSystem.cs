@@ -11,6 +11,26 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
+public enum UI2DParticleSystem_StartValueType
+{
+	Constant,
+	Curve,
+	RandomBetweenTwoConstant,
+	RandomBetweenTwoCurve,
+}
+
+public enum UI2DParticleSystem_COLValueType
+{
+	Curve,
+	RandomBetweenTwoCurve,
+}
+
+public enum SpriteAnim_FPSValueType
+{
+	Constant,
+	Curve,
+}
+
 [AddComponentMenu("NGUI/Custom/Particle System")]
 public class UI2DParticleSystem : MonoBehaviour
 {

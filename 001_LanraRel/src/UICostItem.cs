@@ -5,6 +5,13 @@
  */
 using UnityEngine;
 
+public enum PriceType
+{
+    Gold = 1,
+    Gem = 2,
+    Currency = 3,
+}
+
 public class UICostItem : MonoBehaviour 
 {
 	public UILabel lb_cost;

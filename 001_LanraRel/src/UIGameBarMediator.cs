@@ -351,7 +351,7 @@ public class UIGameBarMediator : BaseCommMediator<UIGameBar>
     {
         getUI.sp_combo.gameObject.SetActive(false);
         int cur = 0;
-        if (ProxyManager.cottageProxy.curType == MODE_TYPE.NORMAL)
+        if (ProxyManager.cottageProxy.curType == BATTLE_TYPE.COTTAGE)
         {
             cur = ProxyManager.cottageProxy.Current;
             getUI.lb_level.formatText(ProxyManager.cottageProxy.Current);
@@ -363,7 +363,7 @@ public class UIGameBarMediator : BaseCommMediator<UIGameBar>
         }
         getUI.table_level.repositionNow = true;
 
-        if (LevelManager.Instance.limitType == COTTAGE_LIMIT_TYPE.MOVE)
+        if (LevelManager.Instance.limitType == LevelManager.LIMIT.MOVES)
         {
             getUI.sp_round.spriteName = "move";
             getUI.lb_round.formatText(LevelManager.Instance.Limit);
@@ -468,7 +468,7 @@ public class UIGameBarMediator : BaseCommMediator<UIGameBar>
 
     void OnRoundChange()
     {
-        if (LevelManager.Instance.limitType == COTTAGE_LIMIT_TYPE.MOVE)
+        if (LevelManager.Instance.limitType == LevelManager.LIMIT.MOVES)
         {
             getUI.lb_round.formatText(LevelManager.Instance.Limit);
         }

@@ -108,7 +108,7 @@ public class UILevelFailedMediator : BaseCommMediator<UILevelFailed>
         
         getUI.table_reward.repositionNow = true;
 		getUI.obj_itemGive_hint.SetActive (hasItem);
-		getUI.sp_step.spriteName = (LevelManager.Instance.limitType == STEP_TYPE.MOVE) ? "step5" : "time30";
+		getUI.sp_step.spriteName = (LevelManager.Instance.limitType == LevelManager.LIMIT.MOVES) ? "step5" : "time30";
 		for (var i = 0; i < getUI.obj_hardlevel.Length; i++) {
 			getUI.obj_hardlevel [i].SetActive (LevelManager.Instance.HardLevel);
 		}	
@@ -145,7 +145,7 @@ public class UILevelFailedMediator : BaseCommMediator<UILevelFailed>
 		var ret1 = false;
 		var ret2 = false;
 		failed.TargetRet1.gameObject.SetActive (true);
-		if (LevelManager.Instance.target == Target.INGREDIENT_UM) {
+		if (LevelManager.Instance.target == Target.COLLECT) {
 			var collect = (int)LevelManager.Instance.collectItems[0];
 			if (collect > 0) {
 				if (collect < 9) {
@@ -192,7 +192,7 @@ public class UILevelFailedMediator : BaseCommMediator<UILevelFailed>
 		bool haveT2 = LevelManager.Instance.target2 != Target.NONE;
 		failed.TargetRet2.gameObject.SetActive (haveT2);
 		if (haveT2) {
-			if (LevelManager.Instance.target2 == Target.INGREDIENT_UM) {
+			if (LevelManager.Instance.target2 == Target.COLLECT) {
 				var collect2 = (int)LevelManager.Instance.collectItems [1];
 				if (collect2 > 0) {
 					if (collect2 < 9) {

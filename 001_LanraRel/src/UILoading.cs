@@ -100,7 +100,7 @@ public class UILoading : MonoBehaviour
             { 
                 ProxyManager.cottageProxy.CleanContinousFail();
 
-			    StartCoroutine(ScenseManager.Instance.UnloadLevel("game", ProxyManager.cottageProxy.curType == CottageType.Starter ? GAME_STATE.GAME_STATE_TOWN : GAME_STATE.GAME_STATE_DUNGEON));
+			    StartCoroutine(ScenseManager.Instance.UnloadLevel("game", ProxyManager.cottageProxy.curType == BATTLE_TYPE.COTTAGE ? GAME_STATE.GAME_STATE_TOWN : GAME_STATE.GAME_STATE_DUNGEON));
            }     
 
         }

@@ -60,93 +60,93 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 	protected override void AddNotifies()
 	{
 		base.AddNotifies<Notify>();
-		AddNotify(Notification.Notify_GoldChange);
-		AddNotify(Notification.Notify_PowerChange);
-		AddNotify(Notification.Notify_PowerTimeChange);
-		AddNotify(Notification.Notify_CountryUnlock);
-		AddNotify(Notification.Notify_CountryUpgrade);
-		AddNotify(Notification.Notify_GemChange);
-		AddNotify(Notification.Notify_CameraMoveEnd);
-		AddNotify(Notification.Notify_GuideEnd);
-		AddNotify(Notification.Notify_CountrySelect);
-		AddNotify(Notification.Notify_CheckOver);
-		AddNotify(Notification.Notify_GoldCollect);
-		AddNotify(Notification.Notify_MissionRewardGet);
-		AddNotify(Notification.Notify_SignRewardGet);
-		AddNotify(Notification.Notify_GiftStart);
-		AddNotify(Notification.Notify_GiftEnd);
-		AddNotify(Notification.Notify_GiftTimeChange);
-		AddNotify(Notification.Notify_CountryUpgradeFinish);
-		AddNotify(Notification.Notify_CountryUnlock);
-		AddNotify(Notification.Notify_CountryUnlockFinish);
-		AddNotify(Notification.Notify_UnlimitedTimeStart);
-		AddNotify(Notification.Notify_UnlimitedTimeChange);
-		AddNotify(Notification.Notify_UnlimitedTimeEnd);
-		AddNotify(Notification.Notify_AdCDStart);
-		AddNotify(Notification.Notify_AdCDFinish);
-		AddNotify(Notification.Notify_ProgressionTimeStart);
-		AddNotify(Notification.Notify_ProgressionTimeEnd);
-		AddNotify(Notification.Notify_TaskComplete);
-		AddNotify(Notification.Notify_TaskRewardGet);
-		AddNotify(Notification.Notify_SupplyGet);
-		AddNotify(Notification.Notify_MailRead);
-		AddNotify(Notification.Notify_AdCDChange);
-		AddNotify(Notification.Notify_AdCountFull);
-		AddNotify(Notification.Notify_AdCountClear);
-		AddNotify(Notification.Notify_MailGet);
-		AddNotify(Notification.Notify_PlayerFlagChange);
-		AddNotify(Notification.Notify_RankStateChange);
-		AddNotify(Notification.Notify_ShareSuccess);
-		AddNotify(Notification.Notify_AdShowFinish);
-		AddNotify(Notification.Notify_AdShowError);
-		AddNotify(Notification.Notify_UIRate_RateSuccess);
-		AddNotify(Notification.Notify_GoldScroll);
-		AddNotify(Notification.Notify_AdDispose);
+		AddNotify(GameNotify.GoldChange);
+		AddNotify(GameNotify.PowerChange);
+		AddNotify(GameNotify.PowerTimeChange);
+		AddNotify(GameNotify.CountryUnlock);
+		AddNotify(GameNotify.CountryUpgrade);
+		AddNotify(GameNotify.GemChange);
+		AddNotify(GameNotify.CameraMoveEnd);
+		AddNotify("GuideEnd");
+		AddNotify(GameNotify.CountrySelect);
+		AddNotify(GameNotify.CheckOver);
+		AddNotify(GameNotify.GoldCollect);
+		AddNotify(GameNotify.MissionRewardGet);
+		AddNotify(GameNotify.RefreshSignReward);
+		AddNotify(GameNotify.GiftStart);
+		AddNotify(GameNotify.GiftEnd);
+		AddNotify(GameNotify.GiftTimeChange);
+		AddNotify(GameNotify.CountryUpgradeFinish);
+		AddNotify(GameNotify.CountryUnlock);
+		AddNotify(GameNotify.CountryUnlockFinish);
+		AddNotify(GameNotify.UnlimitedTimeStart);
+		AddNotify(GameNotify.UnlimitedTimeChange);
+		AddNotify(GameNotify.UnlimitedTimeEnd);
+		AddNotify(GameNotify.AdCDStart);
+		AddNotify(GameNotify.AdCDFinish);
+		AddNotify(GameNotify.ProgressionTimeStart);
+		AddNotify(GameNotify.ProgressionTimeEnd);
+		AddNotify(GameNotify.TaskComplete);
+		AddNotify(GameNotify.TaskRewardGet);
+		AddNotify(GameNotify.SupplyGet);
+		AddNotify(GameNotify.MailRead);
+		AddNotify(GameNotify.AdCDChange);
+		AddNotify(GameNotify.AdCountFull);
+		AddNotify(GameNotify.AdCountClear);
+		AddNotify(GameNotify.MailChange);
+		AddNotify(GameNotify.PlayerFlagChange);
+		AddNotify(GameNotify.RankStateChange);
+		AddNotify(GameNotify.ShareSuccess);
+		AddNotify(GameNotify.AdShowFinish);
+		AddNotify(GameNotify.AdShowError);
+		AddNotify(UIRateMediator.Notify.Notify_RateSuccess);
+		AddNotify(GameNotify.GoldScroll);
+		AddNotify(GameNotify.AdDispose);
 	}
 	
 	public override void HandleNotification(INotification notification)
 	{
 		switch (notification.Name)
 		{
-			case Notification.Notify_GoldScroll:
+			case GameNotify.GoldScroll:
 				GoldChange(true);
 				break;
 			case Notify.Notify_RefreshUI:
 				RefreshUI();
 				break;
-			case Notification.Notify_GoldChange:		// 金币初始化处理
+			case GameNotify.GoldChange:		// 金币初始化处理
 				GoldChange();
 				CottageChange(ProxyManager.cottageProxy.curScense, false);
 				break;
-		case Notification.Notify_PowerChange:
+		case GameNotify.PowerChange:
 			PowerChange();
 			break;
-		case Notification.Notify_PowerTimeChange:
+		case GameNotify.PowerTimeChange:
 			PowerTimeChange();
 			break;
-		case Notification.Notify_CountryUnlock:
+		case GameNotify.CountryUnlock:
 			RefreshUI(false);
 			getUI.obj_block.SetActive(true);
 			break;
-		case Notification.Notify_CountryUpgrade:
+		case GameNotify.CountryUpgrade:
 			RefreshUI(false);
 			getUI.obj_block.SetActive(true);
 			break;
-		case Notification.Notify_CountryUpgradeFinish:
-		case Notification.Notify_CountryUnlockFinish:
+		case GameNotify.CountryUpgradeFinish:
+		case GameNotify.CountryUnlockFinish:
 			getUI.obj_block.SetActive(false);
 			break;
 		case Notify.Notify_PowerGain:
 			Utility.CreateParticleEffect(ParticleDefine.LIFE_REGEN,getUI.lb_power.transform);
 			break;
-		case Notification.Notify_GemChange:
+		case GameNotify.GemChange:
 			GemChange();
 			CottageChange(ProxyManager.cottageProxy.curScense, false);
 			break;
-		case Notification.Notify_CameraMoveEnd:
+		case GameNotify.CameraMoveEnd:
 			getUI.btn_cameraback.gameObject.SetActive((CameraState)notification.Body == CameraState.Near);
 			break;
-		case Notification.Notify_GuideEnd:
+		case "GuideEnd":
 			{
 				GuideInfo info = (GuideInfo)notification.Body;
 				if(ProxyManager.guideDataProxy.IsExecuteGuideInfo(GuideType.GameIntroduce, GuideStep.Step0))
@@ -171,7 +171,7 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 					tran.position = (Vector3)notification.Body;
 				}
 			break;
-		case Notification.Notify_CountrySelect:
+		case GameNotify.CountrySelect:
 			CottageChange((int)notification.Body, false);
 			break;
 		case Notify.Notify_FlashCottage:
@@ -189,92 +189,92 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 			case Notify.Notify_ScreenLock:
 				getUI.obj_screenLock.SetActive((bool)notification.Body);
 				break;
-			case Notification.Notify_CheckOver:
+			case GameNotify.CheckOver:
 				UILoading.GetSingleton().Close();
 				break;
-			case Notification.Notify_MissionRewardGet:
+			case GameNotify.MissionRewardGet:
 				getUI.obj_dailyReady.SetActive(false);
 				break;
-			case Notification.Notify_GoldCollect:
+			case GameNotify.GoldCollect:
 				CottageChange(currentSences, false);
 				break;
 			case Notify.Notify_GuideFreeCottage:
 				showFreeGuide = true;
 				getUI.obj_freeguide.SetActive(true);
 				break;
-			case Notification.Notify_SignRewardGet:
+			case GameNotify.RefreshSignReward:
 				RefreshSign();
 				break;
 			
-		case Notification.Notify_GiftEnd:
+		case GameNotify.GiftEnd:
 					RefreshActivity();
 			break;
-		case Notification.Notify_GiftStart:
+		case GameNotify.GiftStart:
 				RefreshActivity();
 			break;
-		case Notification.Notify_GiftTimeChange:
+		case GameNotify.GiftTimeChange:
 				RefreshActivityTime();
 		break;
 		case Notify.Notify_SignEffect:
 			getUI.obj_sign.SetActive(true);
 			break;
-		case Notification.Notify_UnlimitedTimeStart:
+		case GameNotify.UnlimitedTimeStart:
 			getUI.lb_power.gameObject.SetActive(false);
 			getUI.obj_unlimited.SetActive(true);
 			PowerTimeChange();
 			break;
-		case Notification.Notify_UnlimitedTimeChange:
+		case GameNotify.UnlimitedTimeChange:
 			PowerTimeChange();
 			break;
-		case Notification.Notify_UnlimitedTimeEnd:
+		case GameNotify.UnlimitedTimeEnd:
 			getUI.lb_power.gameObject.SetActive(true);
 			getUI.obj_unlimited.SetActive(false);
 			PowerTimeChange();
 			break;
-		case Notification.Notify_AdCDStart:
+		case GameNotify.AdCDStart:
 			break;
-		case Notification.Notify_AdCDFinish:
+		case GameNotify.AdCDFinish:
 			break;
 
-		case Notification.Notify_ProgressionTimeStart:
+		case GameNotify.ProgressionTimeStart:
 			getUI.obj_collect.SetActive(true);
 			break;
-		case Notification.Notify_ProgressionTimeEnd:
+		case GameNotify.ProgressionTimeEnd:
 			getUI.obj_collect.SetActive(false);
 			break;
-		case Notification.Notify_TaskComplete:
+		case GameNotify.TaskComplete:
 			getUI.obj_newbieReady.SetActive(true);
 			break;
-		case Notification.Notify_TaskRewardGet:
-		case Notification.Notify_TaskRewardGetSeven:
+		case GameNotify.TaskRewardGet:
+		case GameNotify.TaskRewardGetSeven:
 			getUI.obj_newbieReady.SetActive(ProxyManager.activityProxy.GetActivityT<SevenDayTask>(Activity_Type.SevenDayTask).CanGetReward());
 			break;
-		case Notification.Notify_MailRead:
-		case Notification.Notify_MailGet:
+		case GameNotify.MailRead:
+		case GameNotify.MailChange:
 			getUI.obj_mail.SetActive(ProxyManager.mailProxy.GetMailCount() > 0);
 			break;
-		case Notification.Notify_AdCDChange:
+		case GameNotify.AdCDChange:
 			RefreshAdTime();
 			break;
-		case Notification.Notify_AdShowFinish:
+		case GameNotify.AdShowFinish:
 			ProcessAdFinish((string)notification.Body);
 			break;
-		case Notification.Notify_RankStateChange:
+		case GameNotify.RankStateChange:
 			{
 					int index = (int)notification.Body;
 					RefreshRank();
 			}
 			break;
-		case Notification.Notify_AdCountFull:
+		case GameNotify.AdCountFull:
 				RefreshAdTime();
 		break;
-		case Notification.Notify_AdCountClear:
+		case GameNotify.AdCountClear:
 				RefreshAdTime();
 		break;
-		case Notification.Notify_PlayerFlagChange:
+		case GameNotify.PlayerFlagChange:
 			RefreshUI(false);
 			break;
-		case Notification.Notify_ShareSuccess:
+		case GameNotify.ShareSuccess:
 			ProcessShare();
 			getUI.sp_share.spriteName = ProxyManager.playerProxy.isShare ? "camera2" : "camera";
 			getUI.btn_share.normalSprite = getUI.sp_share.spriteName;
@@ -282,13 +282,13 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 		case Notify.Notify_MapGoldCollect:
 			StartGoldFly();
 			break;
-		case Notification.Notify_AdShowError:
+		case GameNotify.AdShowError:
 			getUI.btn_advertise.gameObject.SetActive(false);
 			break;
-		case Notification.Notify_UIRate_RateSuccess:
+		case UIRateMediator.Notify.Notify_RateSuccess:
 			getUI.btn_DelayRate.gameObject.SetActive(!ProxyManager.versionProxy.isRated);
 			break;
-		case Notification.Notify_AdDispose:
+		case GameNotify.AdDispose:
 				RefreshAdTime();
 			break;
 		}

@@ -3,6 +3,29 @@ using System.Collections.Generic;
 using PureMVC.Interfaces;
 using UnityEngine;
 
+public enum UIType
+{
+    UI_MAIN,
+    UI_POPUP,
+    UI_DIALOG,
+    UI_MODEL,
+    Static,
+}
+
+public enum UIShowMode
+{
+    CloseOther = 1,
+}
+
+public enum UIPanelState
+{
+    Wait,
+    PlayingOpenAnim,
+    Opened,
+    PlayingCloseAnim,
+    Closed,
+}
+
 [Serializable]
 public class AnimationBlock
 {

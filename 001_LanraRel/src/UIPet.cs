@@ -1,6 +1,13 @@
 using UnityEngine;
 using UNetPkg;
 
+public enum BattlePet_State
+{
+    None,
+    SKILL_Idle,
+    SKILL_Using,
+}
+
 public class UIPet : MonoBehaviour {
     public UISprite sp_icon;
     public UI2DSprite sp2d_icon;

@@ -276,7 +276,7 @@ public class UIPopCenter : MonoBehaviour {
 
     }
 
-    public void CollectPopItem(List<UIItem> itemrewards, System.Action callback)
+    public void CollectPopItem(List<UIItem> itemrewards, System.Action callback = null)
     {
         hasGold = false;
         hasItem = false;

@@ -60,7 +60,7 @@ public class UIRankMediator : BaseCommMediator<UIRank>
             }
             else
             {
-                UIRankItem item = UnityUtil.CreateObject(getUI.obj_rank, getUI.table_rank.transform);
+                UIRankItem item = UnityUtil.CreateObject<UIRankItem>(getUI.obj_rank, getUI.table_rank.transform);
                 item.gameObject.SetActive(true);
                 item.InitPlayer(rankplayer);
 

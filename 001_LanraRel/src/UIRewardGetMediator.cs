@@ -73,7 +73,7 @@ public class UIRewardGetMediator : BaseCommMediator<UIRewardGet>
             }
             else
             {
-                UIItem item = UnityUtil.CreateObject(getUI.obj_rewarditem, getUI.table_reward.transform);
+                UIItem item = UnityUtil.CreateObject<UIItem>(getUI.obj_rewarditem, getUI.table_reward.transform);
                 item.gameObject.SetActive(true);
                 item.InitBagItemplate(goodsid, count, true);
                 itemrewards.Add(item);

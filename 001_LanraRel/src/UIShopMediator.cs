@@ -90,7 +90,7 @@ public class UIShopMediator : BaseCommMediator<UIShop>
                 }
                 else
                 {
-                    UIShopItem item = UnityUtil.CreateObject(getUI.obj_shop, getUI.table_shop.transform);
+                    UIShopItem item = UnityUtil.CreateObject<UIShopItem>(getUI.obj_shop, getUI.table_shop.transform);
                     item.gameObject.SetActive(true);
                     item.InitShopItem(products.all[i]);
                     list_shop.Add(item);
@@ -122,7 +122,7 @@ public class UIShopMediator : BaseCommMediator<UIShop>
 
                 else
                 {
-                    UIShopItem item = UnityUtil.CreateObject(getUI.obj_shop, getUI.table_shop.transform);
+                    UIShopItem item = UnityUtil.CreateObject<UIShopItem>(getUI.obj_shop, getUI.table_shop.transform);
                     item.gameObject.SetActive(true);
                     item.InitShopItem(shop.GetTemplateByIndex(i));
                     list_shop.Add(item);

@@ -144,7 +144,7 @@ public class UISignRewardMediator : BaseCommMediator<UISignReward>
             }
             else
             {
-                UIItem item = UnityUtil.CreateObject(getUI.obj_preview, getUI.table_preview.transform);
+                UIItem item = UnityUtil.CreateObject<UIItem>(getUI.obj_preview, getUI.table_preview.transform);
                 item.gameObject.SetActive(true);
                 item.InitBagItemplate(goodsid, count, true);
                 itemrewards.Add(item);

@@ -403,7 +403,7 @@ public class UIStartGameMediator : BaseCommMediator<UIStartGame>
     private void SetTarget()
     {
         var ui = getUI;
-        if (target == Target.MIX)
+        if (target == Target.COLLECT)
         {
             if(collectItems[0] != CollectItems.None)
             {
@@ -459,7 +459,7 @@ public class UIStartGameMediator : BaseCommMediator<UIStartGame>
         }
         
 
-        if (target2 == Target.MIX)
+        if (target2 == Target.COLLECT)
         {
             if(collectItems[1] != CollectItems.None)
             {
@@ -660,7 +660,7 @@ public class UIStartGameMediator : BaseCommMediator<UIStartGame>
             ingrCountTarget[0] = bytes.bytes[index++];
             target1val = ingrCountTarget[0];
         }
-        else if(target == Target.MIX)
+        else if(target == Target.COLLECT)
         {
             collectItems[0] = (CollectItems) bytes.bytes[index++];
             ingrCountTarget[0] = bytes.bytes[index++];
@@ -671,7 +671,7 @@ public class UIStartGameMediator : BaseCommMediator<UIStartGame>
             ingrCountTarget[1] = bytes.bytes[index++];
             target2val = ingrCountTarget[1];
         }
-        else if (target2 == Target.MIX)
+        else if (target2 == Target.COLLECT)
         {
             collectItems[1] = (CollectItems)bytes.bytes[index++];
             ingrCountTarget[1] = bytes.bytes[index++];

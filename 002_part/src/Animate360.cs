@@ -7,6 +7,7 @@ using UnityEngine;
 
 [Serializable]
 public partial class Animate360 : MonoBehaviour {
+	public Vector2 texture1Speed, texture2Speed, bumpMap1Speed, bumpMap2Speed, distortSpeed;
 	
 	// Use this for initialization
 	public virtual void Start () {

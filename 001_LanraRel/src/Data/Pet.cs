@@ -22,7 +22,7 @@ namespace Data
 
 		public void ToDataSteam( ref string result )
 		{
-			UNetPkg.ByteStreamWriter bs = new UNetPkg.ByteStreamWriter();
+			LanraRel.ByteStreamWriter bs = new LanraRel.ByteStreamWriter();
 			ToDataSteamWriter( ref bs );
 			result = Utility.ToHexString( bs.GetBuffer() );
 			bs.Dispose();
@@ -30,12 +30,12 @@ namespace Data
 
 		public void ToStruct( byte[] data )
 		{
-			UNetPkg.ByteStreamReader bs = new UNetPkg.ByteStreamReader( data );
+			LanraRel.ByteStreamReader bs = new LanraRel.ByteStreamReader( data );
 			ToStructReader( ref bs );
 			bs.Dispose();
 		}
 
-		public void ToDataSteamWriter( ref UNetPkg.ByteStreamWriter bsw )
+		public void ToDataSteamWriter( ref LanraRel.ByteStreamWriter bsw )
 		{
 			if (pets == null)
 			{
@@ -51,7 +51,7 @@ namespace Data
 			}
 		}
 
-		public void ToStructReader( ref UNetPkg.ByteStreamReader bsr )
+		public void ToStructReader( ref LanraRel.ByteStreamReader bsr )
 		{
 			short petCount = bsr.ReadShort();
 			pets = new List<BasicPet>( ( int )petCount );

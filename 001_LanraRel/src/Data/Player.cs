@@ -42,7 +42,7 @@ namespace Data
 
         public void ToDataSteam( ref string result )
         {
-            UNetPkg.ByteStreamWriter bs = new UNetPkg.ByteStreamWriter();
+            LanraRel.ByteStreamWriter bs = new LanraRel.ByteStreamWriter();
             ToDataSteamWriter( ref bs );
             result = Utility.ToHexString( bs.GetBuffer() );
             bs.Dispose();
@@ -50,12 +50,12 @@ namespace Data
 
         public void ToStruct( byte[] data )
         {
-            UNetPkg.ByteStreamReader bs = new UNetPkg.ByteStreamReader( data );
+            LanraRel.ByteStreamReader bs = new LanraRel.ByteStreamReader( data );
             ToStructReader( ref bs );
             bs.Dispose();
         }
 
-        public void ToDataSteamWriter( ref UNetPkg.ByteStreamWriter bsw )
+        public void ToDataSteamWriter( ref LanraRel.ByteStreamWriter bsw )
         {
             bsw.WriteInt( gold );
             bsw.WriteInt( money );
@@ -69,7 +69,7 @@ namespace Data
 			bsw.WriteInt( startGuide );
         }
 
-        public void ToStructReader( ref UNetPkg.ByteStreamReader bsr )
+        public void ToStructReader( ref LanraRel.ByteStreamReader bsr )
         {
             gold = bsr.ReadInt();
             money = bsr.ReadInt();

@@ -4,6 +4,7 @@
  */
 using UnityEngine;
 using System.Xml;
+using LanraRel;
 
 namespace UNetPkg
 {

@@ -12,6 +12,7 @@
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using UnityEngine;
+using LanraRel;
 
 namespace UNetPkg
 {

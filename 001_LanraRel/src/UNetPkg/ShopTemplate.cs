@@ -2,6 +2,7 @@
 using System;
 using System.Xml;
 using XMLConfigEditor;
+using LanraRel;
 
 namespace UNetPkg
 {

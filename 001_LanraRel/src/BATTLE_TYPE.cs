@@ -1,0 +1,5 @@
+public enum BATTLE_TYPE
+{
+    COTTAGE,
+    Dungeon,
+}

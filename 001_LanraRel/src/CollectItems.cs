@@ -1,0 +1,13 @@
+public enum CollectItems
+{
+    None = 0,
+    Item1 = 1,
+    Item2 = 2,
+    Item3 = 3,
+    Item4 = 4,
+    Item5 = 5,
+    Item6 = 6,
+    nut = 7,
+    bomb = 8,
+    butterfly = 9,
+}

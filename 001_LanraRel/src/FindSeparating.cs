@@ -1,0 +1,6 @@
+public enum FindSeparating
+{
+    NONE = 0,
+    HORIZONTAL,
+    VERTICAL,
+}

@@ -1,0 +1,7 @@
+public interface IDataSyncable
+{
+    void LoadData();
+    void SaveData();
+    string NetSaveData();
+    void RecoverFromNet(string data);
+}

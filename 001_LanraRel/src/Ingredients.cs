@@ -1,0 +1,4 @@
+public enum Ingredients
+{
+    None = 0,
+}

@@ -1,0 +1,10 @@
+namespace LanraRel.Net
+{
+    public enum NetSocketErr
+    {
+        None,
+        ConnctErr,
+        SendErr,
+        RecvErr,
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanraRel.Net
+{
+    public enum NetSocketType
+    {
+        TcpAsync,
+        TcpSync,
+        Http,
+    }
+}

@@ -1,0 +1,6 @@
+public enum SubGameState
+{
+    DestroyColor,
+    UseTool,
+    ToolUsing,
+}

@@ -1,0 +1,10 @@
+namespace UNetPkg
+{
+    public enum RankState
+    {
+        Unavaliable,
+        CommingSoon,
+        Running,
+        End,
+    }
+}

@@ -1,0 +1,6 @@
+public enum Worm_State
+{
+    Idle,
+    Moving,
+    Stop,
+}
