@@ -1,6 +1,8 @@
 /*
- * Start-up state driven by a static login step that Update checks every frame. StartState moves
- * the step to E_GameStart at once through GoOn. The first Update then clears panels, raises the
+ * Start-up state driven by a static login step that Update checks every frame. Until the story has
+ * been seen ("Cinematic"), StartState opens the language choice, GoOn then the story, and the story's
+ * end or skip moves the step to E_GameStart; after that StartState moves the step to E_GameStart at
+ * once through GoOn. The first Update then clears panels, raises the
  * background camera, pushes the start panel, sends CheckOver and waits in E_WaitLoading until
  * SetLoginState moves it on.
  */
@@ -43,12 +45,18 @@ public class StateLogo : BasicState
 	public override void StartState()
     {
 		mLoginState = ELoginState.E_Logo;
-		GoOn ();
+		if (PlayerPrefs.HasKey("Cinematic"))
+			GoOn ();
+		else
+			UIPanelManager.Instance.OpenUI(UILanguage.UIName);
     }
 
 	public static void GoOn()
 	{
-		SetLoginState(ELoginState.E_GameStart);
+		if (PlayerPrefs.HasKey("Cinematic"))
+			SetLoginState(ELoginState.E_GameStart);
+		else
+			UIPanelManager.Instance.OpenUI(UILogo.UIName);
 	}
 
     public override void EndState()

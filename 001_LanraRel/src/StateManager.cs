@@ -32,6 +32,7 @@ public class StateManager : MonoBehaviour
 
 	public bool fakeTime = false;
 
+	public static string RemoteAddress = "game.example:8080/game_service/spirit";
     public GuideType startGuide = GuideType.GUIDE_TYPE_BASIC;
     
 	public static StateManager Instance
@@ -153,7 +154,7 @@ public class StateManager : MonoBehaviour
 		JPush.JPushBinding.clearLocalNotifications();
 		_uuid = SystemInfo.deviceUniqueIdentifier;
         NetManager.Instance.CreateChannel(0);
-		NetManager.Instance.SetRemote (0,"game.example:8080/game_service/spirit");
+		NetManager.Instance.SetRemote (0,RemoteAddress);
     }
 
     // Update is called once per frame

@@ -35,6 +35,8 @@ public class StateReset : BasicState
 
     public override void StartState()
     {
+        Create();
+
         TimeManager.Instance.Reset();
 
         PlayerPrefManager.Instance.RecoverUser();

@@ -20,6 +20,12 @@ public class UILogo : UIDialogBase {
 		InitMediator (new UILogoMediator (this));
     }
     
+    // Animation event at the end of the story.
+    void AnimOver()
+    {
+        GameManager.GetSingleton().SendNotification(UILogoMediator.Notify.Notify_AnimOver);
+    }
+
     protected override void OnDestroy()
     {
         base.OnDestroy();

@@ -65,8 +65,10 @@ namespace UnityEngine
                 if (!c.eDead && c.eAwoken && c.eGo.activeInHierarchy) CallByName(c, "OnApplicationFocus", !paused, false);
         }
 
+        // As on the phone, the app leaves the foreground (pause and focus messages) before it quits.
         internal static void Quit()
         {
+            Pause(true);
             foreach (var c in comps.ToArray()) if (!c.eDead && c.eAwoken) CallByName(c, "OnApplicationQuit", null, false);
             PlayerPrefs.Save();
             QuitRequested = true;

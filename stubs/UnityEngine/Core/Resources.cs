@@ -107,6 +107,7 @@ namespace UnityEngine
         internal TextAsset(byte[] data) { this.data = data; }
         public byte[] bytes { get { return data; } }
         public string text { get { using (var r = new StreamReader(new MemoryStream(data), Encoding.UTF8, true)) return r.ReadToEnd(); } }
+        public override string ToString() { return text; }
     }
 
     public class Sprite : Object { public Texture2D texture; public Rect rect; }
