@@ -168,6 +168,8 @@ namespace UnityEngine
                 a.name = name;
                 return a;
             }
+            // Unity also makes an instance of each [Serializable] class field (AnimationCurve, Gradient, ...).
+            if (t.IsClass && t.IsSerializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
             return null;
         }
 
