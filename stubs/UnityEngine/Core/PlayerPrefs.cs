@@ -36,7 +36,7 @@ namespace UnityEngine
         {
             return Values.TryGetValue(key, out var v) ? v is float f ? f : v is int i ? i : defaultValue : defaultValue;
         }
-        public static void SetString(string key, string value) { Values[key] = value; }
+        public static void SetString(string key, string value) { Values[key] = value ?? ""; }
         public static void SetInt(string key, int value) { Values[key] = value; }
         public static void SetFloat(string key, float value) { Values[key] = value; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
