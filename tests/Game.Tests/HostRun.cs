@@ -1,0 +1,50 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+// Runs the start program (host/) on a command script, as a player would, and returns what it printed.
+public static class HostRun
+{
+    public static string Root
+    {
+        get
+        {
+            var d = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(d.FullName, "Game.csproj"))) d = d.Parent;
+            return d.FullName;
+        }
+    }
+
+    public static string NewSave()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static string Run(string script, string save = null, string server = null, string device = null)
+    {
+        var dll = Path.Combine(Root, "host", "bin", "Debug", "net10.0", "Host.dll");
+        var psi = new ProcessStartInfo("dotnet", "\"" + dll + "\"")
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            UseShellExecute = false, WorkingDirectory = Root,
+        };
+        psi.Environment["GAME_DATA"] = save ?? NewSave();
+        psi.Environment["GAME_SEED"] = "7";
+        if (server != null) psi.Environment["GAME_SERVER"] = server;
+        if (device != null) psi.Environment["GAME_DEVICE_ID"] = device;
+        using (var p = Process.Start(psi))
+        {
+            var err = p.StandardError.ReadToEndAsync();
+            p.StandardInput.Write(script.Replace("\r", ""));
+            p.StandardInput.Close();
+            var output = p.StandardOutput.ReadToEndAsync();
+            if (!p.WaitForExit(180000)) { p.Kill(true); throw new TimeoutException(script); }
+            LastErrors = err.Result;
+            return output.Result;
+        }
+    }
+
+    public static string LastErrors;
+}

@@ -1,0 +1,64 @@
+using System.IO;
+using Xunit;
+
+// Issue 3's jobs, each run from the start through the host program.
+public class StartTests
+{
+    const string ToEntry = "wait 300\nclick btn_en\nwait 300\n";
+    const string ToTown = ToEntry + "click btn_enter\nwait 600\n";
+
+    static string After(string output, string panel)
+    {
+        int i = output.LastIndexOf("[" + panel + "]");
+        Assert.True(i >= 0, panel + " not shown in:\n" + output + HostRun.LastErrors);
+        return output.Substring(i);
+    }
+
+    [Fact]
+    public void FirstStartShowsLanguageThenStoryThenEntry()
+    {
+        var save = HostRun.NewSave();
+        var o = HostRun.Run("wait 300\nscreen\nclick btn_en\nwait 2\nscreen\nwait 300\nscreen\n", save);
+        Assert.Contains("[UILanguage]", o);
+        Assert.Contains("[UILogo]", o);
+        Assert.Contains("btn_enter", After(o, "UIEntry"));
+        var again = HostRun.Run("wait 300\nscreen\n", save);
+        Assert.DoesNotContain("[UILanguage]", again);
+        Assert.Contains("[UIEntry]", again);
+    }
+
+    [Fact]
+    public void EnterGoesThroughLoadingToTownWithThePlayersValues()
+    {
+        var o = HostRun.Run(ToEntry + "click btn_enter\nwait 2\nscreen\nwait 600\nscreen\n");
+        Assert.Contains("[loading]", o);
+        var main = After(o, "UIMain");
+        Assert.DoesNotContain("[loading]", main);
+        Assert.Contains("lb_power: 5", main);
+        Assert.Contains("lb_gem: 0", main);
+        Assert.Contains("lb_level: 1", main);
+        Assert.Matches(@"lb_gold: \d+", main);
+    }
+
+    [Fact]
+    public void ChangesInTownAreKeptAcrossStartsOfTheSameSave()
+    {
+        var save = HostRun.NewSave();
+        HostRun.Run(ToTown + "click btn_option\nwait 30\nclick btn_music\nwait 5\nquit\n", save);
+        var o = HostRun.Run("wait 300\nclick btn_enter\nwait 600\nclick btn_option\nwait 30\nscreen\n", save);
+        Assert.Contains("lb_music: OFF", After(o, "UIOption"));
+        var fresh = HostRun.Run(ToTown + "click btn_option\nwait 30\nscreen\n");
+        Assert.Contains("lb_music: ON", After(fresh, "UIOption"));
+    }
+
+    [Fact]
+    public void EscapeInTownAsksBeforeQuitting()
+    {
+        var o = HostRun.Run(ToTown + "key Escape\nwait 5\nscreen\nclick btn_cancel\nwait 30\nscreen\n");
+        var box = After(o.Substring(0, o.LastIndexOf("[UIMain]")), "UIConfirmBox");
+        Assert.Contains("Quit the game?", box);
+        Assert.DoesNotContain("[UIConfirmBox]", After(o, "UIMain"));
+        var q = HostRun.Run(ToTown + "key Escape\nwait 5\nclick btn_confirm\nwait 5\nscreen\n");
+        Assert.DoesNotContain("[UIMain]", q);
+    }
+}
