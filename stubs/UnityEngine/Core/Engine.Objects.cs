@@ -149,16 +149,16 @@ namespace UnityEngine
             if (t == typeof(string)) return "";
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             if (IsList(t)) return Activator.CreateInstance(t);
-            if (t == typeof(GameObject)) return Child(go, name);
-            if (t == typeof(Transform)) return Child(go, name).transform;
+            if (t == typeof(GameObject)) return go.transform.Find(name)?.gameObject ?? Child(go, name);
+            if (t == typeof(Transform)) return go.transform.Find(name) ?? Child(go, name).transform;
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (t.IsAbstract || typeof(Transform).IsAssignableFrom(t)) return null;
                 // A component of that very class on the object itself is the one meant (e.g. its Animation).
                 var own = go.eComps.FirstOrDefault(k => k.GetType() == t && k != owner && !k.eDead);
                 if (own != null) return own;
-                var ch = Child(go, name);
-                var comp = ch.AddComponent(t);
+                var ch = go.transform.Find(name)?.gameObject ?? Child(go, name);
+                var comp = ch.GetComponent(t) ?? ch.AddComponent(t);
                 if (depth + 1 < 3 && !path.Contains(t)) Fill(ch, depth + 1, new List<Type>(path) { t });
                 return comp;
             }
@@ -181,14 +181,26 @@ namespace UnityEngine
         }
 
         // ---- prefab files: one component class name a line; "clip NAME LENGTH [METHOD@TIME ...]" adds an
-        // animation clip (a METHOD without @TIME is called at the clip's end); blank lines and # comments skipped.
+        // animation clip (a METHOD without @TIME is called at the clip's end); "child PATH Class ..." adds a child
+        // object (a/b for deeper ones) with those components, which a serialized field of that name then points to;
+        // "set [PATH:]FIELD VALUE" sets a field of a component of the root (or of that child): a number, bool,
+        // enum name, text, or @Resources/path for an asset; blank lines and # comments skipped.
         internal static GameObject LoadPrefab(string file)
         {
             var go = new GameObject(Path.GetFileNameWithoutExtension(file), false);
+            var sets = new List<string[]>();
             foreach (var raw in File.ReadAllLines(file))
             {
                 var p = raw.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                 if (p.Length == 0 || p[0].StartsWith("#")) continue;
+                if (p[0] == "set" && p.Length >= 3) { sets.Add(new[] { p[1], string.Join(" ", p.Skip(2)) }); continue; }
+                if (p[0] == "child" && p.Length >= 2)
+                {
+                    var at = go.transform;
+                    foreach (var n in p[1].Split('/')) at = at.Find(n) ?? Child(at.gameObject, n).transform;
+                    foreach (var c in p.Skip(2)) { var ct = FindType(c); if (ct != null && at.GetComponent(ct) == null) at.gameObject.AddComponent(ct); }
+                    continue;
+                }
                 if (p[0] == "clip" && p.Length >= 3)
                 {
                     var clip = new AnimationClip { name = p[1], length = float.Parse(p[2], CultureInfo.InvariantCulture) };
@@ -210,8 +222,28 @@ namespace UnityEngine
                 if (t == null || !typeof(Component).IsAssignableFrom(t)) Debug.LogError("Prefab " + file + ": unknown component class " + p[0]);
                 else if (t != typeof(Transform)) go.AddComponent(t);
             }
+            foreach (var kv in sets) SetField(go, kv[0], kv[1], file);
             ApplySerializedDefaults(go);
             return go;
+        }
+
+        static void SetField(GameObject go, string key, string text, string file)
+        {
+            int colon = key.IndexOf(':');
+            var target = colon < 0 ? go.transform : go.transform.Find(key.Substring(0, colon));
+            string name = key.Substring(colon + 1);
+            foreach (var c in target == null ? new Component[0] : target.gameObject.eComps.ToArray())
+            {
+                FieldInfo f = null;
+                for (var x = c.GetType(); x != null && f == null; x = x.BaseType) f = x.GetField(name, Fields);
+                if (f == null) continue;
+                var ft = f.FieldType;
+                object v = text.StartsWith("@") ? Resources.Load(text.Substring(1), ft == typeof(GameObject) ? typeof(Object) : ft)
+                    : ft.IsEnum ? Enum.Parse(ft, text) : ft == typeof(string) ? text : Convert.ChangeType(text, ft, CultureInfo.InvariantCulture);
+                f.SetValue(c, v);
+                return;
+            }
+            Debug.LogError("Prefab " + file + ": no field " + key);
         }
 
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
