@@ -30,6 +30,7 @@ public class NetManager {
 		mCenter = null;
 		mListenCode.Clear();
 		mListenCode = null;
+		sInstance = null;
 	}
 
 	public void CreateChannel(int channelId) {

@@ -17,6 +17,7 @@ namespace LanraRel
         private Action<NetSocketErr,Message> mErrorCB = null;
         private Dictionary<string, Message> mSendData = null;
         private List<Message> mRecvData = null;
+        private int mKeyIndex = 0;
 
         /// <summary>
         /// net message client.
@@ -91,7 +92,7 @@ namespace LanraRel
         /// <param name="data">message data.</param>
         public void SendMessage(int channelId, int code, byte[] data)
         {
-            string key = DateTime.Now.ToString("yyMMddHHmmssfff");
+            string key = DateTime.Now.ToString("yyMMddHHmmssfff") + "_" + (mKeyIndex++);
             Message msg = new Message(code, data);
             byte[] buffer = PackageMessage(msg);
             CompressString(buffer, out buffer);
@@ -123,7 +124,7 @@ namespace LanraRel
                 Message msg = mSendData[nm.Key];
                 mSendData.Remove(nm.Key);
                 // dispatch the received message.
-                mRecvData.AddRange(msgs);
+                lock (mRecvData) mRecvData.AddRange(msgs);
             }
         }
 
@@ -149,7 +150,7 @@ namespace LanraRel
 
         public Message[] GetRecvMessage()
         {
-            try
+            lock (mRecvData) try
             {
                 return mRecvData.ToArray();
             }

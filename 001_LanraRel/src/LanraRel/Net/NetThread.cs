@@ -16,6 +16,7 @@ namespace LanraRel.Net
             mStopCB = null;
             mRunFunc = null;
             mThread = new Thread(Run);
+            mThread.IsBackground = true;
         }
 
         public bool IsRunning
