@@ -14,6 +14,7 @@ public static class GameHost
         if (!string.IsNullOrEmpty(seed)) UnityEngine.Random.seed = int.Parse(seed);
         string server = Environment.GetEnvironmentVariable("GAME_SERVER");
         if (!string.IsNullOrEmpty(server)) StateManager.RemoteAddress = server;
+        paced = !string.IsNullOrEmpty(server);
         Scenes.Register();
         UnityEngine.SceneManagement.SceneManager.LoadScene("Splash");
         Engine.Frame();
@@ -37,7 +38,7 @@ public static class GameHost
         if (p.Length == 0 || p[0].StartsWith("#")) return;
         switch (p[0])
         {
-            case "wait": Engine.Run(int.Parse(p[1])); break;
+            case "wait": Wait(int.Parse(p[1])); break;
             case "click": Touch(p[1], "OnClick", null); break;
             case "press": Touch(p[1], "OnPress", true); break;
             case "release": Touch(p[1], "OnPress", false); break;
@@ -61,6 +62,33 @@ public static class GameHost
             case "quit": Application.Quit(); break;
             default: throw new ArgumentException("unknown command");
         }
+    }
+
+    // With a game server, a wait's frame lets 1/60 s of real time pass, as on a device, while a message
+    // is on its way: one the game has sent and not had answered, unless its list of them has not changed
+    // for 2 s (one that fails stays on it). So replies arrive within a wait.
+    static bool paced;
+    static int sent;
+    static readonly System.Diagnostics.Stopwatch sentChanged = System.Diagnostics.Stopwatch.StartNew();
+
+    static void Wait(int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Engine.Frame();
+            if (paced && InFlight()) System.Threading.Thread.Sleep(16);
+        }
+    }
+
+    static bool InFlight()
+    {
+        const System.Reflection.BindingFlags f = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
+        object net = typeof(NetManager).GetField("sInstance", f).GetValue(null);
+        object center = net == null ? null : typeof(NetManager).GetField("mCenter", f).GetValue(net);
+        var keys = center == null ? null : (System.Collections.ICollection)typeof(LanraRel.MessageCenter).GetField("mSendData", f).GetValue(center);
+        int n = keys == null ? 0 : keys.Count;
+        if (n != sent) { sent = n; sentChanged.Restart(); }
+        return n > 0 && sentChanged.ElapsedMilliseconds < 2000;
     }
 
     // The active object so named (the latest made first, so the top panel's), or the one at the end of
@@ -117,11 +145,58 @@ public static class GameHost
             o.WriteLine("  buttons: " + string.Join(" ", go.GetComponentsInChildren<UIButton>().Select(b => b.name)));
         }
         if (LevelManager.Instance != null) Board(o);
+        if (MapManager.Instance != null) Town(o);
     }
 
-    // The board while a level runs: rows of item colours with the screen point of each column and row.
-    // Hook for the level issue; nothing is printed yet.
+    // The town's planet: the camera's view and the country at the screen's centre, then each country's
+    // shown stage (0 locked, 1-3 its level), its decoration and the screen point of its gold pile.
+    static void Town(TextWriter o)
+    {
+        MapManager mm = MapManager.Instance;
+        Camera cam = mm.scenseCamera.mCamera;
+        RaycastHit hit;
+        bool facing = Physics.Raycast(cam.ScreenPointToRay(new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f)), out hit);
+        o.WriteLine("[town] " + mm.scenseCamera.cameraState + " facing " + (facing ? hit.collider.name : "-"));
+        foreach (MapData m in mm.maps)
+        {
+            Transform gold = m.trans_gold.childCount > 0 ? m.trans_gold.GetChild(0) : null;
+            Vector3 g = gold != null ? cam.WorldToScreenPoint(gold.position) : Vector3.zero;
+            o.WriteLine("  " + m.obj_ground.name + ": stage " + m.upgradeObj.FindLastIndex(x => x != null && x.activeSelf)
+                + (m.obj_item3d != null ? " decoration " + m.obj_item3d.name : "") + (gold != null && gold.gameObject.activeSelf ? " gold " + (int)g.x + " " + (int)g.y : ""));
+        }
+    }
+
+    // The board while a level runs: its state, moves or seconds left, coins and targets left, the
+    // screen x of each column, then a line a row: the row's screen y and its cells. A cell is its
+    // obstacle (g/G grass, i/I ice, w/W chain, # box, - no cell) and its item's colour (0-5) and
+    // type (+ cross, p/q/r package 1-3, * rainbow, c cup, n nut, f butterfly, e battery, t worm
+    // target, T worm), or . for no item.
     static void Board(TextWriter o)
     {
+        LevelManager lm = LevelManager.Instance;
+        if (lm.squaresArray == null || lm.squaresArray.Length == 0 || lm.squaresArray.Any(s => s == null)) return;
+        var targets = new[] { lm.target, lm.target2 }.Select((t, i) => t == Target.NONE ? "" : " " + t + " " + (
+            t == Target.COLLECT || t == Target.INGREDIENT ? lm.ingrCountTarget[i] : t == Target.BLOCKS ? lm.TargetBlocks
+            : t == Target.ICE ? lm.TargetIces : t == Target.HIDDEN ? lm.TargetHiddenObjs : t == Target.GEM ? lm.TargetGems : lm.TargetCars));
+        o.WriteLine("[board " + lm.maxCols + "x" + lm.maxRows + "] " + lm.gameStatus + (lm.limitType == LevelManager.LIMIT.MOVES ? " moves " : " seconds ")
+            + lm.Limit + " coins " + lm.LevelWinCoins + " targets" + string.Concat(targets));
+        Func<Square, Vector3> at = sq => Camera.main.WorldToScreenPoint(sq.transform.position);
+        o.WriteLine("   x:" + string.Concat(Enumerable.Range(0, lm.maxCols).Select(c => ((int)at(lm.GetSquare(c, 0)).x).ToString().PadLeft(5))));
+        const string types = " +pqr*cnfetT";
+        for (int r = 0; r < lm.maxRows; r++)
+        {
+            var cells = Enumerable.Range(0, lm.maxCols).Select(c =>
+            {
+                Square sq = lm.GetSquare(c, r);
+                Item it = sq.item;
+                if (sq.IsNone() || (sq.IsHaveDestroybleObstacle() && it == null)) return (sq.IsNone() ? "-" : "#").PadLeft(5);
+                string ob = sq.IsHaveDestroybleObstacle() ? "#" : sq.obstacleType == SquareTypes.WIREBLOCK ? "w"
+                    : sq.obstacleType == SquareTypes.DOUBLEWIREBLOCK ? "W" : it != null && it.iceLayer > 0 ? (it.iceLayer > 1 ? "I" : "i")
+                    : sq.type == SquareTypes.BLOCK ? (sq.block.Count > 1 ? "G" : "g") : "";
+                string item = it == null ? "." : it.currentType == ItemsTypes.RAINBOWBOMB ? "*" : it.color + types.Substring((int)it.currentType, 1).Trim();
+                return (ob + item).PadLeft(5);
+            });
+            o.WriteLine(((int)at(lm.GetSquare(0, r)).y).ToString().PadLeft(4) + ":" + string.Concat(cells));
+        }
     }
 }

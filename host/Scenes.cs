@@ -57,7 +57,10 @@ static class Scenes
 
     static void Town()
     {
-        Wake(New("StateManager", null, typeof(StateManager)));
+        // The tutorial is on, as released (players updating from before it have it skipped: PlayerProxy.CheckVersion).
+        var state = New("StateManager", null, typeof(StateManager));
+        state.GetComponent<StateManager>().openGuide = true;
+        Wake(state);
 
         var audio = New("AudioManager", null, typeof(AudioManager), typeof(AudioSource));
         var am = audio.GetComponent<AudioManager>();
@@ -74,6 +77,7 @@ static class Scenes
         Wake(New("AnalyticsManager", null, typeof(AnalyticsManager)));
         Wake(New("JPushManager", null, typeof(JPushManager)));
         Wake(New("ShareManager", null, typeof(ShareManager), typeof(FBManager)));
+        Wake(New("OutLog", null, typeof(OutLog)));
 
         // The background camera: the same object the Background prefab gives when the town rebuilds it.
         var bg = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Background"));
@@ -87,7 +91,24 @@ static class Scenes
         cam.SetActive(true);
         var entry = New("UIEntry", root.transform, typeof(UIPanel), typeof(UIEntry));
         pm.ui_start = entry.GetComponent<UIEntry>();
-        New("UIPopCenter", root.transform, typeof(UIPopCenter)).SetActive(true);
+        var pop = New("UIPopCenter", root.transform, typeof(UIPopCenter));
+        // Its flying gold and item templates: each flies by its position tween, which ends in Endfly.
+        foreach (var name in new[] { "obj_flyGold", "obj_flyitem" })
+        {
+            var fly = New(name, pop.transform, typeof(UIFlyItem), typeof(TweenScale), typeof(TweenPosition));
+            fly.GetComponent<TweenPosition>().duration = 0.5f;
+            EventDelegate.Add(fly.GetComponent<TweenPosition>().onFinished, fly.GetComponent<UIFlyItem>().Endfly);
+        }
+        var total = New("lb_goldTotal", pop.transform, typeof(UILabel), typeof(NumberScroll));
+        total.GetComponent<NumberScroll>().time = 0.5f;
+        total.SetActive(true);
+        // The extra moves of a continue fly (from a frame moved onto the moves counter) to it; the tween ends in OnStepAdd.
+        var step = New("obj_stepFly", New("stepFly", pop.transform).transform, typeof(UISprite), typeof(TweenPosition));
+        step.GetComponent<TweenPosition>().duration = 0.5f;
+        pop.GetComponent<UIPopCenter>().obj_stepFly = step;
+        EventDelegate.Add(step.GetComponent<TweenPosition>().onFinished, pop.GetComponent<UIPopCenter>().OnStepAdd);
+        step.transform.parent.gameObject.SetActive(true);
+        pop.SetActive(true);
         Wake(root);
     }
 
@@ -111,7 +132,7 @@ static class Scenes
         mm.scenseCamera = sc;
         sc.mCamera = cam.GetComponent<Camera>();
         sc.mCamera.orthographic = false;
-        sc.farcamheight = 20; sc.fardistance = 40; sc.nearcamheight = 8; sc.neardistance = 18;
+        sc.farcamheight = 0; sc.fardistance = 40; sc.nearcamheight = 0; sc.neardistance = 25;
         sc.target = New("planet", map.transform).transform;
         sc.trans_movefrom = New("movefrom", map.transform).transform;
         sc.scenseDefaultCamera = new List<Transform>();
@@ -126,10 +147,18 @@ static class Scenes
             var turn = Quaternion.Euler(0f, 360f * (i - 1) / n, 0f);
             var m = New("map" + i, map.transform, typeof(MapData)).GetComponent<MapData>();
             m.scenseId = i;
+            mm.maps.Add(m);
             m.upgradeObj = new List<GameObject>();
             for (int k = 0; k <= 3; k++) m.upgradeObj.Add(New("scense" + i + "_" + k, m.transform, typeof(MeshRenderer)));
             m.obj_ground = New("ground" + i, m.transform, typeof(MeshRenderer), typeof(BoxCollider));
             m.obj_ground.transform.position = turn * new Vector3(0f, 0f, -10f);
+            // The near view turns about the country's up axis; its decoration and gold pile stand on its ground.
+            m.trans_near_axis = New("near_axis" + i, m.transform).transform;
+            m.trans_near_axis.position = turn * Vector3.up;
+            m.item3Dpoint = New("item3Dpoint" + i, m.transform).transform;
+            m.item3Dpoint.position = turn * new Vector3(2f, 0f, -14f);
+            m.trans_gold = New("gold" + i, m.transform).transform;
+            m.trans_gold.position = turn * new Vector3(-2f, 0f, -14f);
             m.obj_ground.GetComponent<BoxCollider>().size = new Vector3(6f, 6f, 6f);
             foreach (Transform t in m.transform) t.gameObject.SetActive(true);
             m.gameObject.SetActive(true);
@@ -144,6 +173,8 @@ static class Scenes
         }
         foreach (Transform t in map.transform) t.gameObject.SetActive(true);
         Wake(map);
+        // No decoration stands until the save or the player places one (the filling gave each a blank object).
+        foreach (MapData m in mm.maps) { UnityEngine.Object.Destroy(m.obj_item3d); m.obj_item3d = null; }
     }
 
     // The dungeon's map: its camera only; the panels do the rest.
@@ -152,14 +183,38 @@ static class Scenes
         Wake(New("DungeonCamera", null, typeof(Camera)));
     }
 
-    // The level: the board's camera with LevelManager; the board itself is built by a later issue.
+    // The level: AI, and the board's camera with LevelManager, which holds the board's prefabs
+    // (Prefabs/Board) and builds the board from the level file in its field (a blank child).
     static void Level()
     {
-        var go = New("LevelManager", null, typeof(Camera), typeof(LevelManager));
+        Wake(New("AI", null, typeof(AI)));
+        var go = New("LevelManager", null, typeof(Camera), typeof(MapCamera), typeof(LevelManager));
         go.tag = "MainCamera";
         var level = New("Level", go.transform);
         New("Canvas", level.transform, typeof(Canvas), typeof(UnityEngine.UI.GraphicRaycaster)).SetActive(true);
-        go.GetComponent<LevelManager>().Level = level;
+        var lm = go.GetComponent<LevelManager>();
+        lm.Level = level;
+        Func<string, GameObject> board = name => Resources.Load<GameObject>("Prefabs/Board/" + name);
+        lm.itemPrefab = board("Item");
+        lm.squarePrefab = board("Square");
+        lm.blockPrefab = board("Block");
+        lm.wireBlockPrefab = board("WireBlock");
+        lm.wire2BlockPrefab = board("Wire2Block");
+        lm.solidBlockPrefab = board("SolidBlock");
+        lm.trackPrefab = board("Track");
+        lm.trackPrefabUp = board("TrackUp");
+        lm.trackPrefabLeft = board("TrackLeft");
+        lm.doubleRainbow = board("DoubleRainbow");
+        // The item prefab's sprite of each colour (art is blank here).
+        var item = lm.itemPrefab.GetComponent<Item>();
+        if (item.items.Length == 0)
+        {
+            item.items = new Sprite[6];
+            for (int i = 0; i < item.items.Length; i++) item.items[i] = new Sprite { name = "item" + i };
+        }
         Wake(go);
+        // No item is selected until a tap selects one (the filling gave the field a blank object).
+        UnityEngine.Object.Destroy(lm.SelectItem);
+        lm.SelectItem = null;
     }
 }

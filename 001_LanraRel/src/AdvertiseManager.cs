@@ -375,6 +375,7 @@ public class AdvertiseManager : MonoBehaviour
 
     public void AskAdvertise()
     {
+        NetManager.Instance.SendData(0, 10012, new MsgGetAdUp().ToByte());
     }
 
     public bool IsAdAvailable(string ad_mark, bool pop = false)

@@ -10,6 +10,7 @@ public class UIChangeNameMediator : BaseCommMediator<UIChangeName>
     public UIChangeNameMediator(UIChangeName ui):base(NAME,ui)
     {
         EventDelegate.Add(ui.btn_go.onClick, OnClickGo);
+        EventDelegate.Add(ui.btn_cancel.onClick, OnClickCancel);
     }
 
     public class Notify

@@ -120,6 +120,11 @@ public class UIGameBar : UIPanelBase
         while(anim_petSkill.isPlaying) { yield return 1; }
         OnPetSkillAnimFinish();
     }
+    // The level's opening target show: when its animation ends, the boosters are placed and play starts.
+    private IEnumerator CottageTargetShow() {
+        while(anim_cottageTarget.isPlaying) { yield return 1; }
+        GameManager.GetSingleton().SendNotification(UIGameBarMediator.Notify.Notify_CottageTarget_Finish);
+    }
     private void OnPetSkillAnimFinish() {
         anim_petSkill.gameObject.SetActive(false);
         ProxyManager.petProxy.FindEquipped().ExecSkill();

@@ -1346,6 +1346,7 @@ public class UIGameBarMediator : BaseCommMediator<UIGameBar>
     {
         getUI.anim_cottageTarget.gameObject.SetActive(true);
         getUI.anim_cottageTarget.Play();
+        getUI.StartCoroutine("CottageTargetShow");
     }
 
     void StepFly()

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 public class UILevelFinish : UIDialogBase {
@@ -53,6 +54,14 @@ public class UILevelFinish : UIDialogBase {
 		{
 			collection.CheckGiftChange();
 		}
+	}
+
+	// The ad's doubling animation: the coins count up to double, and when it ends they fly to the total.
+	public IEnumerator AdDoubleAnim ()
+	{
+		GameManager.GetSingleton ().SendNotification (UILevelFinishMediator.Notify.Notify_StartGoldChange);
+		while (anim_adDouble.isPlaying) { yield return 1; }
+		GameManager.GetSingleton ().SendNotification (UILevelFinishMediator.Notify.Notify_EndGoldChange);
 	}
 
 	protected override void OnPlayCloseAnimEnd ()

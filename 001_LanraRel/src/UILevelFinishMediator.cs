@@ -148,6 +148,7 @@ public class UILevelFinishMediator : BaseCommMediator<UILevelFinish>
 		getUI.btn_confirm.gameObject.SetActive (false);
 		ProxyManager.playerProxy.GoldChange (-1 * LevelManager.Instance.LevelWinCoins, false, false);
 		getUI.anim_adDouble.Play ();
+		getUI.StartCoroutine (getUI.AdDoubleAnim ());
 		if (ProxyManager.guideDataProxy.GuideAvaliable && ProxyManager.cottageProxy.Current < 8) {
 			LevelManager.Instance.goToNext = true;
 		}

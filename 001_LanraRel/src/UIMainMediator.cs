@@ -53,6 +53,7 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 		EventDelegate.Add(ui.btn_advertise.onClick, OnAdvertise);
 		EventDelegate.Add(ui.btn_newbieTask.onClick, OnNewbieTask);
 		EventDelegate.Add(ui.btn_mail.onClick,OnMail);
+		EventDelegate.Add(ui.btn_rank.onClick, OnRank);
 		EventDelegate.Add(ui.btn_dungeon.onClick, OnDungeon);
 		EventDelegate.Add(ui.btn_DelayRate.onClick, OnDelayRate);
 	}
@@ -410,6 +411,7 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 			getUI.obj_gem.SetActive(true);
 			getUI.obj_contract.SetActive(false);
 			CottageChange(currentSences, true);
+			ProxyManager.activityProxy.GetActivity(Activity_Type.SevenDayTask).Start();
 			getUI.btn_newbieTask.gameObject.SetActive ( !ProxyManager.activityProxy.GetActivityT<SevenDayTask>(Activity_Type.SevenDayTask).rewardHasGet);
 			getUI.obj_newbieReady.SetActive(ProxyManager.activityProxy.GetActivityT<SevenDayTask>(Activity_Type.SevenDayTask).CanGetReward());
 		}
@@ -762,6 +764,7 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 	}
 	void OnRank()
 	{
+		NetManager.Instance.SendData(0, 10009, new MsgSyncGetRankUp().ToByte());
 	}
 	void OnDungeon()
 	{

@@ -1,4 +1,5 @@
-// Stand-in for the JPush Unity plugin (not available here): local notifications are kept in a list, nothing is shown.
+// Stand-in for the JPush Unity plugin (not available here): local notifications are kept in a list and logged to
+// standard error, nothing is shown.
 using System;
 using System.Collections.Generic;
 
@@ -24,6 +25,7 @@ namespace JPush
         public static void addLocalNotification(int builderId, string content, string title, int notificationId, int broadcastTime, string extrasStr)
         {
             LocalNotifications.Add(new LocalNotification { BuilderId = builderId, Content = content, Title = title, NotificationId = notificationId, BroadcastTime = broadcastTime, Extras = extrasStr });
+            Console.Error.WriteLine("[JPush] local notification in " + broadcastTime + "s: " + title + " - " + content);
         }
 
         public static void clearLocalNotifications() { LocalNotifications.Clear(); }

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's EventDelegate and the AnimationOrTween.Direction enum (NGUI is not available here):
-// a list of callbacks that Execute runs in order; Add skips a callback already in the list.
+// a list of callbacks that Execute runs in order; Add skips a callback already in the list. Serializable as in NGUI,
+// so a clone's lists call the clone's own components.
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +9,7 @@ namespace AnimationOrTween
     public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
 }
 
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();

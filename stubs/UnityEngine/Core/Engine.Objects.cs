@@ -49,7 +49,7 @@ namespace UnityEngine
             map[src] = go; map[st] = t;
             foreach (var c in src.eComps)
             {
-                if (c is Transform || c.eDead) continue;
+                if (c == st || c.eDead) continue;
                 var d = (Component)Activator.CreateInstance(c.GetType(), true);
                 d.eGo = go;
                 if (c is Behaviour b) ((Behaviour)d).eOn = b.eOn;
@@ -93,6 +93,8 @@ namespace UnityEngine
         {
             if (v == null || v is string) return v;
             if (v is Object o) return map.TryGetValue(o, out var n) ? n : o;
+            // a callback on a component of the cloned hierarchy calls the clone's component (NGUI's EventDelegate)
+            if (v is Delegate d && d.Target is Object to && map.TryGetValue(to, out var tn)) return Delegate.CreateDelegate(d.GetType(), tn, d.Method);
             var t = v.GetType();
             if (v is Array a && a.Rank == 1)
             {
@@ -184,7 +186,8 @@ namespace UnityEngine
         // animation clip (a METHOD without @TIME is called at the clip's end); "child PATH Class ..." adds a child
         // object (a/b for deeper ones) with those components, which a serialized field of that name then points to;
         // "set [PATH:]FIELD VALUE" sets a field of a component of the root (or of that child): a number, bool,
-        // enum name, text, or @Resources/path for an asset; blank lines and # comments skipped.
+        // enum name, text, @Resources/path for an asset, or for an object field a child's path (from the object
+        // holding the field; a comma list of paths or @assets for an array or list); blank lines and # comments skipped.
         internal static GameObject LoadPrefab(string file)
         {
             var go = new GameObject(Path.GetFileNameWithoutExtension(file), false);
@@ -238,12 +241,30 @@ namespace UnityEngine
                 for (var x = c.GetType(); x != null && f == null; x = x.BaseType) f = x.GetField(name, Fields);
                 if (f == null) continue;
                 var ft = f.FieldType;
-                object v = text.StartsWith("@") ? Resources.Load(text.Substring(1), ft == typeof(GameObject) ? typeof(Object) : ft)
-                    : ft.IsEnum ? Enum.Parse(ft, text) : ft == typeof(string) ? text : Convert.ChangeType(text, ft, CultureInfo.InvariantCulture);
+                var et = ft.IsArray ? ft.GetElementType() : IsList(ft) ? ft.GetGenericArguments()[0] : typeof(object);
+                object v = typeof(Object).IsAssignableFrom(et) ? Items(target, et, ft, text)
+                    : text.StartsWith("@") ? Resources.Load(text.Substring(1), ft == typeof(GameObject) ? typeof(Object) : ft) : typeof(Object).IsAssignableFrom(ft) ? Ref(target, ft, text) : ft.IsEnum ? Enum.Parse(ft, text) : ft == typeof(string) ? text : Convert.ChangeType(text, ft, CultureInfo.InvariantCulture);
                 f.SetValue(c, v);
                 return;
             }
             Debug.LogError("Prefab " + file + ": no field " + key);
+        }
+
+        static object Items(Transform at, Type et, Type ft, string text)
+        {
+            var l = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
+            foreach (var p in text.Split(',')) l.Add(Ref(at, et, p.Trim()));
+            if (!ft.IsArray) return l;
+            var a = Array.CreateInstance(et, l.Count);
+            l.CopyTo(a, 0);
+            return a;
+        }
+
+        static object Ref(Transform at, Type t, string path)
+        {
+            if (path.StartsWith("@")) return Resources.Load(path.Substring(1), t == typeof(GameObject) ? typeof(Object) : t);
+            var c = at.Find(path);
+            return c == null ? null : t == typeof(GameObject) ? c.gameObject : (object)c.GetComponent(t);
         }
 
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();

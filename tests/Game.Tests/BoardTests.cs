@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Issue 7's jobs: the level board, played from the start through the host program (town → pre-level
+// screen → start for level 1; the home screen's level jump for levels 4, 6, 12 and 14, the boards of
+// levels 1-3 and a stuck one without the first levels' guides). Their opening colours are fixed in
+// the level files; the moves are picked on the board the host prints.
+public class BoardTests
+{
+    const string ToTown = "wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\nclick btn_next\nwait 60\n";
+
+    static string Level(int n)
+    {
+        return ToTown + (n == 1 ? "click btn_cottage\nwait 60\n" : "click btn_random\nwait 30\ntype input_level " + n + "\n")
+            + "click btn_start\nwait 400\nscreen\n";
+    }
+
+    // A board as printed by `screen`: its header line, the screen x of each column, y of each row, the cells.
+    class Board
+    {
+        public string Head;
+        public int[] X, Y;
+        public string[][] Cell;
+
+        public static Board Last(string o, int back = 0)
+        {
+            var all = All(o);
+            Assert.True(all.Count > back, "no board in:\n" + o + HostRun.LastErrors);
+            return all[all.Count - 1 - back];
+        }
+
+        public static List<Board> All(string o)
+        {
+            var lines = o.Split('\n');
+            return Enumerable.Range(0, lines.Length).Where(i => lines[i].StartsWith("[board")).Select(h => Read(lines, h)).ToList();
+        }
+
+        static Board Read(string[] lines, int h)
+        {
+            var b = new Board { Head = lines[h], X = lines[h + 1].Split(':')[1].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray() };
+            var rows = lines.Skip(h + 2).TakeWhile(l => Regex.IsMatch(l, @"^ *\d+:")).ToList();
+            b.Y = rows.Select(l => int.Parse(l.Split(':')[0])).ToArray();
+            b.Cell = rows.Select(l => Enumerable.Range(0, b.X.Length).Select(c => l.Substring(5 + 5 * c, 5).Trim()).ToArray()).ToArray();
+            return b;
+        }
+
+        public string this[int r, int c] { get { return Cell[r][c]; } }
+        public int Colour(int r, int c) { var m = Regex.Match(Cell[r][c], @"\d"); return m.Success ? m.Value[0] - '0' : -1; }
+        bool Movable(int r, int c) { return Regex.IsMatch(Cell[r][c], @"^[gG]?\d"); }
+        public int Count(string s) { return Cell.Sum(row => row.Count(x => x.Contains(s))); }
+
+        // The lines of three or more of one colour, with colours as given.
+        public static List<List<(int, int)>> Lines(int[,] g)
+        {
+            var found = new List<List<(int, int)>>();
+            for (int d = 0; d < 2; d++)
+                for (int a = 0; a < g.GetLength(d == 0 ? 0 : 1); a++)
+                {
+                    var run = new List<(int, int)>();
+                    for (int k = 0; k <= g.GetLength(d == 0 ? 1 : 0); k++)
+                    {
+                        var at = d == 0 ? (a, k) : (k, a);
+                        int v = k < g.GetLength(d == 0 ? 1 : 0) ? g[at.Item1, at.Item2] : -1;
+                        if (run.Count > 0 && (v < 0 || v != g[run[0].Item1, run[0].Item2])) { if (run.Count >= 3) found.Add(run); run = new List<(int, int)>(); }
+                        if (v >= 0) run.Add(at);
+                    }
+                }
+            return found;
+        }
+
+        int[,] Colours() { var g = new int[Y.Length, X.Length]; for (int r = 0; r < Y.Length; r++) for (int c = 0; c < X.Length; c++) g[r, c] = Colour(r, c); return g; }
+        public List<List<(int, int)>> Lines() { return Lines(Colours()); }
+
+        // Each swap of two movable neighbours as a drag command, with the lines it makes.
+        public IEnumerable<(string drag, List<List<(int r, int c)>> lines)> Swaps()
+        {
+            for (int r = 0; r < Y.Length; r++)
+                for (int c = 0; c < X.Length; c++)
+                    foreach (var (r2, c2) in new[] { (r, c + 1), (r + 1, c) })
+                    {
+                        if (r2 >= Y.Length || c2 >= X.Length || !Movable(r, c) || !Movable(r2, c2)) continue;
+                        var g = Colours();
+                        (g[r, c], g[r2, c2]) = (g[r2, c2], g[r, c]);
+                        yield return ("drag " + X[c] + " " + Y[r] + " " + X[c2] + " " + Y[r2] + "\nwait 400\nscreen\n", Lines(g));
+                    }
+        }
+
+        public string Tap(int r, int c) { return "tap " + X[c] + " " + Y[r] + "\n"; }
+    }
+
+    static string Run(string script) { return HostRun.Run(script); }
+
+    [Fact]
+    public void LevelOneFromTheTownBuildsItsFileWithoutAReadyMatch()
+    {
+        var b = Board.Last(Run(Level(1)));
+        Assert.Matches(@"^\[board 8x8\] \w+ moves 20 coins 0 targets BLOCKS 3", b.Head);
+        Assert.Equal(8, b.Cell.Length);
+        Assert.Equal("4 0 g3 g0 g0 1 1 3", string.Join(" ", b.Cell[4]));
+        Assert.Empty(b.Lines());
+        Assert.True(b.X[1] > b.X[0] && b.Y[1] < b.Y[0]);
+    }
+
+    [Fact]
+    public void ASwapThatMatchesClearsAndCostsAMoveOneThatDoesNotSwapsBack()
+    {
+        var start = Board.Last(Run(Level(4)));
+        var none = start.Swaps().First(s => s.lines.Count == 0).drag;
+        var three = start.Swaps().First(s => s.lines.Count == 1 && s.lines[0].Count == 3 && !s.lines[0].Any(p => start[p.r, p.c].StartsWith("g")));
+        var o = Run(Level(4) + none + three.drag);
+        Board back = Board.Last(o, 1), after = Board.Last(o);
+        Assert.Equal(start.Head, back.Head);
+        Assert.Equal(start.Cell.SelectMany(x => x), back.Cell.SelectMany(x => x));
+        Assert.StartsWith("[board 8x8] Playing moves 19", after.Head);
+        Assert.Equal(0, after.Count("."));
+        Assert.Empty(after.Lines());
+        Assert.NotEqual(start.Cell.SelectMany(x => x), after.Cell.SelectMany(x => x));
+    }
+
+    [Fact]
+    public void FourInALineMakesACrossThatATapFiresThroughItsRowAndColumn()
+    {
+        var start = Board.Last(Run(Level(4)));
+        var four = start.Swaps().First(s => s.lines.Any(l => l.Count == 4)).drag;
+        var made = Board.Last(Run(Level(4) + four));
+        Assert.Equal(1, made.Count("+"));
+        int r = Enumerable.Range(0, 8).First(i => made.Cell[i].Any(x => x.Contains("+"))), c = Array.FindIndex(made.Cell[r], x => x.Contains("+"));
+        var o = Run(Level(4) + four + made.Tap(r, c) + "wait 5\n" + made.Tap(r, c) + "wait 400\nscreen\n");
+        var fired = Board.Last(o);
+        Assert.StartsWith("[board 8x8] Playing moves 18", fired.Head);
+        Assert.Equal(0, fired.Count("+"));
+        Assert.Equal(0, fired.Count("."));
+    }
+
+    [Fact]
+    public void ObstaclesTakeTheirHitsAndTheTargetsCountDown()
+    {
+        // A swap whose lines take in a cell at(r, c) (and on level 12 no piece of the collect colour,
+        // which flies to the HUD's counter).
+        string Hit(Board b, Func<int, int, bool> at, int noColour = -1) => b.Swaps().First(s => s.lines.Any(l => l.Any(p => at(p.r, p.c)))
+            && !s.lines.Any(l => b.Colour(l[0].r, l[0].c) == noColour)).drag;
+        var ice = Board.Last(Run(Level(6)));
+        Assert.Contains("ICE 7", Board.Last(Run(Level(6) + Hit(ice, (r, c) => ice[r, c].StartsWith("i")))).Head);
+        Assert.True(Board.Last(Run(Level(6) + Hit(ice, (r, c) => ice[r, c].StartsWith("I")))).Count("I") < ice.Count("I"));
+
+        var lv3 = Board.Last(Run(Level(12)));
+        Assert.Contains("targets COLLECT 12 BLOCKS 4", lv3.Head);
+        Assert.True(Board.Last(Run(Level(12) + Hit(lv3, (r, c) => lv3[r, c].StartsWith("w"), 1))).Count("w") < lv3.Count("w"));
+        var grass = Board.Last(Run(Level(12) + Hit(lv3, (r, c) => lv3[r, c].StartsWith("G"), 1)));
+        Assert.Equal((lv3.Count("G") - 1, 1), (grass.Count("G"), grass.Count("g")));
+        Assert.True(Board.Last(Run(Level(12) + Hit(lv3, (r, c) => lv3.Cell[r].Length > c + 1 && lv3[r, c + 1] == "#" || c > 0 && lv3[r, c - 1] == "#", 1))).Count("#") < lv3.Count("#"));
+        var collect = Board.Last(Run(Level(12) + Hit(lv3, (r, c) => lv3.Colour(r, c) == 1 && !lv3[r, c].StartsWith("w"))));
+        Assert.True(int.Parse(Regex.Match(collect.Head, @"COLLECT (\d+)").Groups[1].Value) < 12);
+        Assert.Equal(0, collect.Count("."));
+    }
+
+    [Fact]
+    public void ReachingTheTargetWinsRunningOutOfMovesOrTimeLoses()
+    {
+        var start = Board.Last(Run(Level(4)));
+        var grass = start.Swaps().First(s => s.lines.Count == 1 && s.lines[0].All(p => start[p.r, p.c].StartsWith("g"))).drag;
+        var won = Run(Level(4) + grass + "wait 1800\nscreen\n");
+        Assert.Matches(@"^\[board 8x8\] PreWinAnimations moves \d+ coins 150 targets BLOCKS 0", Board.Last(won, 1).Head);
+        Assert.StartsWith("[board 8x8] Win moves 0", Board.Last(won).Head);
+        Assert.Contains("[UILevelFinish]", won.Substring(won.LastIndexOf("[UIGameBar]")));
+
+        var three = start.Swaps().First(s => s.lines.Count == 1 && !s.lines[0].Any(p => start[p.r, p.c].StartsWith("g"))).drag;
+        var lost = Run(Level(4) + "key L\n" + three);
+        Assert.StartsWith("[board 8x8] PreFailed moves 0", Board.Last(lost).Head);
+        Assert.Contains("[UILevelFailed]", lost);
+
+        var ice = Board.Last(Run(Level(6)));
+        var timedOut = Run(Level(6) + ice.Swaps().First(s => s.lines.Count > 0).drag + "wait 5500\nscreen\n");
+        Assert.StartsWith("[board 8x8] Playing seconds 8", Board.Last(timedOut, 1).Head);
+        Assert.StartsWith("[board 8x8] PreFailed seconds 0", Board.Last(timedOut).Head);
+    }
+
+    [Fact]
+    public void ABoardWithNoMoveLeftIsShuffledIntoOneWithMoves()
+    {
+        var o = Run(ToTown + "click btn_random\nwait 30\ntype input_level 14\nclick btn_start\n" + string.Concat(Enumerable.Repeat("wait 20\nscreen\n", 15)));
+        var boards = Board.All(o);
+        var stuck = boards.First(b => b.Head.Contains("RegenLevel"));
+        Assert.False(stuck.Swaps().Any(s => s.lines.Count > 0));
+        var after = boards.Last();
+        Assert.StartsWith("[board 6x6] Playing moves 20", after.Head);
+        Assert.True(after.Swaps().Any(s => s.lines.Count > 0));
+        Assert.Empty(after.Lines());
+        Assert.Equal(4, after.Count("g"));
+    }
+
+    [Fact]
+    public void TheDebugKeysChangeTheLevelAsUpdateSays()
+    {
+        var o = Run(Level(4) + "key M\nscreen\nkey B\nwait 30\nscreen\nkey Space\nwait 30\nscreen\nwait 200\nscreen\nkey L\nscreen\nkey W\nwait 60\nscreen\n");
+        Assert.StartsWith("[board 8x8] Playing moves 25", Board.Last(o, 5).Head);
+        Assert.Equal(1, Board.Last(o, 4).Count("q"));
+        Assert.StartsWith("[board 8x8] RegenLevel moves 25", Board.Last(o, 3).Head);
+        Assert.NotEqual(Board.Last(o, 3).Cell.SelectMany(x => x), Board.Last(o, 2).Cell.SelectMany(x => x));
+        Assert.Equal(1, Board.Last(o, 2).Count("q"));
+        Assert.StartsWith("[board 8x8] Playing moves 1 ", Board.Last(o, 1).Head);
+        Assert.StartsWith("[board 8x8] PreWinAnimations", Board.Last(o).Head);
+    }
+}

@@ -1,0 +1,112 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Issue 8's jobs: the screens around a level, each run from the start through the host program.
+public class LevelFlowTests
+{
+    const string ToTown = "wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\n";
+    const string ToLevel = ToTown + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\n";
+
+    static string After(string output, string panel)
+    {
+        int i = output.LastIndexOf("[" + panel + "]");
+        Assert.True(i >= 0, panel + " not shown in:\n" + output + HostRun.LastErrors);
+        return output.Substring(i);
+    }
+
+    // A swap that lines up three of a colour on the last board printed, as a drag command.
+    static string Move(string output)
+    {
+        var board = output.Substring(output.LastIndexOf("[board"));
+        var xs = Regex.Match(board, @"x:([ \d]+)").Groups[1].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
+        var rows = Regex.Matches(board, @"^ *(\d+):(.*)$", RegexOptions.Multiline).Select(m => (y: m.Groups[1].Value,
+            c: m.Groups[2].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).Select(t => char.IsDigit(t[^1]) ? t[^1] : '?').ToArray())).ToList();
+        char At(int r, int c) => r >= 0 && r < rows.Count && c >= 0 && c < xs.Length ? rows[r].c[c] : '!';
+        bool Line(char[,] g, int r, int c) => new[] { (0, 1), (1, 0) }.Any(d => Enumerable.Range(-2, 3).Any(s =>
+            Enumerable.Range(s, 3).All(k => g[r + 2 + d.Item1 * k, c + 2 + d.Item2 * k] == g[r + 2, c + 2] && g[r + 2, c + 2] != '?')));
+        for (int r = 0; r < rows.Count; r++)
+            for (int c = 0; c < xs.Length; c++)
+                foreach (var (dr, dc) in new[] { (0, 1), (1, 0) })
+                {
+                    if (At(r + dr, c + dc) == '!' || At(r, c) == '?' || At(r + dr, c + dc) == '?') continue;
+                    var g = new char[rows.Count + 4, xs.Length + 4];
+                    for (int i = 0; i < rows.Count; i++) for (int j = 0; j < xs.Length; j++) g[i + 2, j + 2] = At(i, j);
+                    (g[r + 2, c + 2], g[r + dr + 2, c + dc + 2]) = (g[r + dr + 2, c + dc + 2], g[r + 2, c + 2]);
+                    if (Line(g, r, c) || Line(g, r + dr, c + dc))
+                        return $"drag {xs[c]} {rows[r].y} {xs[c + dc]} {rows[r + dr].y}\nwait 300\n";
+                }
+        throw new System.Exception("no move on\n" + board);
+    }
+
+    [Fact]
+    public void PreLevelShowsTheTargetsThenStartLoadsTheLevelWithItsHud()
+    {
+        var o = HostRun.Run(ToTown + "click btn_cottage\nwait 60\nscreen\nclick btn_start\nwait 10\nscreen\nwait 600\nscreen\n");
+        var pre = After(o.Substring(0, o.IndexOf("[loading]")), "UIStartGame");
+        Assert.Contains("lb_level: 1", pre);
+        Assert.Contains("lb_start: Play", pre);
+        var target = Regex.Match(pre, @"TargetLabel1: (\d+) \1\n").Groups[1].Value;
+        var bar = After(o, "UIGameBar");
+        Assert.Contains("TargetLabel1: " + target + "\n", bar);
+        var moves = Regex.Match(bar, @"\] Playing moves (\d+)").Groups[1].Value;
+        Assert.Contains("lb_round: " + moves + "\n", bar);
+    }
+
+    [Fact]
+    public void ABoughtBoosterPaysGoldAndIsPlacedOnTheBoardAsTheLevelStarts()
+    {
+        var o = HostRun.Run(ToTown + "click btn_cottage\nwait 60\nclick item1\nwait 30\nscreen\nclick btn_confirm\nwait 30\nscreen\n"
+            + "click btn_start\nwait 600\nscreen\nclick btn_back\nwait 600\nscreen\n");
+        Assert.Contains("lb_cost: [#004] 100", After(o, "UIBuyItem"));
+        Assert.Contains("lb_count: 3", After(o, "UIStartGame"));
+        Assert.Matches(@"\d\+", After(o, "UIGameBar"));
+        Assert.Contains("lb_gold: 500", After(o, "UIMain"));
+    }
+
+    [Fact]
+    public void TheHudCountsMovesAndBackLeavesFreeBeforeTheFirstMoveAndCostsALifeAfter()
+    {
+        var free = HostRun.Run(ToLevel + "click btn_back\nwait 600\nscreen\n");
+        Assert.Contains("lb_power: 5", After(free, "UIMain"));
+        var o = HostRun.Run(ToLevel + "screen\n");
+        int moves = int.Parse(Regex.Match(o, @"lb_round: (\d+)").Groups[1].Value);
+        o = HostRun.Run(ToLevel + Move(o) + "screen\nclick btn_back\nwait 30\nscreen\nclick btn_quit\nwait 600\nscreen\n");
+        Assert.Contains("lb_round: " + (moves - 1) + "\n", After(o, "UIGameBar"));
+        Assert.Contains("btn_quit", After(o, "UIIngameQuit"));
+        Assert.Contains("lb_power: 4", After(o, "UIMain"));
+    }
+
+    [Fact]
+    public void WinningSavesTheCoinsAndTheNextLevelAndTheAdDoublesThem()
+    {
+        var o = HostRun.Run(ToLevel + "screen\n");
+        o = HostRun.Run(ToLevel + Move(o) + "key W\nwait 600\nscreen\nclick btn_adDouble\nwait 900\nscreen\nclick btn_daily\nwait 30\nscreen\n");
+        Assert.Contains("lb_coin: 150", After(o, "UILevelFinish"));
+        var main = After(o, "UIMain");
+        Assert.Contains("lb_gold: 900", main);
+        Assert.Contains("lb_level: 2", main);
+        Assert.Contains("lb_power: 5", main);
+        Assert.Contains("lb_result: 1 5", After(o, "UIDailyMission"));
+    }
+
+    [Fact]
+    public void LosingOffersAContinueForGoldThenGivingUpTwiceOffersAQuickRestart()
+    {
+        var o = HostRun.Run(ToLevel + "screen\n");
+        var lose = ToLevel + "key L\n" + Move(o) + "wait 100\nscreen\n";
+        o = HostRun.Run(lose + "click btn_confirm\nwait 200\nscreen\n");
+        Assert.Contains("lb_failtext: Out of moves!", After(o, "UILevelFailed"));
+        Assert.Contains("lb_cost: [#004] 300", After(o, "UILevelFailed"));
+        Assert.Contains("] Playing moves 5", After(o, "UIGameBar"));
+        o = HostRun.Run(lose + "click btn_close\nwait 100\nscreen\nclick btn_start\nwait 600\nscreen\n");
+        Assert.Contains("lb_start: Retry", After(o, "UIStartGame"));
+        var second = lose + "click btn_close\nwait 100\nclick btn_start\nwait 600\nkey L\n" + Move(o) + "wait 100\nclick btn_close\nwait 100\nscreen\n";
+        o = HostRun.Run(second + "click btn_confirm\nwait 600\nscreen\nclick btn_back\nwait 600\nscreen\n");
+        int price = int.Parse(Regex.Match(After(o, "UIQuickRestart"), @"lb_cost: \[#004\] (\d+)").Groups[1].Value);
+        Assert.True(price > 0);
+        var main = After(o, "UIMain");
+        Assert.Contains("lb_gold: " + (600 - price), main);
+        Assert.Contains("lb_power: 3", main);
+    }
+}

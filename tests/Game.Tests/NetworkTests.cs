@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Issue 4's jobs: the game's messages answered by the game server stand-in, started here on a free
+// loopback port; each run from the start through the host program with GAME_SERVER pointing at it.
+public class NetworkTests
+{
+    const string ToTown = "wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\n";
+    const string Again = "wait 300\nclick btn_enter\nwait 600\n";
+
+    static void WithServer(Action<Server> test)
+    {
+        var server = new Server(Settings.Load(GameServer.Program.DefaultSettings));
+        server.Start(0);
+        try { test(server); }
+        finally { server.Stop(); }
+    }
+
+    static string Address(Server s)
+    {
+        return "127.0.0.1:" + s.Port + "/game_service/spirit";
+    }
+
+    static string Run(Server s, string script, string device, string save = null)
+    {
+        return HostRun.Run(script, save, Address(s), device);
+    }
+
+    static int Count(Server s, int code)
+    {
+        return s.Store.Received.Count(c => c == code);
+    }
+
+    static string After(string output, string panel)
+    {
+        int i = output.LastIndexOf("[" + panel + "]");
+        Assert.True(i >= 0, panel + " not shown in:\n" + output + HostRun.LastErrors);
+        return output.Substring(i);
+    }
+
+    // A save the game wrote, with some of its keys changed as the player's progress changes them.
+    static void Change(string save, Action<Dictionary<string, object>> change)
+    {
+        var file = Path.Combine(save, "playerprefs.json");
+        var prefs = JsonSerializer.Deserialize<Dictionary<string, object>>(File.ReadAllText(file));
+        change(prefs);
+        File.WriteAllText(file, JsonSerializer.Serialize(prefs));
+    }
+
+    static string Edit<T>(object saved, Action<T> change)
+    {
+        var s = BinarySerializeFactory.GetSerilizer();
+        T value = s.Deserialize<T>(saved.ToString());
+        change(value);
+        string hex = null;
+        s.Serialize(value, ref hex);
+        return hex;
+    }
+
+    // The start run in this process (the host's GameHost, loaded from its build), for what only code
+    // sees or does here: the game's clock, a paid purchase.
+    static void InProcess(Server s, string script, Action<string> check)
+    {
+        var o = new StringWriter();
+        var host = Assembly.LoadFrom(Path.Combine(HostRun.Root, "host", "bin", "Debug", "net10.0", "Host.dll")).GetType("GameHost");
+        Environment.SetEnvironmentVariable("GAME_DATA", HostRun.NewSave());
+        Environment.SetEnvironmentVariable("GAME_SERVER", Address(s));
+        try
+        {
+            Engine.Reset();
+            host.GetMethod("Start").Invoke(null, null);
+            foreach (var line in script.Split('\n'))
+                host.GetMethod("Execute").Invoke(null, new object[] { line, o });
+            check(o.ToString());
+        }
+        finally
+        {
+            File.WriteAllText("/tmp/K2/inproc.txt", o.ToString() + string.Join("\n", Engine.AllObjects.Where(g => g.name.Contains("shop") || g.name == "btn_buy").Select(g => g.name + " " + g.activeInHierarchy + " " + (g.transform.parent == null ? "-" : g.transform.parent.name)))); // DEBUG
+            host.GetMethod("Execute").Invoke(null, new object[] { "quit", TextWriter.Null });
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA", null);
+            Environment.SetEnvironmentVariable("GAME_SERVER", null);
+        }
+    }
+
+    [Fact]
+    public void FirstStartFindsNoSaveRegistersThenSyncsThePlayer()
+    {
+        WithServer(s =>
+        {
+            var o = Run(s, ToTown + "screen\npause\nwait 60\n", "first");
+            Assert.Contains("lb_level: 1", After(o, "UIMain"));
+            Assert.Equal(new[] { 10002, 10001, 10003 }, s.Store.Received.Where(c => c == 10002 || c == 10001 || c == 10003));
+            Device d = s.Store.Devices["first"];
+            Assert.True(d.Registered);
+            Assert.Equal(1, d.Level);
+            Assert.Contains("&", d.Save);
+        });
+    }
+
+    [Fact]
+    public void TimeManagerTakesTheServersTime()
+    {
+        WithServer(s => InProcess(s, ToTown, o =>
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            Assert.InRange(TimeManager.Instance.ServerTime, now - 60000, now + 60000);
+            Assert.Equal(1, Count(s, 10004));
+        }));
+    }
+
+    [Fact]
+    public void TownWithoutASupplyMailAsksForOneAndListsIt()
+    {
+        WithServer(s =>
+        {
+            var save = HostRun.NewSave();
+            var o = Run(s, ToTown + "click btn_mail\nwait 30\nscreen\n", "supply", save);
+            Assert.Contains("lb_desc: Supplies", After(o, "UIMail"));
+            Run(s, Again, "supply", save);
+            Assert.Equal(1, Count(s, 10005));
+        });
+    }
+
+    [Fact]
+    public void ChangeNameSendsTheNameAndABadWordIsRefusedUnsent()
+    {
+        WithServer(s =>
+        {
+            var o = Run(s, ToTown + "click btn_option\nwait 30\nclick btn_changename\nwait 30\ntype input_name idiot\nclick btn_go\nwait 30\nscreen\n"
+                + "click btn_confirm\nwait 10\ntype input_name Alice\nclick btn_go\nwait 60\nscreen\n", "name");
+            Assert.Contains("your name have sensitive words", After(o, "UIConfirmBox"));
+            Assert.Contains("lb_playerName: Alice", After(o, "UIOption"));
+            Assert.Equal(1, Count(s, 10007));
+            Assert.Equal("Alice", s.Store.Devices["name"].Name);
+        });
+    }
+
+    [Fact]
+    public void ActivitiesAndAnnouncementsComeOnLoadAndOnDayPass()
+    {
+        WithServer(s =>
+        {
+            var save = HostRun.NewSave();
+            var o = Run(s, ToTown + "click btn_mail\nwait 30\nscreen\n", "day", save);
+            Assert.Contains("Welcome back! The stand-in server says hello.", After(o, "UIMail"));
+            Assert.Equal(new[] { 1, 1 }, new[] { Count(s, 20001), Count(s, 20002) });
+            // The next start is a day later, at level 22, where the shop's online gift may start.
+            Change(save, p =>
+            {
+                p["LastQuitDay"] = (Utility.GetCurrentDay() - 1).ToString();
+                p["COTTAGE"] = Edit<Data.Cottage>(p["COTTAGE"], c => c.current = 22);
+                p["GIFT2LEVEL"] = p["GIFT3LEVEL"] = "-1";
+            });
+            o = Run(s, Again + "screen\n", "day", save);
+            Assert.Equal(new[] { 3, 3 }, new[] { Count(s, 20001), Count(s, 20002) });
+            Assert.Contains("btn_activity", After(o, "UIMain"));
+            Assert.Matches(@"lb_activitytime: \d", After(o, "UIMain"));
+        });
+    }
+
+    [Fact]
+    public void AnEmptyStartOnTheSameDeviceRestoresOrCancelsTheServersSave()
+    {
+        WithServer(s =>
+        {
+            var save = HostRun.NewSave();
+            Run(s, ToTown, "cloud", save);
+            Change(save, p =>
+            {
+                p["COTTAGE"] = Edit<Data.Cottage>(p["COTTAGE"], c => c.current = 8);
+                p["PLAYER"] = Edit<Data.Player>(p["PLAYER"], x => { x.gold = 1234; x.gem = 5; });
+            });
+            Run(s, Again, "cloud", save);
+            Assert.Equal(8, s.Store.Devices["cloud"].Level);
+            // The panel shows when the home screen opens after the save came: here, back from the level screen.
+            const string Offer = ToTown + "click btn_next\nwait 60\nclick btn_cottage\nwait 60\nclick btn_close\nwait 60\nscreen\n";
+            var o = Run(s, Offer + "click btn_confirm\nwait 600\nclick btn_enter\nwait 600\nscreen\n", "cloud");
+            var offer = After(o.Substring(0, o.LastIndexOf("[UIMain]")), "UIDataRecover");
+            Assert.Contains("lb_cottage: 8\n  lb_gold: 1234\n  lb_gem: 5", offer);
+            Assert.Equal(5, offer.Split("lb_desc: item_").Length - 1);
+            Assert.Contains("lb_gold: 1234\n  lb_power: 5\n  lb_time: Full\n  lb_level: 8", After(o, "UIMain"));
+            o = Run(s, Offer + "click btn_cancel\nwait 60\nscreen\n", "cloud");
+            Assert.Contains("lb_level: 1", After(o, "UIMain"));
+            Assert.Equal(1, Count(s, 10006));
+            Assert.Null(s.Store.Devices["cloud"].Save);
+        });
+    }
+
+    [Fact]
+    public void APaidPurchaseIsSyncedWithItsSku()
+    {
+        UnityEngine.Purchasing.UnityPurchasing.PurchaseAnswer = p => true;
+        try
+        {
+            WithServer(s => InProcess(s, ToTown + "click btn_buyGold\nwait 30\nscreen\nclick obj_shop(Clone)/btn_buy\nwait 60", o =>
+            {
+                Assert.Equal(1, Count(s, 10003));
+                Assert.Equal(new[] { "com.solviren.balls.1000coin" }, s.Store.Devices.Values.SelectMany(d => d.Purchases));
+            }));
+        }
+        finally { UnityEngine.Purchasing.UnityPurchasing.PurchaseAnswer = p => false; }
+    }
+
+    [Fact]
+    public void WithTheServerDownTheGameGoesOnOffline()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var o = HostRun.Run(ToTown + "click btn_mail\nwait 30\nscreen\n", null, "127.0.0.1:" + port + "/game_service/spirit", "down");
+        Assert.Contains("lb_level: 1", After(o, "UIMain"));
+        Assert.DoesNotContain("Supplies", After(o, "UIMail"));
+        Assert.DoesNotContain("Exception", HostRun.LastErrors);
+    }
+}
