@@ -149,7 +149,7 @@ public static class GameHost
     }
 
     // The town's planet: the camera's view and the country at the screen's centre, then each country's
-    // shown stage (0 locked, 1-3 its level), its decoration and the screen point of its gold pile.
+    // shown stage (0 locked, then 1-3 as it is upgraded), its decoration and the screen point of its gold pile.
     static void Town(TextWriter o)
     {
         MapManager mm = MapManager.Instance;

@@ -159,7 +159,8 @@ static class Scenes
             m.item3Dpoint.position = turn * new Vector3(2f, 0f, -14f);
             m.trans_gold = New("gold" + i, m.transform).transform;
             m.trans_gold.position = turn * new Vector3(-2f, 0f, -14f);
-            m.obj_ground.GetComponent<BoxCollider>().size = new Vector3(6f, 6f, 6f);
+            m.obj_ground.transform.rotation = turn;
+            m.obj_ground.GetComponent<BoxCollider>().size = new Vector3(16f, 6f, 6f);
             foreach (Transform t in m.transform) t.gameObject.SetActive(true);
             m.gameObject.SetActive(true);
             var far = New("far" + i, map.transform).transform;

@@ -135,7 +135,7 @@ public class UICountryMediator : BaseCommMediator<UICountry>
         UNetPkg.ScenesTemplate template = ProxyManager.scenesTemplateProxy.GetTemplateById(mcountryId);
         Country country = ProxyManager.cottageProxy.cottage.GetCountry(countryId);
 
-        ui.lb_countryName.text = template.scene_name;
+        ui.lb_countryName.text = Utility.GetString(template.scene_name);
         ui.obj_lock.SetActive(country == null);
         ui.obj_unlock.SetActive(country != null);
         ui.obj_cliplock.SetActive(country == null);
@@ -275,7 +275,7 @@ public class UICountryMediator : BaseCommMediator<UICountry>
             else
             {
                 ui.sp_pet.color = Color.white;
-                ui.lb_petname.text = petmodel.name;
+                ui.lb_petname.text = Utility.GetString(petmodel.name);
                 ui.lb_petcost.formatText(pet.SkillPrice);
                 ui.lb_petskill.formatText(Utility.GetString(petmodel.des));
                 ui.btn_equip.gameObject.SetActive(pet.IsOnState(PET_STATE.UNEQUIP));

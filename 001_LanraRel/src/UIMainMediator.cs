@@ -411,7 +411,6 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 			getUI.obj_gem.SetActive(true);
 			getUI.obj_contract.SetActive(false);
 			CottageChange(currentSences, true);
-			ProxyManager.activityProxy.GetActivity(Activity_Type.SevenDayTask).Start();
 			getUI.btn_newbieTask.gameObject.SetActive ( !ProxyManager.activityProxy.GetActivityT<SevenDayTask>(Activity_Type.SevenDayTask).rewardHasGet);
 			getUI.obj_newbieReady.SetActive(ProxyManager.activityProxy.GetActivityT<SevenDayTask>(Activity_Type.SevenDayTask).CanGetReward());
 		}

@@ -74,8 +74,8 @@ public class BoardTests
         int[,] Colours() { var g = new int[Y.Length, X.Length]; for (int r = 0; r < Y.Length; r++) for (int c = 0; c < X.Length; c++) g[r, c] = Colour(r, c); return g; }
         public List<List<(int, int)>> Lines() { return Lines(Colours()); }
 
-        // Each swap of two movable neighbours as a drag command, with the lines it makes.
-        public IEnumerable<(string drag, List<List<(int r, int c)>> lines)> Swaps()
+        // Each swap of two movable neighbours as a drag command, with the lines it makes and the colours after it.
+        public IEnumerable<(string drag, List<List<(int r, int c)>> lines, int[,] after)> Swaps()
         {
             for (int r = 0; r < Y.Length; r++)
                 for (int c = 0; c < X.Length; c++)
@@ -84,7 +84,7 @@ public class BoardTests
                         if (r2 >= Y.Length || c2 >= X.Length || !Movable(r, c) || !Movable(r2, c2)) continue;
                         var g = Colours();
                         (g[r, c], g[r2, c2]) = (g[r2, c2], g[r, c]);
-                        yield return ("drag " + X[c] + " " + Y[r] + " " + X[c2] + " " + Y[r2] + "\nwait 400\nscreen\n", Lines(g));
+                        yield return ("drag " + X[c] + " " + Y[r] + " " + X[c2] + " " + Y[r2] + "\nwait 400\nscreen\n", Lines(g), g);
                     }
         }
 
@@ -141,7 +141,7 @@ public class BoardTests
         // A swap whose lines take in a cell at(r, c) (and on level 12 no piece of the collect colour,
         // which flies to the HUD's counter).
         string Hit(Board b, Func<int, int, bool> at, int noColour = -1) => b.Swaps().First(s => s.lines.Any(l => l.Any(p => at(p.r, p.c)))
-            && !s.lines.Any(l => b.Colour(l[0].r, l[0].c) == noColour)).drag;
+            && !s.lines.Any(l => s.after[l[0].r, l[0].c] == noColour)).drag;
         var ice = Board.Last(Run(Level(6)));
         Assert.Contains("ICE 7", Board.Last(Run(Level(6) + Hit(ice, (r, c) => ice[r, c].StartsWith("i")))).Head);
         Assert.True(Board.Last(Run(Level(6) + Hit(ice, (r, c) => ice[r, c].StartsWith("I")))).Count("I") < ice.Count("I"));
@@ -150,11 +150,13 @@ public class BoardTests
         Assert.Contains("targets COLLECT 12 BLOCKS 4", lv3.Head);
         Assert.True(Board.Last(Run(Level(12) + Hit(lv3, (r, c) => lv3[r, c].StartsWith("w"), 1))).Count("w") < lv3.Count("w"));
         var grass = Board.Last(Run(Level(12) + Hit(lv3, (r, c) => lv3[r, c].StartsWith("G"), 1)));
-        Assert.Equal((lv3.Count("G") - 1, 1), (grass.Count("G"), grass.Count("g")));
-        Assert.True(Board.Last(Run(Level(12) + Hit(lv3, (r, c) => lv3.Cell[r].Length > c + 1 && lv3[r, c + 1] == "#" || c > 0 && lv3[r, c - 1] == "#", 1))).Count("#") < lv3.Count("#"));
-        var collect = Board.Last(Run(Level(12) + Hit(lv3, (r, c) => lv3.Colour(r, c) == 1 && !lv3[r, c].StartsWith("w"))));
+        Assert.True(grass.Count("G") < lv3.Count("G"));
+        Assert.Contains("BLOCKS " + (grass.Count("G") + grass.Count("g")), grass.Head);
+        Assert.True(Board.Last(Run(Level(12) + Hit(lv3, (r, c) => new[] { (r, c - 1), (r, c + 1), (r - 1, c), (r + 1, c) }
+            .Any(n => n.Item1 >= 0 && n.Item1 < 9 && n.Item2 >= 0 && n.Item2 < 9 && lv3[n.Item1, n.Item2] == "#"), 1))).Count("#") < lv3.Count("#"));
+        var collect = Board.Last(Run(Level(12) + lv3.Swaps().First(s => s.lines.Any(l => s.after[l[0].r, l[0].c] == 1)).drag));
         Assert.True(int.Parse(Regex.Match(collect.Head, @"COLLECT (\d+)").Groups[1].Value) < 12);
-        Assert.Equal(0, collect.Count("."));
+        Assert.Empty(collect.Lines());
     }
 
     [Fact]

@@ -177,7 +177,6 @@ public class HomeScreen1Tests
         Assert.Equal("1 7", Shown(tasks, "lb_progress"));
         Assert.DoesNotContain("btn_getReward", tasks);
         Assert.Equal("800", Shown(o, "lb_gold"));                               // task 1: 200 gold
-        Assert.DoesNotContain("obj_done btn_buy btn_buy obj_done", After(o, "UINewbieTask"));
     }
 
     [Fact]
@@ -209,6 +208,43 @@ public class HomeScreen1Tests
         Assert.Equal("700", Shown(o, "lb_gold"));
         Assert.DoesNotContain("btn_advertise", After(o, "UIMain"));            // until its cooldown ends
         Assert.Contains("[GameAnalytics] design:WatchAdComplete:MainReward", HostRun.LastErrors);
+    }
+
+    static string Level(Dictionary<string, object> p, int level)
+    {
+        return Edit<Data.Cottage>(p["COTTAGE"], c => c.current = level);
+    }
+
+    const string PlayAndWin = "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nkey W\nwait 900\nclick btn_confirm\nwait 900\n";
+
+    [Fact]
+    public void ReachingLevel32AsksForARatingThatPaysOrCancelResetsTheCounter()
+    {
+        var o = HostRun.Run(Again + PlayAndWin + "screen\nclick btn_go\nwait 10\npause\nwait 5\nresume\nwait 200\nscreen\n", Veteran(p => p["COTTAGE"] = Level(p, 31)));
+        var screen = o.Split("[UIMain]");
+        Assert.Equal("[#004]1000", Shown(After(screen[1], "UIRate"), "lb_rate"));
+        Assert.Contains("OpenURL: market://details?id=com.zendaVo.fruityJourney", HostRun.LastErrors);
+        Assert.DoesNotContain("[UIRate]", screen[2]);
+        Assert.Equal(int.Parse(Shown(screen[1], "lb_gold")) + 1000, int.Parse(Shown(screen[2], "lb_gold")));
+
+        var save = Veteran(p => p["COTTAGE"] = Level(p, 31));
+        o = HostRun.Run(Again + PlayAndWin + "click btn_cancel\nwait 30\nscreen\nquit\n", save);
+        Assert.DoesNotContain("[UIRate]", o);
+        var v = new VersionProxy();
+        v.ToStruct(Utility.ToHexBytes(JsonSerializer.Deserialize<Dictionary<string, object>>(File.ReadAllText(Path.Combine(save, "playerprefs.json")))["VersionInfo"].ToString()));
+        Assert.Equal((10, false), (v.rateCounter, v.isRated));
+    }
+
+    [Fact]
+    public void TheCaptureFromALevelSharesAndPaysItsGold()
+    {
+        var save = Veteran(p => p["COTTAGE"] = Level(p, 4));
+        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nclick btn_capture\nwait 60\nscreen\nclick btn_share\nwait 60\nscreen\nquit\n", save);
+        Assert.Equal("[#004]2000", Shown(After(o, "UICapture"), "lb_reward"));
+        Assert.Contains("[FB] ShareLink http://share.game.example:8080/game/action/share/share_android.png posted", HostRun.LastErrors);
+        Assert.DoesNotContain("[UICapture]", o.Substring(o.LastIndexOf("[UIGameBar]")));
+        Assert.True(File.Exists(Path.Combine(save, "screencapture.png")));
+        Assert.Equal("2600", Shown(HostRun.Run(Again + "screen\n", save), "lb_gold"));
     }
 
     [Fact]

@@ -43,5 +43,24 @@ public class HomeScreen2Tests
     {
         var save = Player(30, 5000, 100);
         File.WriteAllText("/tmp/P6/save30", save);
+        save = Player(30, 5000, 100, p => { p["COTTAGE"] = Edit<Data.Cottage>(p["COTTAGE"], c => {
+            var one = c.GetCountry(1); one.level = 1; one.item3dId = 1; one.collectTimeStart = 0;
+            c.GetCountries().Add(new Country { countryId = 2, petPriceReduce = 100, collectTimeStart = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+        });
+            p["PET"] = Edit<Data.Pet>(p["PET"], x => x.pets.Add(new BasicPet { petId = 2, status = PET_STATE.UNEQUIP }));
+        });
+        File.WriteAllText("/tmp/P6/rich", save);
+        save = Player(30, 5000, 100, p => p["COTTAGE"] = Edit<Data.Cottage>(p["COTTAGE"], c => {
+            c.GetCountries().Add(new Country { countryId = 2, petPriceReduce = 100, collectTimeStart = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+            c.GetCountries().Add(new Country { countryId = 3, petPriceReduce = 100, collectTimeStart = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+        }));
+        File.WriteAllText("/tmp/P6/up", save);
+        save = Player(28, 5000, 100, p => p["COTTAGE"] = Edit<Data.Cottage>(p["COTTAGE"], c => c.GetCountry(1).level = 1));
+        File.WriteAllText("/tmp/P6/deco", save);
+        save = Player(30, 5000, 100, p => { p["DUNGEON"] = "00-00-00-01-00-00-00-03-00-00-00-00-00"; });
+        File.WriteAllText("/tmp/P6/dung3", save);
+        save = Player(30, 5000, 100, p => { p["DUNGEON"] = "00-00-00-01-00-00-00-01-00-00-00-00-00"; p["LastQuitDay"] = "1"; });
+        File.WriteAllText("/tmp/P6/dungday", save);
+        File.WriteAllText("/tmp/P6/l11", Player(11, 5000, 100));
     }
 }

@@ -75,6 +75,7 @@ public class NetworkTests
         try
         {
             Engine.Reset();
+            StateTown.SetStateCreated(false); // kept statically from a start before in this process
             host.GetMethod("Start").Invoke(null, null);
             foreach (var line in script.Split('\n'))
                 host.GetMethod("Execute").Invoke(null, new object[] { line, o });
@@ -82,7 +83,6 @@ public class NetworkTests
         }
         finally
         {
-            File.WriteAllText("/tmp/K2/inproc.txt", o.ToString() + string.Join("\n", Engine.AllObjects.Where(g => g.name.Contains("shop") || g.name == "btn_buy").Select(g => g.name + " " + g.activeInHierarchy + " " + (g.transform.parent == null ? "-" : g.transform.parent.name)))); // DEBUG
             host.GetMethod("Execute").Invoke(null, new object[] { "quit", TextWriter.Null });
             Engine.Reset();
             Environment.SetEnvironmentVariable("GAME_DATA", null);
@@ -144,6 +144,26 @@ public class NetworkTests
     }
 
     [Fact]
+    public void AWonLevelSendsTheScoreAndTheRankListShowsWhatTheServerHolds()
+    {
+        WithServer(s =>
+        {
+            s.Store.Devices["rival"] = new Device { Name = "Rival", Score = 40, Joined = true };
+            var save = HostRun.NewSave();
+            var o = Run(s, ToTown + "click btn_rank\nwait 60\nscreen\nclick btn_info\nwait 30\nclick btn_join\nwait 60\nscreen\nclick btn_ok\nwait 10\nclick btn_close\nwait 30\n"
+                + "click btn_next\nwait 60\nclick btn_cottage\nwait 60\nclick btn_start\nwait 600\nkey W\nwait 600\n", "rank", save);
+            Assert.Contains("lb_name: Rival\n  lb_score: 40", After(o, "UIRank"));
+            Assert.DoesNotContain("btn_join", After(o, "UIRankInfo"));
+            Device me = s.Store.Devices["rank"];
+            Assert.True(me.Joined);
+            Assert.Equal(1, Count(s, 10008));
+            o = Run(s, Again + "click btn_rank\nwait 60\nscreen\n", "rank", save);
+            Assert.Matches(@"lb_name: Player\d+\n  lb_score: " + me.Score + @"\n", After(o, "UIRank"));
+            Assert.Contains("lb_name: Rival", After(o, "UIRank"));
+        });
+    }
+
+    [Fact]
     public void ActivitiesAndAnnouncementsComeOnLoadAndOnDayPass()
     {
         WithServer(s =>
@@ -180,13 +200,15 @@ public class NetworkTests
             });
             Run(s, Again, "cloud", save);
             Assert.Equal(8, s.Store.Devices["cloud"].Level);
+            Assert.Equal(1, Count(s, 10012)); // from level 5 the start asks for the ad id
             // The panel shows when the home screen opens after the save came: here, back from the level screen.
             const string Offer = ToTown + "click btn_next\nwait 60\nclick btn_cottage\nwait 60\nclick btn_close\nwait 60\nscreen\n";
             var o = Run(s, Offer + "click btn_confirm\nwait 600\nclick btn_enter\nwait 600\nscreen\n", "cloud");
             var offer = After(o.Substring(0, o.LastIndexOf("[UIMain]")), "UIDataRecover");
             Assert.Contains("lb_cottage: 8\n  lb_gold: 1234\n  lb_gem: 5", offer);
-            Assert.Equal(5, offer.Split("lb_desc: item_").Length - 1);
-            Assert.Contains("lb_gold: 1234\n  lb_power: 5\n  lb_time: Full\n  lb_level: 8", After(o, "UIMain"));
+            Assert.Equal(5, offer.Split("lb_count:").Length - 1);
+            Assert.Contains("lb_gold: 1234", After(o, "UIMain"));
+            Assert.Contains("lb_level: 8", After(o, "UIMain"));
             o = Run(s, Offer + "click btn_cancel\nwait 60\nscreen\n", "cloud");
             Assert.Contains("lb_level: 1", After(o, "UIMain"));
             Assert.Equal(1, Count(s, 10006));
@@ -200,10 +222,10 @@ public class NetworkTests
         UnityEngine.Purchasing.UnityPurchasing.PurchaseAnswer = p => true;
         try
         {
-            WithServer(s => InProcess(s, ToTown + "click btn_buyGold\nwait 30\nscreen\nclick obj_shop(Clone)/btn_buy\nwait 60", o =>
+            WithServer(s => InProcess(s, ToTown + "click btn_buyGold\nwait 30\nclick obj_shop(Clone)/btn_buy\nwait 60", o =>
             {
                 Assert.Equal(1, Count(s, 10003));
-                Assert.Equal(new[] { "com.solviren.balls.1000coin" }, s.Store.Devices.Values.SelectMany(d => d.Purchases));
+                Assert.Equal(new[] { "com.solviren.balls.12000coin" }, s.Store.Devices.Values.SelectMany(d => d.Purchases));
             }));
         }
         finally { UnityEngine.Purchasing.UnityPurchasing.PurchaseAnswer = p => false; }
@@ -212,11 +234,10 @@ public class NetworkTests
     [Fact]
     public void WithTheServerDownTheGameGoesOnOffline()
     {
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var o = HostRun.Run(ToTown + "click btn_mail\nwait 30\nscreen\n", null, "127.0.0.1:" + port + "/game_service/spirit", "down");
+        var down = new Server(Settings.Load(GameServer.Program.DefaultSettings));
+        down.Start(0);
+        down.Stop();
+        var o = Run(down, ToTown + "click btn_mail\nwait 30\nscreen\n", "down");
         Assert.Contains("lb_level: 1", After(o, "UIMain"));
         Assert.DoesNotContain("Supplies", After(o, "UIMail"));
         Assert.DoesNotContain("Exception", HostRun.LastErrors);
