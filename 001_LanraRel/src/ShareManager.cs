@@ -62,7 +62,8 @@ public class ShareManager : MonoBehaviour {
 	}
 	public void ProcessShare()
 	{
-		ProxyManager.playerProxy.GoldChange(-2000, false, false);
+		if (!ProxyManager.playerProxy.isShare)
+			ProxyManager.playerProxy.GoldChange(-2000, false, false);
 		ProxyManager.playerProxy.isShare = true;
 		GameManager.GetSingleton().SendNotification("ShareSuccess",curShare);
 	}

@@ -236,10 +236,10 @@ public class HomeScreen1Tests
     }
 
     [Fact]
-    public void TheCaptureFromALevelSharesAndPaysItsGold()
+    public void TheCaptureFromALevelSharesAndPaysItsGoldOnce()
     {
         var save = Veteran(p => p["COTTAGE"] = Level(p, 4));
-        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nclick btn_capture\nwait 60\nscreen\nclick btn_share\nwait 60\nscreen\nquit\n", save);
+        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nclick btn_capture\nwait 60\nscreen\nclick btn_share\nwait 60\nscreen\nclick btn_capture\nwait 60\nclick btn_share\nwait 60\nquit\n", save);
         Assert.Equal("[#004]2000", Shown(After(o, "UICapture"), "lb_reward"));
         Assert.Contains("[FB] ShareLink http://share.game.example:8080/game/action/share/share_android.png posted", HostRun.LastErrors);
         Assert.DoesNotContain("[UICapture]", o.Substring(o.LastIndexOf("[UIGameBar]")));
