@@ -121,8 +121,9 @@ static class Scenes
     }
 
     // The town's planet: one map per country of the scene data, each with its upgrade stages
-    // (0 = locked, 1..3 = levels) and its ground; the town camera with a far and a near view of each
-    // country around the planet, its move tween ending in OnMoveFinish.
+    // (0 = locked, 1..3 = levels), its ground (a tap target), gold pile and decoration points, set
+    // around the planet; the town camera looks at the planet's centre from a far or a near view of
+    // each country (a drag turns it about the centre), its move tween ending in OnMoveFinish.
     static void TownMap()
     {
         var map = New("MapManager", null, typeof(MapManager));

@@ -120,9 +120,11 @@ public class UIGameBar : UIPanelBase
         while(anim_petSkill.isPlaying) { yield return 1; }
         OnPetSkillAnimFinish();
     }
-    // The level's opening target show: when its animation ends, the boosters are placed and play starts.
+    // The level's opening target show: when its animation ends, the equipped pet's slot appears,
+    // the boosters are placed and play starts.
     private IEnumerator CottageTargetShow() {
         while(anim_cottageTarget.isPlaying) { yield return 1; }
+        GameManager.GetSingleton().SendNotification(UIGameBarMediator.Notify.Notify_ShowPet_EntryBattle, true);
         GameManager.GetSingleton().SendNotification(UIGameBarMediator.Notify.Notify_CottageTarget_Finish);
     }
     private void OnPetSkillAnimFinish() {

@@ -1,12 +1,37 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
 // Issue 8's jobs: the screens around a level, each run from the start through the host program.
 public class LevelFlowTests
 {
-    const string ToTown = "wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\n";
-    const string ToLevel = ToTown + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\n";
+    const string ToTown = "wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\nclick btn_next\nwait 30\n";
+    // A level through the home screen's level jump: from level 4 on the moves are free of the guide's,
+    // from level 8 on a win goes back to town (before it, the guide goes on to the next level).
+    static string Jump(int n) => ToTown + "click btn_random\nwait 30\ntype input_level " + n + "\nclick btn_start\nwait 600\n";
+    static readonly string ToLevel = Jump(4);
+
+    // A save the game wrote in town, with the guide done (every guide type saved as passed), as a
+    // returning player's; each call gives a copy of it. Such a start goes to town through `Again`.
+    const string Again = "wait 300\nclick btn_enter\nwait 600\n";
+    static string done;
+    static string GuideDone()
+    {
+        if (done == null)
+        {
+            done = HostRun.NewSave();
+            HostRun.Run(ToTown + "quit\n", done);
+            var prefs = JsonSerializer.Deserialize<Dictionary<string, object>>(File.ReadAllText(Path.Combine(done, "playerprefs.json")));
+            prefs["GuideData"] = new string(Enumerable.Range(64, 29).Select(i => (char)i).ToArray());
+            File.WriteAllText(Path.Combine(done, "playerprefs.json"), JsonSerializer.Serialize(prefs));
+        }
+        var save = HostRun.NewSave();
+        File.Copy(Path.Combine(done, "playerprefs.json"), Path.Combine(save, "playerprefs.json"));
+        return save;
+    }
 
     static string After(string output, string panel)
     {
@@ -80,13 +105,18 @@ public class LevelFlowTests
     [Fact]
     public void WinningSavesTheCoinsAndTheNextLevelAndTheAdDoublesThem()
     {
-        var o = HostRun.Run(ToLevel + "screen\n");
-        o = HostRun.Run(ToLevel + Move(o) + "key W\nwait 600\nscreen\nclick btn_adDouble\nwait 900\nscreen\nclick btn_daily\nwait 30\nscreen\n");
+        var o = HostRun.Run(Jump(12) + "screen\n");
+        o = HostRun.Run(Jump(12) + Move(o) + "key W\nwait 1200\nscreen\nclick btn_adDouble\nwait 900\nscreen\n");
         Assert.Contains("lb_coin: 150", After(o, "UILevelFinish"));
         var main = After(o, "UIMain");
         Assert.Contains("lb_gold: 900", main);
-        Assert.Contains("lb_level: 2", main);
+        Assert.Contains("lb_level: 13", main);
         Assert.Contains("lb_power: 5", main);
+        // With the guide done, level 1 won goes back to town too, and counts in the day's missions.
+        var level = Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\n";
+        o = HostRun.Run(level + "screen\n", GuideDone());
+        o = HostRun.Run(level + Move(o) + "key W\nwait 1200\nclick btn_confirm\nwait 900\nscreen\nclick btn_daily\nwait 30\nscreen\n", GuideDone());
+        Assert.Contains("lb_level: 2", After(o, "UIMain"));
         Assert.Contains("lb_result: 1 5", After(o, "UIDailyMission"));
     }
 
@@ -101,12 +131,28 @@ public class LevelFlowTests
         Assert.Contains("] Playing moves 5", After(o, "UIGameBar"));
         o = HostRun.Run(lose + "click btn_close\nwait 100\nscreen\nclick btn_start\nwait 600\nscreen\n");
         Assert.Contains("lb_start: Retry", After(o, "UIStartGame"));
+        // The quick restart comes once the guide has shown the boosters (here: the guide done).
+        var level = Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\n";
+        o = HostRun.Run(level + "screen\n", GuideDone());
+        lose = level + "key L\n" + Move(o) + "wait 100\n";
+        o = HostRun.Run(lose + "click btn_close\nwait 100\nclick btn_start\nwait 600\nscreen\n", GuideDone());
         var second = lose + "click btn_close\nwait 100\nclick btn_start\nwait 600\nkey L\n" + Move(o) + "wait 100\nclick btn_close\nwait 100\nscreen\n";
-        o = HostRun.Run(second + "click btn_confirm\nwait 600\nscreen\nclick btn_back\nwait 600\nscreen\n");
+        o = HostRun.Run(second + "click btn_confirm\nwait 600\nscreen\nclick btn_back\nwait 600\nscreen\n", GuideDone());
         int price = int.Parse(Regex.Match(After(o, "UIQuickRestart"), @"lb_cost: \[#004\] (\d+)").Groups[1].Value);
         Assert.True(price > 0);
         var main = After(o, "UIMain");
         Assert.Contains("lb_gold: " + (600 - price), main);
         Assert.Contains("lb_power: 3", main);
+    }
+
+    [Fact]
+    public void ThePetsSkillIsFreeWhileItHasSkillPointsThenCostsGoldAndGivesItsMoves()
+    {
+        const string use = "click pet/btn_buy\nwait 30\nclick btn_confirm\nwait 120\n";
+        var o = HostRun.Run(ToLevel + "screen\n" + use + use + use + "click pet/btn_buy\nwait 30\nscreen\nclick btn_confirm\nwait 120\nscreen\nclick btn_back\nwait 600\nscreen\n");
+        Assert.Contains("lb_desc: 3\n", o.Substring(0, o.IndexOf("[UIBuyPet]")));
+        Assert.Contains("lb_cost: [#004] 200", After(o, "UIBuyPet"));
+        Assert.Contains("] Playing moves 40", After(o, "UIGameBar"));
+        Assert.Contains("lb_gold: 400", After(o, "UIMain"));
     }
 }
