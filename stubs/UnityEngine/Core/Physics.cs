@@ -17,6 +17,8 @@ namespace UnityEngine
         public Vector2 offset;
         internal override bool Contains(Vector2 p)
         {
+            // A box scaled to nothing holds no point (the inverse transform would map every point to its centre).
+            if (transform.lossyScale.x == 0f || transform.lossyScale.y == 0f) return false;
             Vector3 l = transform.InverseTransformPoint(new Vector3(p.x, p.y, transform.position.z));
             return Math.Abs(l.x - offset.x) <= size.x / 2f + 1e-5f && Math.Abs(l.y - offset.y) <= size.y / 2f + 1e-5f;
         }
