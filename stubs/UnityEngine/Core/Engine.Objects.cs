@@ -183,7 +183,7 @@ namespace UnityEngine
         }
 
         // ---- prefab files: one component class name a line; "clip NAME LENGTH [METHOD@TIME ...]" adds an
-        // animation clip (a METHOD without @TIME is called at the clip's end); "child PATH Class ..." adds a child
+        // animation clip (a METHOD without @TIME is called at the clip's end); "child PATH Class ..." adds a child (inactive where PATH starts with !)
         // object (a/b for deeper ones) with those components, which a serialized field of that name then points to;
         // "set [PATH:]FIELD VALUE" sets a field of a component of the root (or of that child): a number, bool,
         // enum name, text, @Resources/path for an asset, or for an object field a child's path (from the object
@@ -200,8 +200,9 @@ namespace UnityEngine
                 if (p[0] == "child" && p.Length >= 2)
                 {
                     var at = go.transform;
-                    foreach (var n in p[1].Split('/')) at = at.Find(n) ?? Child(at.gameObject, n).transform;
+                    foreach (var n in p[1].TrimStart('!').Split('/')) at = at.Find(n) ?? Child(at.gameObject, n).transform;
                     foreach (var c in p.Skip(2)) { var ct = FindType(c); if (ct != null && at.GetComponent(ct) == null) at.gameObject.AddComponent(ct); }
+                    if (p[1].StartsWith("!")) at.gameObject.SetActive(false);
                     continue;
                 }
                 if (p[0] == "clip" && p.Length >= 3)
