@@ -286,7 +286,37 @@ public class Square : MonoBehaviour
         Item newItem = lm.GenerateItem(0).GetComponent<Item>();
         newItem.transform.SetParent(lm.GameField);
         newItem.Init(this, newColor, falling);
+        // A falling item comes as a butterfly or a battery by the level's drop percent, while
+        // fewer than the level's most of that kind are on the board.
+        if (falling)
+        {
+            if (Random.Range(0, 100) < lm.ButterflyPercent && CountOnBoard(ItemsTypes.BUTTERFLY) < lm.ButterflyDropMax)
+            {
+                newItem.NextType = ItemsTypes.BUTTERFLY;
+            }
+            else if (Random.Range(0, 100) < lm.BatteryPercent && CountOnBoard(ItemsTypes.BATTERY) < lm.BatteryDropMax)
+            {
+                newItem.NextType = ItemsTypes.BATTERY;
+            }
+            if (newItem.NextType != ItemsTypes.NONE)
+            {
+                newItem.ChangeType();
+            }
+        }
         return newItem;
+    }
+
+    static int CountOnBoard(ItemsTypes type)
+    {
+        int count = 0;
+        foreach (Square sq in LevelManager.Instance.squaresArray)
+        {
+            if (sq != null && sq.item != null && sq.item.currentType == type && !sq.item.destroying)
+            {
+                count++;
+            }
+        }
+        return count;
     }
 
     // Keeps the chain or box object LevelManager.CreateObstacles made for this square.

@@ -11,7 +11,7 @@ public class LevelFlowTests
     const string ToTown = "wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\nclick btn_next\nwait 30\n";
     // A level through the home screen's level jump: from level 4 on the moves are free of the guide's,
     // from level 8 on a win goes back to town (before it, the guide goes on to the next level).
-    static string Jump(int n) => ToTown + "click btn_random\nwait 30\ntype input_level " + n + "\nclick btn_start\nwait 600\n";
+    internal static string Jump(int n) => ToTown + "click btn_random\nwait 30\ntype input_level " + n + "\nclick btn_start\nwait 600\n";
     static readonly string ToLevel = Jump(4);
 
     // A save the game wrote in town, with the guide done (every guide type saved as passed), as a
@@ -41,7 +41,7 @@ public class LevelFlowTests
     }
 
     // A swap that lines up three of a colour on the last board printed, as a drag command.
-    static string Move(string output)
+    internal static string Move(string output)
     {
         var board = output.Substring(output.LastIndexOf("[board"));
         var xs = Regex.Match(board, @"x:([ \d]+)").Groups[1].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
