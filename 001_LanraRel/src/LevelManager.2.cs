@@ -321,6 +321,8 @@ public partial class LevelManager : MonoBehaviour
 			{
 				ingrCountTarget[i]--;
 			}
+			ProxyManager.activityProxy.battleCollect++;
+			GameManager.GetSingleton().SendNotification("UIGameBar_Collect_Change");
 
 			if (!bFly)
 			{

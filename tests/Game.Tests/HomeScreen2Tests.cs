@@ -256,6 +256,36 @@ public class HomeScreen2Tests
     }
 
     [Fact]
+    public void CollectionEventCountsCollectedItemsOnWinsAndGivesItsRewards()
+    {
+        const string Twelve = "click btn_random\nwait 30\ntype input_level 12\nclick btn_start\nwait 400\nkey W\nwait 3000\nscreen\nclick btn_confirm\nwait 600\n";
+        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 400\nkey W\nwait 900\nclick btn_confirm\nwait 900\nclick btn_ok\nwait 60\n"
+            + Twelve + Twelve + "screen\nclick btn_close\nwait 600\nscreen\n", Player(29, 5000, 100));
+        var s = o.Split(new[] { "[UIGameBar]" }, StringSplitOptions.None);
+        Assert.Contains("lb_collect: 8", s[1]);                            // the level's collected targets
+        Assert.Contains("lb_count: 8/15", After(s[1], "UILevelFinish"));
+        Assert.Contains("lb_count: 20/30", After(s[2], "UILevelFinish"));     // and the next win's 12
+        var reward = After(s[3], "UIRewardGet");
+        Assert.Contains("lb_title: Collection reward!", reward);
+        Assert.Contains("lb_count: 200", reward);
+        Assert.Contains("lb_gold: 5650", After(o, "UIMain"));              // 5000, 150 a win, and the reward's 200
+    }
+
+    [Fact]
+    public void UnlockPreviewShowsTheNextFunctionAndHidesAtItsLevel()
+    {
+        Func<int, string> levels = n =>
+        {
+            var main = After(HostRun.Run(Again + "screen\n", Player(n, 5000, 100)), "UIMain");
+            main = main.Substring(0, main.IndexOf("buttons:"));
+            return string.Join(" ", System.Text.RegularExpressions.Regex.Matches(main, @"lb_level: (\d+)").Select(m => m.Groups[1].Value));
+        };
+        Assert.Equal("8 7", levels(7));                                     // the advert's level, then the level
+        Assert.Equal("27 8", levels(8));                                    // then the gems'
+        Assert.Equal("27", levels(27));                                     // none left
+    }
+
+    [Fact]
     public void LevelJumpStartsTheTypedLevel()
     {
         var o = HostRun.Run(Again + "click btn_random\nwait 30\ntype input_level 12\nclick btn_start\nwait 400\nscreen\n", Player(30, 5000, 100));

@@ -187,7 +187,9 @@ namespace UnityEngine
         // object (a/b for deeper ones) with those components, which a serialized field of that name then points to;
         // "set [PATH:]FIELD VALUE" sets a field of a component of the root (or of that child): a number, bool,
         // enum name, text, @Resources/path for an asset, or for an object field a child's path (from the object
-        // holding the field; a comma list of paths or @assets for an array or list); blank lines and # comments skipped.
+        // holding the field; a comma list of paths or @assets for an array or list; for an array or list of [Serializable]
+        // records, a comma list of records, each its fields' values in their declared order, space-separated, e.g.
+        // "obj_a 8, obj_b 28" for UnlockFunction (obj_unlock, unlockLevel)); blank lines and # comments skipped.
         internal static GameObject LoadPrefab(string file)
         {
             var go = new GameObject(Path.GetFileNameWithoutExtension(file), false);
@@ -243,7 +245,7 @@ namespace UnityEngine
                 if (f == null) continue;
                 var ft = f.FieldType;
                 var et = ft.IsArray ? ft.GetElementType() : IsList(ft) ? ft.GetGenericArguments()[0] : typeof(object);
-                object v = typeof(Object).IsAssignableFrom(et) ? Items(target, et, ft, text)
+                object v = typeof(Object).IsAssignableFrom(et) || et.IsClass && et != typeof(object) && et != typeof(string) ? Items(target, et, ft, text)
                     : text.StartsWith("@") ? Resources.Load(text.Substring(1), ft == typeof(GameObject) ? typeof(Object) : ft) : typeof(Object).IsAssignableFrom(ft) ? Ref(target, ft, text) : ft.IsEnum ? Enum.Parse(ft, text) : ft == typeof(string) ? text : Convert.ChangeType(text, ft, CultureInfo.InvariantCulture);
                 f.SetValue(c, v);
                 return;
@@ -254,11 +256,22 @@ namespace UnityEngine
         static object Items(Transform at, Type et, Type ft, string text)
         {
             var l = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
-            foreach (var p in text.Split(',')) l.Add(Ref(at, et, p.Trim()));
+            foreach (var p in text.Split(',')) l.Add(typeof(Object).IsAssignableFrom(et) ? Ref(at, et, p.Trim()) : Record(at, et, p));
             if (!ft.IsArray) return l;
             var a = Array.CreateInstance(et, l.Count);
             l.CopyTo(a, 0);
             return a;
+        }
+
+        // A [Serializable] record: its public fields' values in their declared order, space-separated.
+        static object Record(Transform at, Type t, string text)
+        {
+            var r = Activator.CreateInstance(t);
+            var fs = t.GetFields(BindingFlags.Public | BindingFlags.Instance);
+            var vs = text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 0; i < fs.Length && i < vs.Length; i++)
+                fs[i].SetValue(r, typeof(Object).IsAssignableFrom(fs[i].FieldType) ? Ref(at, fs[i].FieldType, vs[i]) : Convert.ChangeType(vs[i], fs[i].FieldType, CultureInfo.InvariantCulture));
+            return r;
         }
 
         static object Ref(Transform at, Type t, string path)
