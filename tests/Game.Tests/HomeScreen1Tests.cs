@@ -25,16 +25,6 @@ public class HomeScreen1Tests
         return save;
     }
 
-    // One of the game's binary save strings (Data.Player, Data.Cottage, Data.DailyMission), changed.
-    static string Edit<T>(object saved, Action<T> change)
-    {
-        var s = BinarySerializeFactory.GetSerilizer();
-        T value = s.Deserialize<T>(saved.ToString());
-        change(value);
-        string hex = null;
-        s.Serialize(value, ref hex);
-        return hex;
-    }
 
     static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
 
@@ -50,9 +40,9 @@ public class HomeScreen1Tests
             string hex = null;
             v.ToDataSteam(ref hex);
             p["VersionInfo"] = hex;
-            p["COTTAGE"] = Edit<Data.Cottage>(p["COTTAGE"], c => c.current = 8);
-            p["DAILYMISSION"] = Edit<Data.DailyMission>(p["DAILYMISSION"], d => { d.missions[0].current = d.missions[0].target; d.missions[0].status = 1; });
-            p["PLAYER"] = Edit<Data.Player>(p["PLAYER"], x => { x.gold = 600; x.power = 2; x.powerTimeStart = Now; });
+            p["COTTAGE"] = HostRun.Edit<Data.Cottage>(p["COTTAGE"], c => c.current = 8);
+            p["DAILYMISSION"] = HostRun.Edit<Data.DailyMission>(p["DAILYMISSION"], d => { d.missions[0].current = d.missions[0].target; d.missions[0].status = 1; });
+            p["PLAYER"] = HostRun.Edit<Data.Player>(p["PLAYER"], x => { x.gold = 600; x.power = 2; x.powerTimeStart = Now; });
             p["CURACTIVITY"] = "7";
             p["ACTIVITYTIMESTART"] = Now.ToString();
             p["ACTIVITYTIME"] = "120";
@@ -62,7 +52,7 @@ public class HomeScreen1Tests
 
     static string Gold(Dictionary<string, object> p, int gold)
     {
-        return Edit<Data.Player>(p["PLAYER"], x => x.gold = gold);
+        return HostRun.Edit<Data.Player>(p["PLAYER"], x => x.gold = gold);
     }
 
     // The text after the last time the panel was shown.
@@ -212,7 +202,7 @@ public class HomeScreen1Tests
 
     static string Level(Dictionary<string, object> p, int level)
     {
-        return Edit<Data.Cottage>(p["COTTAGE"], c => c.current = level);
+        return HostRun.Edit<Data.Cottage>(p["COTTAGE"], c => c.current = level);
     }
 
     const string PlayAndWin = "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nkey W\nwait 900\nclick btn_confirm\nwait 900\n";

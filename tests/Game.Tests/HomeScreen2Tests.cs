@@ -23,28 +23,19 @@ public class HomeScreen2Tests
         var file = Path.Combine(save, "playerprefs.json");
         var p = JsonSerializer.Deserialize<Dictionary<string, object>>(File.ReadAllText(file));
         p["GuideData"] = new string(Enumerable.Range(64, 29).Select(i => (char)i).ToArray());
-        p["COTTAGE"] = Edit<Data.Cottage>(p["COTTAGE"], c =>
+        p["COTTAGE"] = HostRun.Edit<Data.Cottage>(p["COTTAGE"], c =>
         {
             c.current = level;
             if (!towns) return;
             var one = c.GetCountry(1); one.level = 1; one.item3dId = 1; one.collectTimeStart = 0;
             c.GetCountries().Add(new Country { countryId = 2, petPriceReduce = 100, collectTimeStart = Now });
         });
-        p["PLAYER"] = Edit<Data.Player>(p["PLAYER"], x => { x.gold = gold; x.gem = gem; });
+        p["PLAYER"] = HostRun.Edit<Data.Player>(p["PLAYER"], x => { x.gold = gold; x.gem = gem; });
         if (more != null) more(p);
         File.WriteAllText(file, JsonSerializer.Serialize(p));
         return save;
     }
 
-    static string Edit<T>(object saved, Action<T> change)
-    {
-        var s = BinarySerializeFactory.GetSerilizer();
-        T value = s.Deserialize<T>(saved.ToString());
-        change(value);
-        string hex = null;
-        s.Serialize(value, ref hex);
-        return hex;
-    }
 
     // The output from the last time the panel was shown.
     static string After(string output, string panel)
@@ -99,7 +90,7 @@ public class HomeScreen2Tests
         var o = HostRun.Run(Again + "click btn_country\nwait 60\nclick btn_collect\nwait 120\nscreen\nclick btn_petDetail\nwait 30\nscreen\n"
             + "click btn_close\nwait 30\nclick btn_close\nwait 30\nclick btn_right\nwait 60\nclick btn_right\nwait 60\nclick btn_country\nwait 60\nscreen\n"
             + "click btn_unlock\nwait 200\nscreen\nclick btn_close\nwait 120\nclick btn_close\nwait 60\nclick btn_left\nwait 60\nclick btn_country\nwait 60\nscreen\n",
-            Player(30, 5000, 100, true, p => p["PET"] = Edit<Data.Pet>(p["PET"], x => x.pets.Add(new BasicPet { petId = 2, status = PET_STATE.UNEQUIP }))));
+            Player(30, 5000, 100, true, p => p["PET"] = HostRun.Edit<Data.Pet>(p["PET"], x => x.pets.Add(new BasicPet { petId = 2, status = PET_STATE.UNEQUIP }))));
         var s = Screens(o);
         Assert.Contains("lb_gold: 5080", s[1]);
         Assert.Contains("lb_collectgod: 0 80", s[1]);
@@ -114,7 +105,7 @@ public class HomeScreen2Tests
         Assert.Contains("lb_petname: Kitty", two);
         Assert.Contains("btn_equip", two);
         var equip = HostRun.Run(Again + "click btn_right\nwait 60\nclick btn_country\nwait 60\nclick btn_equip\nwait 30\nscreen\nclick btn_close\nwait 30\nclick btn_left\nwait 60\nclick btn_country\nwait 60\nscreen\n",
-            Player(30, 5000, 100, true, p => p["PET"] = Edit<Data.Pet>(p["PET"], x => x.pets.Add(new BasicPet { petId = 2, status = PET_STATE.UNEQUIP }))));
+            Player(30, 5000, 100, true, p => p["PET"] = HostRun.Edit<Data.Pet>(p["PET"], x => x.pets.Add(new BasicPet { petId = 2, status = PET_STATE.UNEQUIP }))));
         var e = Screens(equip);
         Assert.DoesNotContain("btn_equip", After(e[1], "UICountry"));    // Kitty equipped, so Bunny is not
         Assert.Contains("btn_equip", After(e[2], "UICountry"));
@@ -148,7 +139,7 @@ public class HomeScreen2Tests
         Assert.Contains("lb_desc: Not enough gems to unlock this city.", After(o, "UIConfirmBox"));   // 40 needed
         Assert.Contains("lb_gem: 30", After(o, "UIMain"));
         Assert.Contains("ground3: stage 0", o);
-        Func<int, int, string> three = (gold, gem) => Player(30, gold, gem, true, p => p["COTTAGE"] = Edit<Data.Cottage>(p["COTTAGE"], c =>
+        Func<int, int, string> three = (gold, gem) => Player(30, gold, gem, true, p => p["COTTAGE"] = HostRun.Edit<Data.Cottage>(p["COTTAGE"], c =>
             c.GetCountries().Add(new Country { countryId = 3, petPriceReduce = 100, collectTimeStart = Now })));
         o = HostRun.Run(Again + "click btn_upgrade\nwait 60\nclick btn_upgrade\nwait 60\nscreen\n", three(100, 20));
         Assert.Contains("[UIShop]", o);                                    // 1500 gold needed
@@ -184,7 +175,7 @@ public class HomeScreen2Tests
     {
         var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_petWindow\nwait 60\nscreen\nclick table_pet/obj_pet(Clone)/btn_equip\nwait 30\n"
             + "click btn_close\nwait 30\nclick btn_close\nwait 60\nclick btn_country\nwait 60\nscreen\n",
-            Player(30, 5000, 100, true, p => p["PET"] = Edit<Data.Pet>(p["PET"], x => x.pets.Add(new BasicPet { petId = 2, status = PET_STATE.UNEQUIP }))));
+            Player(30, 5000, 100, true, p => p["PET"] = HostRun.Edit<Data.Pet>(p["PET"], x => x.pets.Add(new BasicPet { petId = 2, status = PET_STATE.UNEQUIP }))));
         var list = After(o.Substring(0, o.LastIndexOf("[UIMain]")), "UIPetSelect");
         Assert.Contains("lb_name: Bunny", list);
         Assert.Contains("lb_name: Kitty", list);
@@ -295,7 +286,7 @@ public class HomeScreen2Tests
     [Fact]
     public void HomeLivesTimerCountsDown()
     {
-        var o = HostRun.Run(Again + "screen\nwait 120\nscreen\n", Player(30, 5000, 100, false, p => p["PLAYER"] = Edit<Data.Player>(p["PLAYER"], x => { x.power = 2; x.powerTimeStart = Now; })));
+        var o = HostRun.Run(Again + "screen\nwait 120\nscreen\n", Player(30, 5000, 100, false, p => p["PLAYER"] = HostRun.Edit<Data.Player>(p["PLAYER"], x => { x.power = 2; x.powerTimeStart = Now; })));
         var t = System.Text.RegularExpressions.Regex.Matches(o, @"lb_time: (\d\d:\d\d)").Select(m => m.Groups[1].Value).ToArray();
         Assert.Equal(2, t.Length);
         Assert.NotEqual(t[0], t[1]);

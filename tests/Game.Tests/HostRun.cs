@@ -47,4 +47,15 @@ public static class HostRun
     }
 
     public static string LastErrors;
+
+    // One of the game's binary save strings (Data.Player, Data.Cottage, ...) read, changed and written back.
+    public static string Edit<T>(object saved, Action<T> change)
+    {
+        var s = BinarySerializeFactory.GetSerilizer();
+        T value = s.Deserialize<T>(saved.ToString());
+        change(value);
+        string hex = null;
+        s.Serialize(value, ref hex);
+        return hex;
+    }
 }

@@ -54,15 +54,6 @@ public class NetworkTests
         File.WriteAllText(file, JsonSerializer.Serialize(prefs));
     }
 
-    static string Edit<T>(object saved, Action<T> change)
-    {
-        var s = BinarySerializeFactory.GetSerilizer();
-        T value = s.Deserialize<T>(saved.ToString());
-        change(value);
-        string hex = null;
-        s.Serialize(value, ref hex);
-        return hex;
-    }
 
     // The start run in this process (the host's GameHost, loaded from its build), for what only code
     // sees or does here: the game's clock, a paid purchase.
@@ -176,7 +167,7 @@ public class NetworkTests
             Change(save, p =>
             {
                 p["LastQuitDay"] = (Utility.GetCurrentDay() - 1).ToString();
-                p["COTTAGE"] = Edit<Data.Cottage>(p["COTTAGE"], c => c.current = 22);
+                p["COTTAGE"] = HostRun.Edit<Data.Cottage>(p["COTTAGE"], c => c.current = 22);
                 p["GIFT2LEVEL"] = p["GIFT3LEVEL"] = "-1";
             });
             o = Run(s, Again + "screen\n", "day", save);
@@ -195,8 +186,8 @@ public class NetworkTests
             Run(s, ToTown, "cloud", save);
             Change(save, p =>
             {
-                p["COTTAGE"] = Edit<Data.Cottage>(p["COTTAGE"], c => c.current = 8);
-                p["PLAYER"] = Edit<Data.Player>(p["PLAYER"], x => { x.gold = 1234; x.gem = 5; });
+                p["COTTAGE"] = HostRun.Edit<Data.Cottage>(p["COTTAGE"], c => c.current = 8);
+                p["PLAYER"] = HostRun.Edit<Data.Player>(p["PLAYER"], x => { x.gold = 1234; x.gem = 5; });
             });
             Run(s, Again, "cloud", save);
             Assert.Equal(8, s.Store.Devices["cloud"].Level);
