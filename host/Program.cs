@@ -166,7 +166,8 @@ public static class GameHost
         }
     }
 
-    // The board while a level runs: its state, moves or seconds left, coins and targets left, the
+    // The board while a level runs: its state, moves or seconds left, coins and targets left (and the
+    // colour new items leave out, if one is), the
     // screen x of each column, then a line a row: the row's screen y and its cells. A cell is its
     // obstacle (g/G grass, i/I ice, w/W chain, # box, - no cell) and its item's colour (0-5) and
     // type (+ cross, p/q/r package 1-3, * rainbow, c cup, n nut, f butterfly, e battery, t worm
@@ -179,7 +180,7 @@ public static class GameHost
             t == Target.COLLECT || t == Target.INGREDIENT ? lm.ingrCountTarget[i] : t == Target.BLOCKS ? lm.TargetBlocks
             : t == Target.ICE ? lm.TargetIces : t == Target.HIDDEN ? lm.TargetHiddenObjs : t == Target.GEM ? lm.TargetGems : lm.TargetCars));
         o.WriteLine("[board " + lm.maxCols + "x" + lm.maxRows + "] " + lm.gameStatus + (lm.limitType == LevelManager.LIMIT.MOVES ? " moves " : " seconds ")
-            + lm.Limit + " coins " + lm.LevelWinCoins + " targets" + string.Concat(targets));
+            + lm.Limit + " coins " + lm.LevelWinCoins + " targets" + string.Concat(targets) + (lm.ExceptColor >= 0 ? " except " + lm.ExceptColor : ""));
         Func<Square, Vector3> at = sq => Camera.main.WorldToScreenPoint(sq.transform.position);
         o.WriteLine("   x:" + string.Concat(Enumerable.Range(0, lm.maxCols).Select(c => ((int)at(lm.GetSquare(c, 0)).x).ToString().PadLeft(5))));
         const string types = " +pqr*cnfetT";

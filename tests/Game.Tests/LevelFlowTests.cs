@@ -155,4 +155,35 @@ public class LevelFlowTests
         Assert.Contains("] Playing moves 40", After(o, "UIGameBar"));
         Assert.Contains("lb_gold: 400", After(o, "UIMain"));
     }
+
+    [Fact]
+    public void AfterTheSetNumberOfFailsTheNextTryLeavesOneColourOutOfNewItemsForItsRounds()
+    {
+        // A returning player's save with the fail counter (VersionInfo: version, update version, last
+        // start, fails, ...) at one fail left; each run starts from it. Giving up once starts the assist.
+        var save = GuideDone();
+        var file = Path.Combine(save, "playerprefs.json");
+        var prefs = JsonSerializer.Deserialize<Dictionary<string, object>>(File.ReadAllText(file));
+        prefs["VersionInfo"] = new Regex("-00-00-00-05-").Replace(prefs["VersionInfo"].ToString(), "-00-00-00-01-", 1);
+        string Run(string script) { File.WriteAllText(file, JsonSerializer.Serialize(prefs)); return HostRun.Run(script, save); }
+        var level = Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nscreen\n";
+        var o = Run(level);
+        Assert.DoesNotContain(" except ", o);
+        var script = level + "key L\n" + Move(o) + "wait 100\nclick btn_close\nwait 100\nclick btn_start\nwait 600\nscreen\n";
+        o = Run(script);
+        var colour = Regex.Match(o, @"Playing moves 20 .* except (\d)\n").Groups[1].Value;
+        Assert.NotEmpty(colour);
+        // For 3 rounds no new item has that colour; then the flag goes and with it the left-out colour.
+        int Count(string b) => Regex.Matches(b.Substring(b.LastIndexOf("[board")), @"^ *\d+:(.*)$", RegexOptions.Multiline)
+            .Sum(m => m.Groups[1].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).Count(t => t.FirstOrDefault(char.IsDigit) == colour[0]));
+        for (int round = 1; round <= 3; round++)
+        {
+            int before = Count(o);
+            script += Move(o) + "screen\n";
+            o = Run(script);
+            var board = o.Substring(o.LastIndexOf("[board"));
+            Assert.True(Count(o) <= before, board);
+            Assert.Equal(round < 3, board.Contains(" except " + colour + "\n"));
+        }
+    }
 }
