@@ -187,7 +187,7 @@ namespace UnityEngine
         // object (a/b for deeper ones) with those components, which a serialized field of that name then points to;
         // "set [PATH:]FIELD VALUE" sets a field of a component of the root (or of that child): a number, bool,
         // enum name, text, @Resources/path for an asset, or for an object field a child's path (from the object
-        // holding the field; a comma list of paths or @assets for an array or list; for an array or list of [Serializable]
+        // holding the field; a comma list of paths or @assets for an array or list, of texts for a string array; for an array or list of [Serializable]
         // records, a comma list of records, each its fields' values in their declared order, space-separated, e.g.
         // "obj_a 8, obj_b 28" for UnlockFunction (obj_unlock, unlockLevel)); blank lines and # comments skipped.
         internal static GameObject LoadPrefab(string file)
@@ -246,7 +246,7 @@ namespace UnityEngine
                 var ft = f.FieldType;
                 var et = ft.IsArray ? ft.GetElementType() : IsList(ft) ? ft.GetGenericArguments()[0] : typeof(object);
                 object v = typeof(Object).IsAssignableFrom(et) || et.IsClass && et != typeof(object) && et != typeof(string) ? Items(target, et, ft, text)
-                    : text.StartsWith("@") ? Resources.Load(text.Substring(1), ft == typeof(GameObject) ? typeof(Object) : ft) : typeof(Object).IsAssignableFrom(ft) ? Ref(target, ft, text) : ft.IsEnum ? Enum.Parse(ft, text) : ft == typeof(string) ? text : Convert.ChangeType(text, ft, CultureInfo.InvariantCulture);
+                    : ft == typeof(string[]) ? text.Split(',') : text.StartsWith("@") ? Resources.Load(text.Substring(1), ft == typeof(GameObject) ? typeof(Object) : ft) : typeof(Object).IsAssignableFrom(ft) ? Ref(target, ft, text) : ft.IsEnum ? Enum.Parse(ft, text) : ft == typeof(string) ? text : Convert.ChangeType(text, ft, CultureInfo.InvariantCulture);
                 f.SetValue(c, v);
                 return;
             }
