@@ -145,6 +145,62 @@ public class LevelFlowTests
         Assert.Contains("lb_power: 3", main);
     }
 
+    // A returning player's save (the guide done) at the given level, with more of its saved strings changed.
+    static string At(int level, System.Action<Dictionary<string, object>> change = null)
+    {
+        var save = GuideDone();
+        var file = Path.Combine(save, "playerprefs.json");
+        var p = JsonSerializer.Deserialize<Dictionary<string, object>>(File.ReadAllText(file));
+        p["COTTAGE"] = HostRun.Edit<Data.Cottage>(p["COTTAGE"], c => c.current = level);
+        change?.Invoke(p);
+        File.WriteAllText(file, JsonSerializer.Serialize(p));
+        return save;
+    }
+
+    [Fact]
+    public void BoostersChosenBeforeTheLevelBecomeItsBombsAndTheMagicToolClearsTheTappedSquare()
+    {
+        // From level 15 all three slots are open: bought (and so chosen) they become a cross, a package and a rainbow.
+        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick item1\nwait 30\nclick btn_confirm\nwait 30\nclick item2\nwait 30\n"
+            + "click btn_confirm\nwait 30\nclick item3\nwait 30\nclick btn_confirm\nwait 30\nclick btn_start\nwait 600\nscreen\n", At(20));
+        var board = o.Substring(o.LastIndexOf("[board"));
+        Assert.Matches(@"\d\+", board);
+        Assert.Matches(@"\dp", board);
+        Assert.Contains("*", board);
+        // The HUD's magic tool, bought there, takes the grass off the square tapped.
+        var level = Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nscreen\n";
+        o = HostRun.Run(level, At(8));
+        board = o.Substring(o.LastIndexOf("[board"));
+        var xs = Regex.Match(board, @"x:([ \d]+)").Groups[1].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
+        var row = Regex.Match(board, @"^ *(\d+):(.* g\d.*)$", RegexOptions.Multiline);
+        int col = row.Groups[2].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).ToList().FindIndex(t => t[0] == 'g');
+        int blocks = int.Parse(Regex.Match(board, @"BLOCKS (\d+)").Groups[1].Value);
+        o = HostRun.Run(level + "click itemMagic\nwait 30\nclick btn_confirm\nwait 100\ntap " + xs[col] + " " + row.Groups[1].Value + "\nwait 300\nscreen\n", At(8));
+        Assert.Contains("] Playing moves 20 coins 0 targets BLOCKS " + (blocks - 1) + "\n", o);
+    }
+
+    [Fact]
+    public void ALostLevelGoesOnWithAContinueTicketTheAdOrGoldAtARisingPrice()
+    {
+        var level = Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nscreen\n";
+        var o = HostRun.Run(level, At(8));
+        var lose = level + "key L\n" + Move(o) + "wait 100\nscreen\n";
+        // A ticket (item 13) is used first; each continue also puts the next reward booster on the board.
+        o = HostRun.Run(lose + "click btn_confirm\nwait 200\nscreen\n", At(8, p => p["BAG"] = HostRun.Edit<Data.Bag>(p["BAG"], b => b.items.Add(new BagItem { itemId = 13, count = 1 }))));
+        Assert.Contains("lb_failtext: Use a continue ticket? You have 1.", After(o, "UILevelFailed"));
+        Assert.Matches(@"\] Playing moves 5 [^\[]*\d\+", After(o, "UIGameBar"));
+        o = HostRun.Run(lose + "click btn_advertise\nwait 300\nscreen\n", At(8));
+        Assert.Contains("] Playing moves 5", After(o, "UIGameBar"));
+        // Gold: 300, then 600 for the second continue.
+        string Rich() => At(8, p => p["PLAYER"] = HostRun.Edit<Data.Player>(p["PLAYER"], x => x.gold = 1000));
+        o = HostRun.Run(lose + "click btn_confirm\nwait 200\nscreen\n", Rich());
+        lose += "click btn_confirm\nwait 200\nkey L\n" + Move(o) + "wait 100\nscreen\nclick btn_confirm\nwait 200\nscreen\nclick btn_back\nwait 30\nclick btn_quit\nwait 600\nscreen\n";
+        o = HostRun.Run(lose, Rich());
+        Assert.Contains("lb_cost: [#004] 600", After(o, "UILevelFailed"));
+        Assert.Matches(@"\] Playing moves 5 [^\[]*\dp", After(o, "UIGameBar"));
+        Assert.Contains("lb_gold: 100", After(o, "UIMain"));
+    }
+
     [Fact]
     public void ThePetsSkillIsFreeWhileItHasSkillPointsThenCostsGoldAndGivesItsMoves()
     {
