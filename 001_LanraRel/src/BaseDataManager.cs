@@ -59,7 +59,7 @@ public class BaseDataManager : MonoBehaviour
 
     IEnumerator LoadBaseData<T>(FrontTemplateProxy<T> proxy, string classname, string filename)
     {
-        proxy.Init();
+        proxy.Init(filename);
         yield return 1;
 
         mCurrentLoadingStep++;

@@ -142,12 +142,12 @@ public class FrontTemplateProxy<T>
 
     // Reads Resources/Xml/<file>: every element under the root is one record, whose child
     // elements the record class reads itself with InitAttributes.
-    public void Init()
+    public void Init(string filename)
     {
         this.mData.Clear();
         XmlDocument doc = new XmlDocument();
         doc.XmlResolver = null;
-        doc.LoadXml((Resources.Load("Xml/" + GetFileName()) as TextAsset).text);
+        doc.LoadXml((Resources.Load("Xml/" + System.IO.Path.GetFileNameWithoutExtension(filename)) as TextAsset).text);
         System.Reflection.MethodInfo initAttributes = typeof(T).GetMethod("InitAttributes");
         XmlNodeList nodes = doc.DocumentElement.ChildNodes;
         for (int i = 0; i < nodes.Count; i++)
@@ -161,27 +161,6 @@ public class FrontTemplateProxy<T>
             AddElement(temp);
         }
         this.mResState = FrontTemplateState.Loaded;
-    }
-
-    // The template files that BaseDataManager.InitAdvanceData names for each record class.
-    private static string GetFileName()
-    {
-        switch (typeof(T).Name)
-        {
-            case "PetTemplate": return "pet";
-            case "BaseValue": return "base_value";
-            case "ItemTemplate": return "item";
-            case "Item3DTemplate": return "item3D";
-            case "MissionTemplate": return "daily_mission";
-            case "ScenesTemplate": return "scene";
-            case "ShopTemplate": return "shop";
-            case "ActivityTemplate": return "activity";
-            case "NewbieTaskTemplate": return "newbieTask";
-            case "CollectTemplate": return "collection";
-            case "MailTemplate": return "mail";
-            case "DungeonTemplate": return "dungeon";
-        }
-        return typeof(T).Name;
     }
 }
 
