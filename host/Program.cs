@@ -80,12 +80,15 @@ public static class GameHost
         }
     }
 
+    const System.Reflection.BindingFlags Hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
+    static readonly System.Reflection.FieldInfo netInstance = typeof(NetManager).GetField("sInstance", Hidden),
+        netCenter = typeof(NetManager).GetField("mCenter", Hidden), centerSent = typeof(LanraRel.MessageCenter).GetField("mSendData", Hidden);
+
     static bool InFlight()
     {
-        const System.Reflection.BindingFlags f = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
-        object net = typeof(NetManager).GetField("sInstance", f).GetValue(null);
-        object center = net == null ? null : typeof(NetManager).GetField("mCenter", f).GetValue(net);
-        var keys = center == null ? null : (System.Collections.ICollection)typeof(LanraRel.MessageCenter).GetField("mSendData", f).GetValue(center);
+        object net = netInstance.GetValue(null);
+        object center = net == null ? null : netCenter.GetValue(net);
+        var keys = center == null ? null : (System.Collections.ICollection)centerSent.GetValue(center);
         int n = keys == null ? 0 : keys.Count;
         if (n != sent) { sent = n; sentChanged.Restart(); }
         return n > 0 && sentChanged.ElapsedMilliseconds < 2000;
