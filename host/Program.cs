@@ -112,7 +112,11 @@ public static class GameHost
 
     static void Touch(string path, string message, object value)
     {
-        UICamera.Notify(Find(path), message, value);
+        var go = Find(path);
+        // The event system clicks a uGUI button; NGUI's camera sends the rest.
+        var button = go.GetComponent<UnityEngine.UI.Button>();
+        if (button != null && message == "OnClick") button.onClick.Invoke();
+        else UICamera.Notify(go, message, value);
         Engine.Frame();
     }
 

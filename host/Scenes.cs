@@ -193,7 +193,10 @@ static class Scenes
         var go = New("LevelManager", null, typeof(Camera), typeof(MapCamera), typeof(LevelManager));
         go.tag = "MainCamera";
         var level = New("Level", go.transform);
-        New("Canvas", level.transform, typeof(Canvas), typeof(UnityEngine.UI.GraphicRaycaster)).SetActive(true);
+        var canvas = New("Canvas", level.transform, typeof(Canvas), typeof(UnityEngine.UI.GraphicRaycaster));
+        // The level's uGUI menu (its lottery button opens the lottery box).
+        Wake(New("UIMenuPlay", canvas.transform, typeof(UIMenuPlay)));
+        canvas.SetActive(true);
         var lm = go.GetComponent<LevelManager>();
         lm.Level = level;
         Func<string, GameObject> board = name => Resources.Load<GameObject>("Prefabs/Board/" + name);

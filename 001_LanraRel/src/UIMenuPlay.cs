@@ -27,5 +27,6 @@ public class UIMenuPlay : MonoBehaviour {
 
     void OnLottery()
     {
+        UIPanelManager.Instance.OpenUI(UILotteryBox.UIName);
     }
 }

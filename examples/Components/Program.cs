@@ -63,7 +63,6 @@ static class Program
         var sorting = Put<ParticleSorting>("particleSorting", p => p.sortingOrder = 7, typeof(ParticleSystem), typeof(MeshRenderer));
         var orderAdjust = Put<RenderOrderAdjust>("orderAdjust", r => r.mine = r.GetComponent<SpriteRenderer>(), typeof(SpriteRenderer));
         var shader = Put<ShaderTest>("shaderTest", s => s.mMat = new Material(Shader.Find("Unlit/Transparent")));
-        var menu = Put<UIMenuPlay>("menuPlay");
         Put<UISpineElement>("spineElement");
         Put<UITargetReach>("targetReach");
         var log = Put<OutLog>("outLog");
@@ -76,9 +75,6 @@ static class Program
         Console.WriteLine("  ParticleSorting: particle renderer layer " + sorting.GetComponent<Renderer>().sortingLayerName + ", order " + sorting.GetComponent<Renderer>().sortingOrder);
         Console.WriteLine("  RenderOrderAdjust: sprite order " + orderAdjust.mine.sortingOrder);
         Console.WriteLine("  ShaderTest: shader name \"" + shader.shaderName + "\" (its OnGUI draws it; nothing is drawn here)");
-        menu.btn_pet.onClick.Invoke();
-        menu.btn_lottery.onClick.Invoke();
-        Console.WriteLine("  UIMenuPlay: btn_pet and btn_lottery clicked; their handlers are empty");
         Console.WriteLine("  UISpineElement: empty, does nothing");
         Console.WriteLine("  UITargetReach: sound played on enable: " + string.Join(", ", audio.GetComponentsInChildren<GameAudioSingle>().Select(s => s.mAudioName).Where(n => !string.IsNullOrEmpty(n))));
 

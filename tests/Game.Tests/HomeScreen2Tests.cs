@@ -291,4 +291,29 @@ public class HomeScreen2Tests
         Assert.Equal(2, t.Length);
         Assert.NotEqual(t[0], t[1]);
     }
+
+    // The level's menu opens the lottery box: a draw costs its gold until the period since the last one is
+    // over, then one is free; short of gold the shop opens. The spinner stops on a prize, used on the board.
+    [Fact]
+    public void TheLotteryBoxDrawsAPrizeForGoldOrFreeOncePerPeriodAndUsesItOnTheBoard()
+    {
+        const string draw = Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nscreen\nclick btn_lottery\nwait 30\nscreen\nclick btn_buy\nwait 600\nscreen\n";
+        const string back = "click btn_close\nwait 30\nclick btn_back\nwait 600\nscreen\n";
+        var o = HostRun.Run(draw + "click btn_confirm\nwait 300\nscreen\n" + back, Player(8, 500, 0));
+        var box = o.Substring(o.IndexOf("[UILotteryBox]"));
+        Assert.Contains("lb_cost: [#004] 100", box);
+        Assert.Matches(@"lb_timeleft: 0[34]:\d\d:\d\d", box);
+        Assert.Contains("lb_desc: item_", After(o, "UISkillReady"));
+        var boards = System.Text.RegularExpressions.Regex.Matches(o, @"\[board[^\[]*").Select(m => m.Value.Substring(m.Value.IndexOf('\n'))).ToArray();
+        Assert.Equal(boards[0], boards[2]);
+        Assert.NotEqual(boards[2], boards[3]);
+        Assert.Contains("lb_gold: 400", After(o, "UIMain"));
+        o = HostRun.Run(draw + back, Player(8, 500, 0, false, p => p["BAG"] = HostRun.Edit<Data.Bag>(p["BAG"], b => b.lotteryTimeStart = 0)));
+        Assert.Contains("lb_cost: Free\n  buttons", o.Substring(o.IndexOf("[UILotteryBox]")));
+        Assert.Contains("[UISkillReady]", o);
+        Assert.Contains("lb_gold: 500", After(o, "UIMain"));
+        o = HostRun.Run(draw, Player(8, 50, 0));
+        Assert.Contains("[UIShop]", o);
+        Assert.DoesNotContain("[UISkillReady]", o);
+    }
 }

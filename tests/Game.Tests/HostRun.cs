@@ -22,7 +22,7 @@ public static class HostRun
         return dir;
     }
 
-    public static string Run(string script, string save = null, string server = null, string device = null)
+    public static string Run(string script, string save = null, string server = null, string device = null, string seed = "7")
     {
         var dll = Path.Combine(Root, "host", "bin", "Debug", "net10.0", "Host.dll");
         var psi = new ProcessStartInfo("dotnet", "\"" + dll + "\"")
@@ -31,7 +31,7 @@ public static class HostRun
             UseShellExecute = false, WorkingDirectory = Root,
         };
         psi.Environment["GAME_DATA"] = save ?? NewSave();
-        psi.Environment["GAME_SEED"] = "7";
+        psi.Environment["GAME_SEED"] = seed;
         if (server != null) psi.Environment["GAME_SERVER"] = server;
         if (device != null) psi.Environment["GAME_DEVICE_ID"] = device;
         using (var p = Process.Start(psi))

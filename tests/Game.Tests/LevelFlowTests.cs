@@ -199,6 +199,11 @@ public class LevelFlowTests
         Assert.Contains("lb_cost: [#004] 600", After(o, "UILevelFailed"));
         Assert.Matches(@"\] Playing moves 5 [^\[]*\dp", After(o, "UIGameBar"));
         Assert.Contains("lb_gold: 100", After(o, "UIMain"));
+        // On a timed level (2) the continue gives seconds instead.
+        var timed = Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nscreen\n";
+        o = HostRun.Run(timed, At(2));
+        o = HostRun.Run(timed + "key L\n" + Move(o) + "wait 200\nscreen\nclick btn_confirm\nwait 30\nscreen\n", At(2));
+        Assert.Contains("] Playing seconds 30 ", After(o, "UIGameBar"));
     }
 
     [Fact]
@@ -240,6 +245,38 @@ public class LevelFlowTests
             var board = o.Substring(o.LastIndexOf("[board"));
             Assert.True(Count(o) <= before, board);
             Assert.Equal(round < 3, board.Contains(" except " + colour + "\n"));
+        }
+    }
+
+    // Job 3's other boosters: the level menu's lottery prizes (each seed stops the spinner on another), used on
+    // the board. The rearrange moves the pieces; the colour clear waits for a tap, then the tapped colour goes;
+    // each line clear takes a row, and the rows above it fall into its place.
+    [Fact]
+    public void LotteryPrizesRearrangeClearTheTappedColourOrClearLines()
+    {
+        const string draw = "screen\nclick btn_lottery\nwait 30\nclick btn_buy\nwait 600\nscreen\nclick btn_confirm\nwait 300\nscreen\n";
+        static char[][] Grid(string o, int last) => Regex.Matches(o.Split("[board")[^last], @"^ *\d+:(.*)$", RegexOptions.Multiline)
+            .Select(m => m.Groups[1].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).Select(t => t[^1]).ToArray()).ToArray();
+        static string Prize(string o) => Regex.Match(After(o, "UISkillReady"), @"lb_desc: (\S+)").Groups[1].Value;
+        var o = HostRun.Run(Jump(4) + draw, null, null, null, "6");
+        Assert.Equal("item_4_des", Prize(o));
+        Assert.NotEqual(string.Concat(Grid(o, 2).SelectMany(r => r)), string.Concat(Grid(o, 1).SelectMany(r => r)));
+        Assert.Contains("] Playing moves 20", o.Substring(o.LastIndexOf("[board")));
+        o = HostRun.Run(Jump(4) + draw, null, null, null, "3");
+        Assert.Equal("item_5_des", Prize(o));
+        Assert.Contains("] BlockedGame moves 20", o.Substring(o.LastIndexOf("[board")));
+        var before = Grid(o, 1);
+        o = HostRun.Run(Jump(4) + draw + "tap 346 1048\nwait 300\nscreen\n", null, null, null, "3");
+        char colour = before[2][0];
+        int Count(char[][] g) => g.Sum(r => r.Count(c => c == colour));
+        Assert.True(Count(Grid(o, 1)) < Count(before) / 2, o);
+        Assert.Contains("] Playing moves 20", o.Substring(o.LastIndexOf("[board")));
+        foreach (var (seed, prize) in new[] { ("5", "item_6_des"), ("13", "item_7_des"), ("7", "item_8_des") })
+        {
+            o = HostRun.Run(Jump(4) + draw, null, null, null, seed);
+            Assert.Equal(prize, Prize(o));
+            char[][] b = Grid(o, 2), a = Grid(o, 1);
+            Assert.Contains(Enumerable.Range(0, b.Length - 1), i => Enumerable.Range(0, b[i].Length).Count(c => a[i + 1][c] == b[i][c]) >= b[i].Length - 2);
         }
     }
 }

@@ -185,7 +185,7 @@ namespace UnityEngine
         // ---- prefab files: one component class name a line; "clip NAME LENGTH [METHOD@TIME ...]" adds an
         // animation clip (a METHOD without @TIME is called at the clip's end); "child PATH Class ..." adds a child (inactive where PATH starts with !)
         // object (a/b for deeper ones) with those components, which a serialized field of that name then points to;
-        // "set [PATH:]FIELD VALUE" sets a field of a component of the root (or of that child): a number, bool,
+        // "set [PATH:]FIELD VALUE" sets a field (or a property such as enabled) of a component of the root (or of that child): a number, bool,
         // enum name, text, @Resources/path for an asset, or for an object field a child's path (from the object
         // holding the field; a comma list of paths or @assets for an array or list, of texts for a string array; for an array or list of [Serializable]
         // records, a comma list of records, each its fields' values in their declared order, space-separated, e.g.
@@ -242,6 +242,8 @@ namespace UnityEngine
             {
                 FieldInfo f = null;
                 for (var x = c.GetType(); x != null && f == null; x = x.BaseType) f = x.GetField(name, Fields);
+                var pr = f == null ? c.GetType().GetProperty(name) : null;
+                if (pr != null && pr.CanWrite) { pr.SetValue(c, Convert.ChangeType(text, pr.PropertyType, CultureInfo.InvariantCulture)); return; }
                 if (f == null) continue;
                 var ft = f.FieldType;
                 var et = ft.IsArray ? ft.GetElementType() : IsList(ft) ? ft.GetGenericArguments()[0] : typeof(object);
