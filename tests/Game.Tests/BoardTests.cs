@@ -135,6 +135,28 @@ public class BoardTests
         Assert.Equal(0, fired.Count("."));
     }
 
+    // Two rainbows swapped set off the double rainbow, which clears the board (level 4's grass with it). Run in this
+    // process, where two neighbours of the top row are made rainbows as the game's own ChangeType makes them.
+    [Fact]
+    public void TwoRainbowsSwappedSetOffTheDoubleRainbow()
+    {
+        HostRun.InProcess(run =>
+        {
+            run(Level(4));
+            foreach (int c in new[] { 3, 4 })
+            {
+                Item item = LevelManager.Instance.GetSquare(c, 0).item;
+                item.NextType = ItemsTypes.RAINBOWBOMB;
+                item.ChangeType();
+            }
+            var two = Board.Last(run("wait 30\nscreen\n"));
+            Assert.Equal("**", two[0, 3] + two[0, 4]);
+            var after = Board.Last(run("drag " + two.X[3] + " " + two.Y[0] + " " + two.X[4] + " " + two.Y[0] + "\nwait 400\nscreen\n"));
+            Assert.Equal(0, after.Count("*"));
+            Assert.Contains("targets BLOCKS 0", after.Head);
+        });
+    }
+
     [Fact]
     public void ObstaclesTakeTheirHitsAndTheTargetsCountDown()
     {

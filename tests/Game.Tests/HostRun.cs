@@ -48,6 +48,36 @@ public static class HostRun
 
     public static string LastErrors;
 
+    // The start run in this process (the host's GameHost, loaded from its build), for what only code
+    // sees or does here (the game's clock, a paid purchase, a board set up): `run` runs script lines
+    // and returns what they printed.
+    public static void InProcess(Action<Func<string, string>> test, string server = null)
+    {
+        var host = System.Reflection.Assembly.LoadFrom(Path.Combine(Root, "host", "bin", "Debug", "net10.0", "Host.dll")).GetType("GameHost");
+        Environment.SetEnvironmentVariable("GAME_DATA", NewSave());
+        Environment.SetEnvironmentVariable("GAME_SERVER", server);
+        try
+        {
+            UnityEngine.Engine.Reset();
+            StateTown.SetStateCreated(false); // kept statically from a start before in this process
+            host.GetMethod("Start").Invoke(null, null);
+            test(script =>
+            {
+                var o = new StringWriter();
+                foreach (var line in script.Split('\n'))
+                    host.GetMethod("Execute").Invoke(null, new object[] { line, o });
+                return o.ToString();
+            });
+        }
+        finally
+        {
+            host.GetMethod("Execute").Invoke(null, new object[] { "quit", TextWriter.Null });
+            UnityEngine.Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA", null);
+            Environment.SetEnvironmentVariable("GAME_SERVER", null);
+        }
+    }
+
     // One of the game's binary save strings (Data.Player, Data.Cottage, ...) read, changed and written back.
     public static string Edit<T>(object saved, Action<T> change)
     {

@@ -16,7 +16,7 @@ public class LevelFlowTests
 
     // A save the game wrote in town, with the guide done (every guide type saved as passed), as a
     // returning player's; each call gives a copy of it. Such a start goes to town through `Again`.
-    const string Again = "wait 300\nclick btn_enter\nwait 600\n";
+    internal const string Again = "wait 300\nclick btn_enter\nwait 600\n";
     static string done;
     static string GuideDone()
     {
@@ -146,7 +146,7 @@ public class LevelFlowTests
     }
 
     // A returning player's save (the guide done) at the given level, with more of its saved strings changed.
-    static string At(int level, System.Action<Dictionary<string, object>> change = null)
+    internal static string At(int level, System.Action<Dictionary<string, object>> change = null)
     {
         var save = GuideDone();
         var file = Path.Combine(save, "playerprefs.json");

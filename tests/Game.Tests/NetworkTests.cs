@@ -55,30 +55,9 @@ public class NetworkTests
     }
 
 
-    // The start run in this process (the host's GameHost, loaded from its build), for what only code
-    // sees or does here: the game's clock, a paid purchase.
     static void InProcess(Server s, string script, Action<string> check)
     {
-        var o = new StringWriter();
-        var host = Assembly.LoadFrom(Path.Combine(HostRun.Root, "host", "bin", "Debug", "net10.0", "Host.dll")).GetType("GameHost");
-        Environment.SetEnvironmentVariable("GAME_DATA", HostRun.NewSave());
-        Environment.SetEnvironmentVariable("GAME_SERVER", Address(s));
-        try
-        {
-            Engine.Reset();
-            StateTown.SetStateCreated(false); // kept statically from a start before in this process
-            host.GetMethod("Start").Invoke(null, null);
-            foreach (var line in script.Split('\n'))
-                host.GetMethod("Execute").Invoke(null, new object[] { line, o });
-            check(o.ToString());
-        }
-        finally
-        {
-            host.GetMethod("Execute").Invoke(null, new object[] { "quit", TextWriter.Null });
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA", null);
-            Environment.SetEnvironmentVariable("GAME_SERVER", null);
-        }
+        HostRun.InProcess(run => check(run(script)), Address(s));
     }
 
     [Fact]
@@ -151,6 +130,24 @@ public class NetworkTests
             o = Run(s, Again + "click btn_rank\nwait 60\nscreen\n", "rank", save);
             Assert.Matches(@"lb_name: Player\d+\n  lb_score: " + me.Score + @"\n", After(o, "UIRank"));
             Assert.Contains("lb_name: Rival", After(o, "UIRank"));
+        });
+    }
+
+    // While the rank runs, each bomb fired in play adds to the level's rank score (a cross 1), sent on the win.
+    [Fact]
+    public void ABombFiredWhileTheRankRunsCountsForTheRankScore()
+    {
+        WithServer(s =>
+        {
+            var level = Again + "click btn_rank\nwait 60\nclick btn_info\nwait 30\nclick btn_join\nwait 60\nclick btn_ok\nwait 10\nclick btn_close\nwait 30\n"
+                + "click btn_cottage\nwait 60\nclick item1\nwait 30\nclick btn_confirm\nwait 30\nclick btn_start\nwait 600\nscreen\n";
+            var o = Run(s, level, "bomb", LevelFlowTests.At(12));
+            var board = o.Substring(o.LastIndexOf("[board"));
+            var xs = System.Text.RegularExpressions.Regex.Match(board, @"x:([ \d]+)").Groups[1].Value.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var row = System.Text.RegularExpressions.Regex.Match(board, @"^ *(\d+):(.*\d\+.*)$", System.Text.RegularExpressions.RegexOptions.Multiline);
+            int col = row.Groups[2].Value.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList().FindIndex(t => t.EndsWith("+"));
+            Run(s, level + "click itemMagic\nwait 30\nclick btn_confirm\nwait 100\ntap " + xs[col] + " " + row.Groups[1].Value + "\nwait 300\nkey W\nwait 900\n", "bomb2", LevelFlowTests.At(12));
+            Assert.Equal(1, s.Store.Devices["bomb2"].Score);
         });
     }
 
