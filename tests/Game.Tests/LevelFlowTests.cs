@@ -106,8 +106,9 @@ public class LevelFlowTests
     public void WinningSavesTheCoinsAndTheNextLevelAndTheAdDoublesThem()
     {
         var o = HostRun.Run(Jump(12) + "screen\n");
-        o = HostRun.Run(Jump(12) + Move(o) + "key W\nwait 1200\nscreen\nclick btn_adDouble\nwait 900\nscreen\n");
+        o = HostRun.Run(Jump(12) + Move(o) + "key W\nwait 1200\nscreen\nclick btn_adDouble\nwait 900\nscreen\nclick btn_cottage\nwait 60\nscreen\n");
         Assert.Contains("lb_coin: 150", After(o, "UILevelFinish"));
+        Assert.Matches(@"lb_level: 13\n(.*\n)*  TargetLabel1: \d+", After(o, "UIStartGame"));
         var main = After(o, "UIMain");
         Assert.Contains("lb_gold: 900", main);
         Assert.Contains("lb_level: 13", main);
