@@ -184,7 +184,7 @@ public class HomeScreen2Tests
     }
 
     [Fact]
-    public void DungeonUnlocksWithGemsStartsAChallengeAndGoesBackToTown()
+    public void DungeonUnlocksWithGemsStartsAChallengeAndAWinMarksItPassed()
     {
         var save = Player(30, 5000, 100);
         var o = HostRun.Run(Again + "click btn_dungeon\nwait 300\nscreen\nclick btn_unlock\nwait 30\nscreen\nclick btn_back\nwait 400\nscreen\n", save);
@@ -197,8 +197,12 @@ public class HomeScreen2Tests
         Assert.Contains("btn_start", After(s[2], "UIDungeon"));
         Assert.Contains("[town]", s[3]);
         Assert.DoesNotContain("[UIDungeon]", s[3]);
-        o = HostRun.Run(Again + "click btn_dungeon\nwait 300\nclick btn_unlock\nwait 30\nclick btn_start\nwait 60\nscreen\n", Player(30, 5000, 100));
-        Assert.Contains("[UIStartGame]", After(o, "UIDungeon"));
+        o = HostRun.Run(Again + "click btn_dungeon\nwait 300\nclick btn_unlock\nwait 30\nclick btn_start\nwait 60\nscreen\n"
+            + "click btn_start\nwait 600\nscreen\nkey W\nwait 1200\nscreen\nclick btn_confirm\nwait 900\nscreen\n", Player(30, 5000, 100));
+        Assert.Contains("[UIStartGame]", After(o.Substring(0, o.IndexOf("[UIGameBar]")), "UIDungeon"));
+        // The challenge won is marked passed on the dungeon panel, which opens again in town.
+        Assert.Contains("lb_chanceLeft: 1\n", After(o, "UIDungeon"));
+        Assert.Contains("lb_name: 1[#044]", After(o, "UIDungeon"));
     }
 
     [Fact]

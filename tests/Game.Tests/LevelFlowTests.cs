@@ -90,9 +90,13 @@ public class LevelFlowTests
     }
 
     [Fact]
-    public void TheHudCountsMovesAndBackLeavesFreeBeforeTheFirstMoveAndCostsALifeAfter()
+    public void TheHudPausesSwitchesSoundCountsMovesAndBackLeavesFreeBeforeTheFirstMoveAndCostsALifeAfter()
     {
-        var free = HostRun.Run(ToLevel + "click btn_back\nwait 600\nscreen\n");
+        var free = HostRun.Run(ToLevel + "click btn_pause\nwait 60\nscreen\nclick btn_music\nclick btn_sfx\nclick btn_pause\nwait 60\nscreen\n"
+            + "click btn_back\nwait 600\nscreen\nclick btn_option\nwait 30\nscreen\n");
+        var boards = Regex.Matches(free, @"\[board 8x8\] (\w+)").Select(m => m.Groups[1].Value);
+        Assert.Equal(new[] { "Pause", "Playing" }, boards);                    // pause, and resume
+        Assert.Contains("lb_music: OFF\n  lb_sfx: OFF", After(free, "UIOption"));   // switched off in the pause menu
         Assert.Contains("lb_power: 5", After(free, "UIMain"));
         var o = HostRun.Run(ToLevel + "screen\n");
         int moves = int.Parse(Regex.Match(o, @"lb_round: (\d+)").Groups[1].Value);
@@ -205,6 +209,17 @@ public class LevelFlowTests
         o = HostRun.Run(timed, At(2));
         o = HostRun.Run(timed + "key L\n" + Move(o) + "wait 200\nscreen\nclick btn_confirm\nwait 30\nscreen\n", At(2));
         Assert.Contains("] Playing seconds 30 ", After(o, "UIGameBar"));
+    }
+
+    // From level 11 the pre-level screen offers the boost ad: watched, it puts a random booster on the board free.
+    [Fact]
+    public void TheBoostAdChoosesABoosterThatTheLevelStartsWithFree()
+    {
+        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nscreen\nclick btn_ad\nwait 300\nscreen\nclick btn_start\nwait 600\nscreen\n", At(12));
+        var screens = o.Split("[UIStartGame]");
+        Assert.Contains("btn_ad\n", screens[1]);
+        Assert.DoesNotContain("btn_ad", screens[2]);
+        Assert.Matches(@"\d[+pqr]|\*", o.Substring(o.LastIndexOf("[board")));
     }
 
     [Fact]
