@@ -175,4 +175,20 @@ public class ComponentTests
         Engine.Run(20);
         Assert.Equal(("300", true), (n.GetComponent<UILabel>().text, done));
     }
+
+    // Screen adaptation as the start places it: the UI camera's CameraAdapter measures the 1080x1920 screen
+    // against its 1920x1080 reference; the town keeps the background camera behind, a level drops it.
+    [Fact]
+    public void ScreenAdaptationMeasuresTheScreenAndTheBackgroundCameraGoesInALevel()
+    {
+        HostRun.InProcess(run =>
+        {
+            run("wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\nclick btn_next\nwait 30\n");
+            Assert.Equal((1920f / 1080f) / (1080f / 1920f), CameraAdapter.mAdjustor, 3);
+            Assert.Equal(-1, BgCamera.instance.mCamera.depth);
+            run("click btn_random\nwait 30\ntype input_level 4\nclick btn_start\nwait 600\n");
+            Assert.NotNull(LevelManager.Instance);
+            Assert.Null(BgCamera.instance);
+        });
+    }
 }
