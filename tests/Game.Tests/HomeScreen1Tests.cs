@@ -93,6 +93,7 @@ public class HomeScreen1Tests
         Assert.DoesNotContain("[UIPowerRecover]", screen[3]);
         Assert.DoesNotContain("btn_Ad", screen[4]);                              // the ad's cooldown
         Assert.Equal(("5", "400"), (Shown(screen[5], "lb_power"), Shown(screen[5], "lb_gold")));
+        Assert.DoesNotContain("Error", HostRun.LastErrors);                      // its particle shown over the icon
 
         var poor = HostRun.Run(Again + "click btn_buyPower\nwait 30\nclick btn_confirm\nwait 30\nscreen\n", Veteran(p => p["PLAYER"] = Gold(p, 100)));
         Assert.Contains("[UIShop]", poor);

@@ -47,6 +47,16 @@ public class HomeScreen2Tests
 
     static string[] Screens(string output) { return output.Split(new[] { "[UIMain]" }, StringSplitOptions.None); }
 
+    // While the tutorial runs, once its FlashPlane guide has passed, the start button of levels 8 and 9 glows.
+    [Fact]
+    public void AfterTheFlashPlaneGuideTheStartButtonGlowsAtLevelNine()
+    {
+        var save = Player(9, 500, 0, false, p => p["GuideData"] = new string(Enumerable.Range(64, 29).Where(i => i != 64 + (int)GuideType.BattleTransportGate).Select(i => (char)i).ToArray()));
+        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nscreen\n", save);
+        Assert.Contains("lb_level: 9", After(o, "UIStartGame"));
+        Assert.DoesNotContain("Error", HostRun.LastErrors);
+    }
+
     [Fact]
     public void TutorialShowsItsFirstStepsPassesThemAndKeepsThemPassed()
     {
