@@ -19,7 +19,7 @@ public class BoardTests
     }
 
     // A board as printed by `screen`: its header line, the screen x of each column, y of each row, the cells.
-    class Board
+    internal class Board
     {
         public string Head;
         public int[] X, Y;
@@ -89,6 +89,13 @@ public class BoardTests
         }
 
         public string Tap(int r, int c) { return "tap " + X[c] + " " + Y[r] + "\n"; }
+
+        // A tap on the first cell, row by row, whose text holds s.
+        public string TapFirst(string s)
+        {
+            int r = Enumerable.Range(0, Y.Length).First(i => Cell[i].Any(x => x.Contains(s)));
+            return Tap(r, Array.FindIndex(Cell[r], x => x.Contains(s)));
+        }
     }
 
     static string Run(string script) { return HostRun.Run(script); }
@@ -127,8 +134,7 @@ public class BoardTests
         var four = start.Swaps().First(s => s.lines.Any(l => l.Count == 4)).drag;
         var made = Board.Last(Run(Level(4) + four));
         Assert.Equal(1, made.Count("+"));
-        int r = Enumerable.Range(0, 8).First(i => made.Cell[i].Any(x => x.Contains("+"))), c = Array.FindIndex(made.Cell[r], x => x.Contains("+"));
-        var o = Run(Level(4) + four + made.Tap(r, c) + "wait 5\n" + made.Tap(r, c) + "wait 400\nscreen\n");
+        var o = Run(Level(4) + four + made.TapFirst("+") + "wait 5\n" + made.TapFirst("+") + "wait 400\nscreen\n");
         var fired = Board.Last(o);
         Assert.StartsWith("[board 8x8] Playing moves 18", fired.Head);
         Assert.Equal(0, fired.Count("+"));

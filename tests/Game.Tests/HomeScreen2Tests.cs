@@ -318,7 +318,7 @@ public class HomeScreen2Tests
         Assert.Contains("lb_cost: [#004] 100", box);
         Assert.Matches(@"lb_timeleft: 0[34]:\d\d:\d\d", box);
         Assert.Contains("lb_desc: item_", After(o, "UISkillReady"));
-        var boards = System.Text.RegularExpressions.Regex.Matches(o, @"\[board[^\[]*").Select(m => m.Value.Substring(m.Value.IndexOf('\n'))).ToArray();
+        var boards = BoardTests.Board.All(o).Select(b => string.Concat(b.Cell.SelectMany(r => r))).ToArray();
         Assert.Equal(boards[0], boards[2]);
         Assert.NotEqual(boards[2], boards[3]);
         Assert.Contains("lb_gold: 400", After(o, "UIMain"));

@@ -16,7 +16,7 @@ public class LevelFlowTests
 
     // A save the game wrote in town, with the guide done (every guide type saved as passed), as a
     // returning player's; each call gives a copy of it. Such a start goes to town through `Again`.
-    internal const string Again = "wait 300\nclick btn_enter\nwait 600\n";
+    const string Again = "wait 300\nclick btn_enter\nwait 600\n";
     static string done;
     static string GuideDone()
     {
@@ -175,12 +175,8 @@ public class LevelFlowTests
         // The HUD's magic tool, bought there, takes the grass off the square tapped.
         var level = Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nscreen\n";
         o = HostRun.Run(level, At(8));
-        board = o.Substring(o.LastIndexOf("[board"));
-        var xs = Regex.Match(board, @"x:([ \d]+)").Groups[1].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
-        var row = Regex.Match(board, @"^ *(\d+):(.* g\d.*)$", RegexOptions.Multiline);
-        int col = row.Groups[2].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).ToList().FindIndex(t => t[0] == 'g');
-        int blocks = int.Parse(Regex.Match(board, @"BLOCKS (\d+)").Groups[1].Value);
-        o = HostRun.Run(level + "click itemMagic\nwait 30\nclick btn_confirm\nwait 100\ntap " + xs[col] + " " + row.Groups[1].Value + "\nwait 300\nscreen\n", At(8));
+        int blocks = int.Parse(Regex.Match(o.Substring(o.LastIndexOf("[board")), @"BLOCKS (\d+)").Groups[1].Value);
+        o = HostRun.Run(level + "click itemMagic\nwait 30\nclick btn_confirm\nwait 100\n" + BoardTests.Board.Last(o).TapFirst("g") + "wait 300\nscreen\n", At(8));
         Assert.Contains("] Playing moves 20 coins 0 targets BLOCKS " + (blocks - 1) + "\n", o);
     }
 
@@ -271,8 +267,7 @@ public class LevelFlowTests
     public void LotteryPrizesRearrangeClearTheTappedColourOrClearLines()
     {
         const string draw = "screen\nclick btn_lottery\nwait 30\nclick btn_buy\nwait 600\nscreen\nclick btn_confirm\nwait 300\nscreen\n";
-        static char[][] Grid(string o, int last) => Regex.Matches(o.Split("[board")[^last], @"^ *\d+:(.*)$", RegexOptions.Multiline)
-            .Select(m => m.Groups[1].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).Select(t => t[^1]).ToArray()).ToArray();
+        static char[][] Grid(string o, int last) => BoardTests.Board.Last(o, last - 1).Cell.Select(r => r.Select(t => t[^1]).ToArray()).ToArray();
         static string Prize(string o) => Regex.Match(After(o, "UISkillReady"), @"lb_desc: (\S+)").Groups[1].Value;
         var o = HostRun.Run(Jump(4) + draw, null, null, null, "6");
         Assert.Equal("item_4_des", Prize(o));

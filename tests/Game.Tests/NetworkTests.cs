@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 using GameServer;
 using UnityEngine;
@@ -142,11 +141,7 @@ public class NetworkTests
             var level = Again + "click btn_rank\nwait 60\nclick btn_info\nwait 30\nclick btn_join\nwait 60\nclick btn_ok\nwait 10\nclick btn_close\nwait 30\n"
                 + "click btn_cottage\nwait 60\nclick item1\nwait 30\nclick btn_confirm\nwait 30\nclick btn_start\nwait 600\nscreen\n";
             var o = Run(s, level, "bomb", LevelFlowTests.At(12));
-            var board = o.Substring(o.LastIndexOf("[board"));
-            var xs = System.Text.RegularExpressions.Regex.Match(board, @"x:([ \d]+)").Groups[1].Value.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            var row = System.Text.RegularExpressions.Regex.Match(board, @"^ *(\d+):(.*\d\+.*)$", System.Text.RegularExpressions.RegexOptions.Multiline);
-            int col = row.Groups[2].Value.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList().FindIndex(t => t.EndsWith("+"));
-            Run(s, level + "click itemMagic\nwait 30\nclick btn_confirm\nwait 100\ntap " + xs[col] + " " + row.Groups[1].Value + "\nwait 300\nkey W\nwait 900\n", "bomb2", LevelFlowTests.At(12));
+            Run(s, level + "click itemMagic\nwait 30\nclick btn_confirm\nwait 100\n" + BoardTests.Board.Last(o).TapFirst("+") + "wait 300\nkey W\nwait 900\n", "bomb2", LevelFlowTests.At(12));
             Assert.Equal(1, s.Store.Devices["bomb2"].Score);
         });
     }
