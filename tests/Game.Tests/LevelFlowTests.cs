@@ -43,25 +43,8 @@ public class LevelFlowTests
     // A swap that lines up three of a colour on the last board printed, as a drag command.
     internal static string Move(string output)
     {
-        var board = output.Substring(output.LastIndexOf("[board"));
-        var xs = Regex.Match(board, @"x:([ \d]+)").Groups[1].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
-        var rows = Regex.Matches(board, @"^ *(\d+):(.*)$", RegexOptions.Multiline).Select(m => (y: m.Groups[1].Value,
-            c: m.Groups[2].Value.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).Select(t => char.IsDigit(t[^1]) ? t[^1] : '?').ToArray())).ToList();
-        char At(int r, int c) => r >= 0 && r < rows.Count && c >= 0 && c < xs.Length ? rows[r].c[c] : '!';
-        bool Line(char[,] g, int r, int c) => new[] { (0, 1), (1, 0) }.Any(d => Enumerable.Range(-2, 3).Any(s =>
-            Enumerable.Range(s, 3).All(k => g[r + 2 + d.Item1 * k, c + 2 + d.Item2 * k] == g[r + 2, c + 2] && g[r + 2, c + 2] != '?')));
-        for (int r = 0; r < rows.Count; r++)
-            for (int c = 0; c < xs.Length; c++)
-                foreach (var (dr, dc) in new[] { (0, 1), (1, 0) })
-                {
-                    if (At(r + dr, c + dc) == '!' || At(r, c) == '?' || At(r + dr, c + dc) == '?') continue;
-                    var g = new char[rows.Count + 4, xs.Length + 4];
-                    for (int i = 0; i < rows.Count; i++) for (int j = 0; j < xs.Length; j++) g[i + 2, j + 2] = At(i, j);
-                    (g[r + 2, c + 2], g[r + dr + 2, c + dc + 2]) = (g[r + dr + 2, c + dc + 2], g[r + 2, c + 2]);
-                    if (Line(g, r, c) || Line(g, r + dr, c + dc))
-                        return $"drag {xs[c]} {rows[r].y} {xs[c + dc]} {rows[r + dr].y}\nwait 300\n";
-                }
-        throw new System.Exception("no move on\n" + board);
+        string drag = BoardTests.Board.Last(output).Swaps().First(s => s.lines.Count > 0).drag;
+        return drag.Substring(0, drag.IndexOf('\n')) + "\nwait 300\n";
     }
 
     [Fact]
