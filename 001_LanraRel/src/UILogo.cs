@@ -26,6 +26,23 @@ public class UILogo : UIDialogBase {
         GameManager.GetSingleton().SendNotification(UILogoMediator.Notify.Notify_AnimOver);
     }
 
+    // Animation events of the story: a line of the npc (a text key), then a pause while it is typed.
+    void NpcDialog(string key)
+    {
+        GameManager.GetSingleton().SendNotification(UILogoMediator.Notify.Notify_NpcDialog, Utility.GetString(key));
+    }
+
+    void PauseAnim()
+    {
+        GameManager.GetSingleton().SendNotification(UILogoMediator.Notify.Notify_PauseAnim);
+    }
+
+    // Animation event at the end of the mask that skipping plays.
+    void SkipAnim()
+    {
+        GameManager.GetSingleton().SendNotification(UILogoMediator.Notify.Notify_SkipAnim);
+    }
+
     protected override void OnDestroy()
     {
         base.OnDestroy();

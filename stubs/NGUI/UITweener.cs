@@ -220,7 +220,7 @@ public class TypewriterEffect : MonoBehaviour
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     UILabel mLabel;
     string mFullText = "";
-    float mTime;
+    float mChars;
     bool mReset = true, mActive;
 
     public bool isActive { get { return mActive; } }
@@ -242,11 +242,12 @@ public class TypewriterEffect : MonoBehaviour
             if (mLabel == null) mLabel = GetComponent<UILabel>();
             if (mLabel == null) mLabel = gameObject.AddComponent<UILabel>();
             mFullText = mLabel.text;
-            mTime = 0f;
+            mChars = 0f;
         }
         if (!mActive) return;
-        if (charsPerSecond > 0) mTime += Time.unscaledDeltaTime;
-        int n = Math.Min(mFullText.Length, (int)(mTime * charsPerSecond));
+        // charsPerSecond = 0 stops the typing where it is
+        mChars += Time.unscaledDeltaTime * charsPerSecond;
+        int n = Math.Min(mFullText.Length, (int)mChars);
         mLabel.text = mFullText.Substring(0, n);
         if (n < mFullText.Length) return;
         mActive = false;

@@ -1,11 +1,12 @@
 // Stand-in for UnityEngine's legacy Animation (Unity engine is not available here): nothing is drawn; a
-// playing clip runs over game time to its length and calls its events by name on the object (SendMessage).
+// playing clip runs over game time to its length and calls its events by name on the object (SendMessage,
+// with the event's string parameter where it has one).
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public sealed class AnimationEvent { public string functionName; public float time; }
+    public sealed class AnimationEvent { public string functionName, stringParameter; public float time; }
 
     public sealed class AnimationClip : Object
     {
@@ -52,14 +53,22 @@ namespace UnityEngine
 
         void Update()
         {
-            var c = playing;
-            if (c == null) return;
-            time += Time.deltaTime;
+            if (playing != null && Step(this, playing, ref time, ref next, Time.deltaTime, () => playing)) playing = null;
+        }
+
+        // Moves clip c on by dt, calling the events passed while the player still plays it (playing() == c);
+        // true when c has reached its end and is still the one playing.
+        internal static bool Step(Behaviour player, AnimationClip c, ref float time, ref int next, float dt, System.Func<AnimationClip> playing)
+        {
+            time += dt;
             bool end = time >= c.length - 1e-4f;
             var evs = c.events.OrderBy(e => e.time).ToArray();
-            while (next < evs.Length && (evs[next].time <= time + 1e-4f || end) && playing == c && !eDead)
-                gameObject.SendMessage(evs[next++].functionName);
-            if (end && playing == c) playing = null;
+            while (next < evs.Length && (evs[next].time <= time + 1e-4f || end) && playing() == c && !player.eDead)
+            {
+                var e = evs[next++];
+                player.gameObject.SendMessage(e.functionName, e.stringParameter);
+            }
+            return end && playing() == c;
         }
     }
 }

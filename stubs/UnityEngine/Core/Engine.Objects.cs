@@ -183,7 +183,9 @@ namespace UnityEngine
         }
 
         // ---- prefab files: one component class name a line; "clip NAME LENGTH [METHOD@TIME ...]" adds an
-        // animation clip (a METHOD without @TIME is called at the clip's end); "child PATH Class ..." adds a child (inactive where PATH starts with !)
+        // animation clip (a METHOD without @TIME is called at the clip's end; METHOD:TEXT passes TEXT to it),
+        // "state NAME LENGTH [METHOD@TIME ...]" a state of the root's Animator (the first is the one it plays);
+        // "child PATH Class ..." adds a child (inactive where PATH starts with !)
         // object (a/b for deeper ones) with those components, which a serialized field of that name then points to;
         // "set [PATH:]FIELD VALUE" sets a field (or a property such as enabled) of a component of the root (or of that child): a number, bool,
         // enum name, text, @Resources/path for an asset, or for an object field a child's path (from the object
@@ -207,18 +209,21 @@ namespace UnityEngine
                     if (p[1].StartsWith("!")) at.gameObject.SetActive(false);
                     continue;
                 }
-                if (p[0] == "clip" && p.Length >= 3)
+                if ((p[0] == "clip" || p[0] == "state") && p.Length >= 3)
                 {
                     var clip = new AnimationClip { name = p[1], length = float.Parse(p[2], CultureInfo.InvariantCulture) };
                     foreach (var ev in p.Skip(3))
                     {
-                        int at = ev.LastIndexOf('@');
+                        int at = ev.LastIndexOf('@'), arg = ev.IndexOf(':');
+                        string fn = at < 0 ? ev : ev.Substring(0, at);
                         clip.AddEvent(new AnimationEvent
                         {
-                            functionName = at < 0 ? ev : ev.Substring(0, at),
+                            functionName = arg < 0 ? fn : fn.Substring(0, arg),
+                            stringParameter = arg < 0 ? null : fn.Substring(arg + 1),
                             time = at < 0 ? clip.length : float.Parse(ev.Substring(at + 1), CultureInfo.InvariantCulture)
                         });
                     }
+                    if (p[0] == "state") { (go.GetComponent<Animator>() ?? go.AddComponent<Animator>()).eStates.Add(clip); continue; }
                     var anim = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
                     anim.AddClip(clip, clip.name);
                     if (anim.clip == null) anim.clip = clip;

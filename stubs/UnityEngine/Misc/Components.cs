@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine's AudioSource, Animator/AnimatorStateInfo, Light, Rigidbody, Canvas and
-// RectTransform (Unity engine is not available here): no sound, animation, light or physics;
-// each component keeps its state.
+// RectTransform (Unity engine is not available here): no sound, light or physics, nothing drawn;
+// each component keeps its state. An Animator runs the clip of its state over game time times its speed.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -36,12 +38,31 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         string state;
+        AnimationClip playing;
+        float time;
+        int next;
+        // the controller's states, each a clip named after it (a prefab's "state" lines); the first is the default
+        internal List<AnimationClip> eStates = new List<AnimationClip>();
 
         public float speed = 1f;
 
-        public void Play(string stateName) { state = stateName; }
-        public void Play(string stateName, int layer) { state = stateName; }
-        public void Stop() { }
+        public void Play(string stateName)
+        {
+            state = stateName;
+            playing = eStates.FirstOrDefault(c => c.name == stateName);
+            time = 0f;
+            next = 0;
+        }
+        public void Play(string stateName, int layer) { Play(stateName); }
+        public void Stop() { playing = null; }
+
+        void OnEnable() { if (eStates.Count > 0) Play(eStates[0].name); }
+        void OnDisable() { playing = null; }
+
+        void Update()
+        {
+            if (playing != null && Animation.Step(this, playing, ref time, ref next, Time.deltaTime * speed, () => playing)) playing = null;
+        }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state };
     }
 
