@@ -83,7 +83,7 @@ public class UIItem : MonoBehaviour
 
         if (lb_desc)
         {
-            lb_desc.text = t.des;
+            lb_desc.text = Utility.GetString(t.des);
         }
 
         return t;

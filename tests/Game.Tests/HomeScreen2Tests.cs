@@ -317,7 +317,7 @@ public class HomeScreen2Tests
         var box = o.Substring(o.IndexOf("[UILotteryBox]"));
         Assert.Contains("lb_cost: [#004] 100", box);
         Assert.Matches(@"lb_timeleft: 0[34]:\d\d:\d\d", box);
-        Assert.Contains("lb_desc: item_", After(o, "UISkillReady"));
+        Assert.Matches(@"lb_desc: [A-Z][^\n]+\.\n", After(o, "UISkillReady")); // the prize's description
         var boards = BoardTests.Board.All(o).Select(b => string.Concat(b.Cell.SelectMany(r => r))).ToArray();
         Assert.Equal(boards[0], boards[2]);
         Assert.NotEqual(boards[2], boards[3]);

@@ -251,13 +251,13 @@ public class LevelFlowTests
     {
         const string draw = "screen\nclick btn_lottery\nwait 30\nclick btn_buy\nwait 600\nscreen\nclick btn_confirm\nwait 300\nscreen\n";
         static char[][] Grid(string o, int last) => BoardTests.Board.Last(o, last - 1).Cell.Select(r => r.Select(t => t[^1]).ToArray()).ToArray();
-        static string Prize(string o) => Regex.Match(After(o, "UISkillReady"), @"lb_desc: (\S+)").Groups[1].Value;
+        static string Prize(string o) => Regex.Match(After(o, "UISkillReady"), @"lb_desc: (.+)").Groups[1].Value;
         var o = HostRun.Run(Jump(4) + draw, null, null, null, "6");
-        Assert.Equal("item_4_des", Prize(o));
+        Assert.Equal("Shuffles the pieces on the board.", Prize(o));
         Assert.NotEqual(string.Concat(Grid(o, 2).SelectMany(r => r)), string.Concat(Grid(o, 1).SelectMany(r => r)));
         Assert.Contains("] Playing moves 20", o.Substring(o.LastIndexOf("[board")));
         o = HostRun.Run(Jump(4) + draw, null, null, null, "3");
-        Assert.Equal("item_5_des", Prize(o));
+        Assert.Equal("Tap a piece: every piece of its colour goes.", Prize(o));
         Assert.Contains("] BlockedGame moves 20", o.Substring(o.LastIndexOf("[board")));
         var before = Grid(o, 1);
         o = HostRun.Run(Jump(4) + draw + "tap 346 1048\nwait 300\nscreen\n", null, null, null, "3");
@@ -265,7 +265,7 @@ public class LevelFlowTests
         int Count(char[][] g) => g.Sum(r => r.Count(c => c == colour));
         Assert.True(Count(Grid(o, 1)) < Count(before) / 2, o);
         Assert.Contains("] Playing moves 20", o.Substring(o.LastIndexOf("[board")));
-        foreach (var (seed, prize) in new[] { ("5", "item_6_des"), ("13", "item_7_des"), ("7", "item_8_des") })
+        foreach (var (seed, prize) in new[] { ("5", "Clears two rows and two columns."), ("13", "Clears a row and a column."), ("7", "Clears a whole column and a whole row.") })
         {
             o = HostRun.Run(Jump(4) + draw, null, null, null, seed);
             Assert.Equal(prize, Prize(o));

@@ -28,6 +28,24 @@ public class StartTests
     }
 
     [Fact]
+    public void TheStoryHoldsWhileItsLinesAreTypedOrEndsThroughTheMaskWhenSkipped()
+    {
+        var o = HostRun.Run("wait 300\nclick btn_en\nwait 75\nscreen\nwait 75\nscreen\nwait 150\nscreen\n");
+        var held = o.Split("[UILogo]");
+        Assert.Equal(3, held.Length); // still up at 150 frames, where the 1.5 s story would have ended unheld
+        Assert.Contains("lb_npc: Welcome to the town!", held[1]);
+        Assert.Contains("lb_npc: Match three", held[2]); // the second line, being typed
+        Assert.Contains("[UIEntry]", held[2]);
+        Assert.Contains("design:StoryFinish", HostRun.LastErrors);
+        Assert.DoesNotContain("design:StorySkip", HostRun.LastErrors);
+
+        var skip = HostRun.Run("wait 300\nclick btn_en\nwait 20\nclick btn_skip\nwait 2\nscreen\nwait 60\nscreen\n");
+        Assert.Contains("[UIEntry]", After(skip, "UILogo"));
+        Assert.Contains("design:StorySkip", HostRun.LastErrors);
+        Assert.DoesNotContain("design:StoryFinish", HostRun.LastErrors);
+    }
+
+    [Fact]
     public void EnterGoesThroughLoadingToTownWithThePlayersValues()
     {
         var o = HostRun.Run(ToEntry + "click btn_enter\nwait 2\nscreen\nwait 600\nscreen\n");
@@ -38,6 +56,20 @@ public class StartTests
         Assert.Contains("lb_gem: 0", main);
         Assert.Contains("lb_level: 1", main);
         Assert.Matches(@"lb_gold: \d+", main);
+    }
+
+    [Fact]
+    public void TheHomeMusicPlaysInTownAndTheBattleMusicInALevel()
+    {
+        HostRun.InProcess(run =>
+        {
+            run(ToTown);
+            var bg = AudioManager.Instance.mBgAudio;
+            Assert.Equal(("MainTheme", true), (bg.clip?.name, bg.isPlaying));
+            run("click btn_next\nwait 30\nclick btn_random\nwait 30\ntype input_level 4\nclick btn_start\nwait 600\n");
+            Assert.NotNull(LevelManager.Instance);
+            Assert.Equal(("LevelBGM_1", true), (bg.clip?.name, bg.isPlaying));
+        });
     }
 
     [Fact]
