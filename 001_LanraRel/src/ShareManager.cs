@@ -65,6 +65,8 @@ public class ShareManager : MonoBehaviour {
 		if (!ProxyManager.playerProxy.isShare)
 			ProxyManager.playerProxy.GoldChange(-2000, false, false);
 		ProxyManager.playerProxy.isShare = true;
+		if (IsShareReady(curShare))
+			ProxyManager.shareProxy.GetShare(curShare).ProcessPlay();
 		GameManager.GetSingleton().SendNotification("ShareSuccess",curShare);
 	}
 }

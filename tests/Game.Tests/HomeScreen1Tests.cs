@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -227,15 +228,19 @@ public class HomeScreen1Tests
     }
 
     [Fact]
-    public void TheCaptureFromALevelSharesAndPaysItsGoldOnce()
+    public void TheCaptureFromALevelSharesAndPaysTheShareRewardsInTurn()
     {
         var save = Veteran(p => p["COTTAGE"] = Level(p, 4));
-        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nclick btn_capture\nwait 60\nscreen\nclick btn_share\nwait 60\nscreen\nclick btn_capture\nwait 60\nclick btn_share\nwait 60\nquit\n", save);
-        Assert.Equal("[#004]2000", Shown(After(o, "UICapture"), "lb_reward"));
+        const string Share = "click btn_capture\nwait 60\nscreen\nclick btn_share\nwait 60\nscreen\n";
+        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\n" + Share + "wait 11400\n" + Share + Share + "quit\n", save);
+        var shares = o.Split("[UICapture]").Skip(1).ToArray();
+        Assert.Equal(3, shares.Length);                                        // each shown once: closed by its share
+        Assert.All(shares, s => Assert.Equal("[#004]2000", Shown(s, "lb_reward")));
         Assert.Contains("[FB] ShareLink http://share.game.example:8080/game/action/share/share_android.png posted", HostRun.LastErrors);
-        Assert.DoesNotContain("[UICapture]", o.Substring(o.LastIndexOf("[UIGameBar]")));
+        Assert.DoesNotContain("Exception", HostRun.LastErrors);
         Assert.True(File.Exists(Path.Combine(save, "screencapture.png")));
-        Assert.Equal("2600", Shown(HostRun.Run(Again + "screen\n", save), "lb_gold"));
+        // The first share's 2000 and 100, the next's 200 after the cooldown (180s), none within it.
+        Assert.Equal("2900", Shown(HostRun.Run(Again + "screen\n", save), "lb_gold"));
     }
 
     [Fact]

@@ -137,7 +137,7 @@ public class HomeScreen2Tests
         Assert.Contains("lb_petname: Kitty", After(s[3], "UIPetUnlock"));
         var share = HostRun.Run(Again + "click btn_right\nwait 60\nclick btn_upgrade\nwait 60\nclick btn_upgrade\nwait 200\nclick btn_share\nwait 20\nscreen\nwait 200\nscreen\n", save());
         Assert.Matches(@"lb_count: (3\d[1-9]|[45]\d\d)", After(share.Substring(0, share.LastIndexOf("[UIMain]")), "UICountryUpgradeFinish"));
-        Assert.Contains("lb_gold: 6300", After(share, "UIMain"));          // the share's 2000 too, and closed
+        Assert.Contains("lb_gold: 6600", After(share, "UIMain"));          // the reward twice, the first share's 2000, and closed
         Assert.DoesNotContain("[UICountryUpgradeFinish]", After(share, "UIMain"));
     }
 
