@@ -793,6 +793,7 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 		if(string.Compare(mark, "MainReward") == 0)
 		{
 			getUI.btn_advertise.gameObject.SetActive(false);
+			StartCheckAd();
 		}
 	}
 

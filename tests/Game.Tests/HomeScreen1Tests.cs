@@ -193,12 +193,14 @@ public class HomeScreen1Tests
     }
 
     [Fact]
-    public void TheTownAdShowsItsRewardAndAddsTheGold()
+    public void TheTownAdShowsItsRewardAddsTheGoldAndComesBackAfterItsCooldown()
     {
-        var o = HostRun.Run(Again + "click btn_advertise\nwait 120\nscreen\nclick btn_go\nwait 120\nscreen\n", Veteran());
+        var o = HostRun.Run(Again + "click btn_advertise\nwait 120\nscreen\nclick btn_go\nwait 120\nscreen\nwait 15000\nscreen\n", Veteran());
         Assert.Equal("100", Shown(After(o, "UIAdvertise"), "lb_count"));
         Assert.Equal("700", Shown(o, "lb_gold"));
-        Assert.DoesNotContain("btn_advertise", After(o, "UIMain"));            // until its cooldown ends
+        var screen = o.Split("[UIMain]");
+        Assert.DoesNotContain("btn_advertise", screen[2]);                     // until its cooldown ends
+        Assert.Contains("btn_advertise", screen[3]);
         Assert.Contains("[GameAnalytics] design:WatchAdComplete:MainReward", HostRun.LastErrors);
     }
 
