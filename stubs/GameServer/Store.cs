@@ -34,7 +34,7 @@ namespace GameServer
         public bool Registered;
         public string Model, Version, Items, Name, Save;
         public int Level, Gold, Score;
-        public bool Joined;
+        public bool Joined, Supplied;
         public List<string> Purchases = new List<string>();
         public List<string> DeletedMails = new List<string>();
     }
@@ -110,10 +110,12 @@ namespace GameServer
                         case PROTO_CODE.SYNC_TIME:
                             w.WriteLong(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
                             break;
-                        case PROTO_CODE.SUPPLY:
-                            w.WriteBool(!string.IsNullOrEmpty(mSettings.supply));
-                            if (!string.IsNullOrEmpty(mSettings.supply))
+                        case PROTO_CODE.SUPPLY: // once per device
+                            bool supply = !d.Supplied && !string.IsNullOrEmpty(mSettings.supply);
+                            w.WriteBool(supply);
+                            if (supply)
                                 w.WriteUTF8WithLength(mSettings.supply);
+                            d.Supplied = true;
                             break;
                         case PROTO_CODE.CANCEL_SAVE:
                             d.Save = null;

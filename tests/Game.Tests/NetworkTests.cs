@@ -86,7 +86,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void TownWithoutASupplyMailAsksForOneAndListsIt()
+    public void TownWithoutASupplyMailAsksForOneAndListsItOncePerDevice()
     {
         WithServer(s =>
         {
@@ -95,6 +95,11 @@ public class NetworkTests
             Assert.Contains("lb_desc: Supplies", After(o, "UIMail"));
             Run(s, Again, "supply", save);
             Assert.Equal(1, Count(s, 10005));
+            // Claimed, it is not handed out again to the same device.
+            Run(s, Again + "click btn_mail\nwait 30\nclick obj_mail(Clone)/btn_get\nwait 30\nclick btn_ok\nwait 120\nquit\n", "supply", save);
+            o = Run(s, Again + "click btn_mail\nwait 30\nscreen\n", "supply", save);
+            Assert.DoesNotContain("lb_desc: Supplies", After(o, "UIMail"));
+            Assert.Equal(2, Count(s, 10005));                                   // asked again, answered with none
         });
     }
 
