@@ -140,6 +140,7 @@ public class NetManager {
 	}
 	private static void ProcessGetAnounce(MsgAnounceDown msg) {
 		NetUtility.Log("get announce");
+		ProxyManager.mailProxy.ClearDynamicMail();
 	}
 	private static void ProcessSendScore(MsgSyncSendScoreDown msg) {
 		NetUtility.Log("send score");

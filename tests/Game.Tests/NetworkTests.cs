@@ -13,10 +13,11 @@ public class NetworkTests
 {
     const string ToTown = "wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\n";
     const string Again = "wait 300\nclick btn_enter\nwait 600\n";
+    const string Claim = "click obj_mail(Clone)/btn_get\nwait 30\nclick btn_ok\nwait 120\n"; // the mail of the last row (the supply)
 
-    static void WithServer(Action<Server> test)
+    static void WithServer(Action<Server> test, Settings settings = null)
     {
-        var server = new Server(Settings.Load(GameServer.Program.DefaultSettings));
+        var server = new Server(settings ?? Settings.Load(GameServer.Program.DefaultSettings));
         server.Start(0);
         try { test(server); }
         finally { server.Stop(); }
@@ -96,7 +97,7 @@ public class NetworkTests
             Run(s, Again, "supply", save);
             Assert.Equal(1, Count(s, 10005));
             // Claimed, it is not handed out again to the same device.
-            Run(s, Again + "click btn_mail\nwait 30\nclick obj_mail(Clone)/btn_get\nwait 30\nclick btn_ok\nwait 120\nquit\n", "supply", save);
+            Run(s, Again + "click btn_mail\nwait 30\n" + Claim + "quit\n", "supply", save);
             o = Run(s, Again + "click btn_mail\nwait 30\nscreen\n", "supply", save);
             Assert.DoesNotContain("lb_desc: Supplies", After(o, "UIMail"));
             Assert.Equal(2, Count(s, 10005));                                   // asked again, answered with none
@@ -152,13 +153,15 @@ public class NetworkTests
     }
 
     [Fact]
-    public void ActivitiesAndAnnouncementsComeOnLoadAndOnDayPass()
+    public void ActivitiesAndAnnouncementsComeOnLoadAndOnDayPassAndAnAnnouncementNoLongerSentGoes()
     {
+        var settings = Settings.Load(GameServer.Program.DefaultSettings);
         WithServer(s =>
         {
             var save = HostRun.NewSave();
-            var o = Run(s, ToTown + "click btn_mail\nwait 30\nscreen\n", "day", save);
-            Assert.Contains("Welcome back! The stand-in server says hello.", After(o, "UIMail"));
+            var o = Run(s, ToTown + "click btn_mail\nwait 30\nscreen\n" + Claim + "click obj_mail(Clone)/btn_get\nwait 30\nscreen\n", "day", save);
+            Assert.Contains("Welcome back! The stand-in server says hello.", After(o.Substring(0, o.IndexOf("[UISupply]")), "UIMail"));
+            Assert.Contains("lb_start: News from the team.\n  lb_end: Have fun! - The Team", After(o, "UISupply"));
             Assert.Equal(new[] { 1, 1 }, new[] { Count(s, 20001), Count(s, 20002) });
             // The next start is a day later, at level 22, where the shop's online gift may start.
             Change(save, p =>
@@ -171,7 +174,10 @@ public class NetworkTests
             Assert.Equal(new[] { 3, 3 }, new[] { Count(s, 20001), Count(s, 20002) });
             Assert.Contains("btn_activity", After(o, "UIMain"));
             Assert.Matches(@"lb_activitytime: \d", After(o, "UIMain"));
-        });
+            settings.announcements.Clear();
+            o = Run(s, Again + "click btn_mail\nwait 30\nscreen\n", "day", save);
+            Assert.DoesNotContain("Welcome back!", After(o, "UIMail"));
+        }, settings);
     }
 
     [Fact]
