@@ -313,7 +313,7 @@ public class AdvertiseManager : MonoBehaviour
 
     public void InitSdk(string sdk)
     {
-        
+        admob.Admob.Instance().initSDK(sdk);
     }
 
     public void ShowRewardAd(string admark)

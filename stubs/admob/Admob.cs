@@ -21,10 +21,12 @@ namespace admob
         readonly List<KeyValuePair<float, string>> pending = new List<KeyValuePair<float, string>>(); // (seconds left, event)
         AdmobPump pump;
 
-        // Starts the plugin afresh: the handlers and events of an earlier start in this process are dropped.
+        // Starts the plugin afresh: the handlers and events of an earlier start in this process are dropped
+        // (its event object went with the engine's reset); a second call in the same start keeps them.
         public void initSDK(string appId)
         {
             AppId = appId;
+            if (pump != null) return;
             rewardedVideoEventHandler = null;
             pending.Clear();
             RewardedVideoLoaded = false;

@@ -51,10 +51,10 @@ public static class HostRun
     // The start run in this process (the host's GameHost, loaded from its build), for what only code
     // sees or does here (the game's clock, a paid purchase, a board set up): `run` runs script lines
     // and returns what they printed.
-    public static void InProcess(Action<Func<string, string>> test, string server = null)
+    public static void InProcess(Action<Func<string, string>> test, string server = null, string save = null)
     {
         var host = System.Reflection.Assembly.LoadFrom(Path.Combine(Root, "host", "bin", "Debug", "net10.0", "Host.dll")).GetType("GameHost");
-        Environment.SetEnvironmentVariable("GAME_DATA", NewSave());
+        Environment.SetEnvironmentVariable("GAME_DATA", save ?? NewSave());
         Environment.SetEnvironmentVariable("GAME_SERVER", server);
         try
         {

@@ -55,9 +55,9 @@ public class NetworkTests
     }
 
 
-    static void InProcess(Server s, string script, Action<string> check)
+    static void InProcess(Server s, string script, Action<string> check, string save = null)
     {
-        HostRun.InProcess(run => check(run(script)), Address(s));
+        HostRun.InProcess(run => check(run(script)), Address(s), save);
     }
 
     [Fact]
@@ -178,6 +178,22 @@ public class NetworkTests
             o = Run(s, Again + "click btn_mail\nwait 30\nscreen\n", "day", save);
             Assert.DoesNotContain("Welcome back!", After(o, "UIMail"));
         }, settings);
+    }
+
+    [Fact]
+    public void TheServersAdIdStartsTheAdSdkAndTheTownAdStillPays()
+    {
+        WithServer(s =>
+        {
+            var save = HostRun.NewSave();
+            Run(s, ToTown + "quit\n", "adid", save);
+            Change(save, p => p["COTTAGE"] = HostRun.Edit<Data.Cottage>(p["COTTAGE"], c => c.current = 8));
+            InProcess(s, Again + "click btn_advertise\nwait 120\nscreen", o =>
+            {
+                Assert.Equal("stand-in-ad-id", admob.Admob.Instance().AppId);
+                Assert.Contains("lb_count: 100", After(o, "UIAdvertise"));
+            }, save);
+        });
     }
 
     [Fact]
