@@ -172,6 +172,21 @@ public class HomeScreen1Tests
     }
 
     [Fact]
+    public void ListsShowOnlyTheirRowsAndTheSignPreviewOnlyWhileADayIsPressed()
+    {
+        const string Close = "click btn_close\nwait 30\n";
+        var o = HostRun.Run(Again + "click btn_sign\nwait 30\npress d3\nwait 30\nscreen\nrelease d3\nwait 30\nscreen\n" + Close
+            + "click btn_mail\nwait 30\nscreen\n" + Close + "click btn_buyGold\nwait 30\nscreen\n" + Close + "click btn_newbieTask\nwait 30\nscreen\n", Veteran());
+        var screen = o.Split("[UIMain]");
+        Assert.Equal("1", Shown(After(screen[1], "UISignReward"), "lb_count"));   // day 4's reward
+        Assert.DoesNotContain("lb_count", After(screen[2], "UISignReward"));
+        Assert.Contains("lb_desc: Update reward\n  buttons: btn_get btn_close", After(screen[3], "UIMail"));
+        var shop = After(screen[4], "UIShop");                                   // 4 packs, each with its buy button and gold item
+        Assert.Equal((4, 8), (Regex.Matches(shop, "itemdesc:").Count, Regex.Matches(shop, "btn_buy").Count));
+        Assert.Single(Regex.Matches(After(o, "UINewbieTask"), "obj_done"));      // the one task done
+    }
+
+    [Fact]
     public void TheLimitedGiftShowsItsPackAndBillingRefusesAnUnpaidBuy()
     {
         var o = HostRun.Run(Again + "click btn_activity\nwait 30\nclick btn_go\nwait 30\nscreen\n", Veteran());
