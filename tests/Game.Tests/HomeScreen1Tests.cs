@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -171,6 +172,21 @@ public class HomeScreen1Tests
     }
 
     [Fact]
+    public void ListsShowOnlyTheirRowsAndTheSignPreviewOnlyWhileADayIsPressed()
+    {
+        const string Close = "click btn_close\nwait 30\n";
+        var o = HostRun.Run(Again + "click btn_sign\nwait 30\npress d3\nwait 30\nscreen\nrelease d3\nwait 30\nscreen\n" + Close
+            + "click btn_mail\nwait 30\nscreen\n" + Close + "click btn_buyGold\nwait 30\nscreen\n" + Close + "click btn_newbieTask\nwait 30\nscreen\n", Veteran());
+        var screen = o.Split("[UIMain]");
+        Assert.Equal("1", Shown(After(screen[1], "UISignReward"), "lb_count"));   // day 4's reward
+        Assert.DoesNotContain("lb_count", After(screen[2], "UISignReward"));
+        Assert.Contains("lb_desc: Update reward\n  buttons: btn_get btn_close", After(screen[3], "UIMail"));
+        var shop = After(screen[4], "UIShop");                                   // 4 packs, each with its buy button and gold item
+        Assert.Equal((4, 8), (Regex.Matches(shop, "itemdesc:").Count, Regex.Matches(shop, "btn_buy").Count));
+        Assert.Single(Regex.Matches(After(o, "UINewbieTask"), "obj_done"));      // the one task done
+    }
+
+    [Fact]
     public void TheLimitedGiftShowsItsPackAndBillingRefusesAnUnpaidBuy()
     {
         var o = HostRun.Run(Again + "click btn_activity\nwait 30\nclick btn_go\nwait 30\nscreen\n", Veteran());
@@ -192,12 +208,14 @@ public class HomeScreen1Tests
     }
 
     [Fact]
-    public void TheTownAdShowsItsRewardAndAddsTheGold()
+    public void TheTownAdShowsItsRewardAddsTheGoldAndComesBackAfterItsCooldown()
     {
-        var o = HostRun.Run(Again + "click btn_advertise\nwait 120\nscreen\nclick btn_go\nwait 120\nscreen\n", Veteran());
+        var o = HostRun.Run(Again + "click btn_advertise\nwait 120\nscreen\nclick btn_go\nwait 120\nscreen\nwait 15000\nscreen\n", Veteran());
         Assert.Equal("100", Shown(After(o, "UIAdvertise"), "lb_count"));
         Assert.Equal("700", Shown(o, "lb_gold"));
-        Assert.DoesNotContain("btn_advertise", After(o, "UIMain"));            // until its cooldown ends
+        var screen = o.Split("[UIMain]");
+        Assert.DoesNotContain("btn_advertise", screen[2]);                     // until its cooldown ends
+        Assert.Contains("btn_advertise", screen[3]);
         Assert.Contains("[GameAnalytics] design:WatchAdComplete:MainReward", HostRun.LastErrors);
     }
 
@@ -227,15 +245,19 @@ public class HomeScreen1Tests
     }
 
     [Fact]
-    public void TheCaptureFromALevelSharesAndPaysItsGoldOnce()
+    public void TheCaptureFromALevelSharesAndPaysTheShareRewardsInTurn()
     {
         var save = Veteran(p => p["COTTAGE"] = Level(p, 4));
-        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nclick btn_capture\nwait 60\nscreen\nclick btn_share\nwait 60\nscreen\nclick btn_capture\nwait 60\nclick btn_share\nwait 60\nquit\n", save);
-        Assert.Equal("[#004]2000", Shown(After(o, "UICapture"), "lb_reward"));
+        const string Share = "click btn_capture\nwait 60\nscreen\nclick btn_share\nwait 60\nscreen\n";
+        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\n" + Share + "wait 11400\n" + Share + Share + "quit\n", save);
+        var shares = o.Split("[UICapture]").Skip(1).ToArray();
+        Assert.Equal(3, shares.Length);                                        // each shown once: closed by its share
+        Assert.All(shares, s => Assert.Equal("[#004]2000", Shown(s, "lb_reward")));
         Assert.Contains("[FB] ShareLink http://share.game.example:8080/game/action/share/share_android.png posted", HostRun.LastErrors);
-        Assert.DoesNotContain("[UICapture]", o.Substring(o.LastIndexOf("[UIGameBar]")));
+        Assert.DoesNotContain("Exception", HostRun.LastErrors);
         Assert.True(File.Exists(Path.Combine(save, "screencapture.png")));
-        Assert.Equal("2600", Shown(HostRun.Run(Again + "screen\n", save), "lb_gold"));
+        // The first share's 2000 and 100, the next's 200 after the cooldown (180s), none within it.
+        Assert.Equal("2900", Shown(HostRun.Run(Again + "screen\n", save), "lb_gold"));
     }
 
     [Fact]
