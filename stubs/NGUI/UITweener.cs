@@ -31,7 +31,7 @@ public class UITweener : MonoBehaviour
     {
         float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
         mTime += delta;
-        if (!mStarted) { mStarted = true; mStartTime = mTime + delay; }
+        if (!mStarted) { delta = 0f; mStarted = true; mStartTime = mTime + delay; }
         if (mTime < mStartTime) return;
         mFactor += (duration > 0f ? delta / duration : 1000f) * mDirection;
         if (style == Style.Loop && mFactor > 1f) mFactor -= (float)Math.Floor(mFactor);

@@ -61,6 +61,14 @@ public class LevelFlowTests
         Assert.Contains("lb_round: " + moves + "\n", bar);
     }
 
+    // Closed and opened again, the pre-level screen's Start still loads the level.
+    [Fact]
+    public void ThePreLevelScreenClosedAndOpenedAgainStartsTheLevel()
+    {
+        var o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_close\nwait 60\nclick btn_cottage\nwait 60\nclick btn_start\nwait 600\nscreen\n", GuideDone());
+        Assert.Contains("] Playing moves 20", After(o, "UIGameBar"));
+    }
+
     [Fact]
     public void ABoughtBoosterPaysGoldAndIsPlacedOnTheBoardAsTheLevelStarts()
     {
