@@ -630,7 +630,7 @@ public class UIStartGameMediator : BaseCommMediator<UIStartGame>
             level = ProxyManager.cottageProxy.dungeon.GetCurrentChallenge();
         }
         //load level
-        var bytes = Resources.Load("Levels/" + ProxyManager.cottageProxy.Current) as TextAsset;
+        var bytes = Resources.Load("Levels/" + level) as TextAsset;
         int index = 0;
         int maxindex = bytes.bytes.Length;
         target = (Target)bytes.bytes[index++];

@@ -210,6 +210,9 @@ public class HomeScreen2Tests
         o = HostRun.Run(Again + "click btn_dungeon\nwait 300\nclick btn_unlock\nwait 30\nclick btn_start\nwait 60\nscreen\n"
             + "click btn_start\nwait 600\nscreen\nkey W\nwait 1200\nscreen\nclick btn_confirm\nwait 900\nscreen\n", Player(30, 5000, 100));
         Assert.Contains("[UIStartGame]", After(o.Substring(0, o.IndexOf("[UIGameBar]")), "UIDungeon"));
+        // Its pre-level screen shows the challenge's targets (level 1's 3 grass), as its board has them.
+        Assert.Contains("TargetLabel1: 3 3\n", After(o.Substring(0, o.IndexOf("[UIGameBar]")), "UIStartGame"));
+        Assert.Contains("] Playing moves 20 coins 0 targets BLOCKS 3\n", o);
         // The challenge won is marked passed on the dungeon panel, which opens again in town.
         Assert.Contains("lb_chanceLeft: 1\n", After(o, "UIDungeon"));
         Assert.Contains("lb_name: 1[#044]", After(o, "UIDungeon"));
