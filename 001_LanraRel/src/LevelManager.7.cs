@@ -26,7 +26,7 @@ public partial class LevelManager:MonoBehaviour
         }
         while (inter == clltz || inter == chhyk)
         {
-            inter = Random.Range(0, colorLimit + 1);
+            inter = Random.Range(0, colorLimit);
         }
         ExceptColor = inter;
     }

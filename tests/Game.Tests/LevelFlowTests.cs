@@ -233,7 +233,8 @@ public class LevelFlowTests
         var level = Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nscreen\n";
         var o = Run(level);
         Assert.DoesNotContain(" except ", o);
-        var script = level + "key L\n" + Move(o) + "wait 100\nclick btn_close\nwait 100\nclick btn_start\nwait 600\nscreen\n";
+        string Retry(string board) => level + "key L\n" + Move(board) + "wait 300\nclick btn_close\nwait 100\nclick btn_start\nwait 600\nscreen\n";
+        var script = Retry(o);
         o = Run(script);
         var colour = Regex.Match(o, @"Playing moves 20 .* except (\d)\n").Groups[1].Value;
         Assert.NotEmpty(colour);
@@ -249,6 +250,10 @@ public class LevelFlowTests
             Assert.True(Count(o) <= before, board);
             Assert.Equal(round < 3, board.Contains(" except " + colour + "\n"));
         }
+        // On a collect level (12: colour 1 to collect) another of its five colours is left out (seed 14 draws colour 1 first).
+        string Collect(string s) => HostRun.Run(s, At(12, p => p["VersionInfo"] = prefs["VersionInfo"]), null, null, "14");
+        o = Collect(Retry(Collect(level)));
+        Assert.Matches(@"^\[board 9x9\] Playing moves 25 .* except [02-4]\n", o.Substring(o.LastIndexOf("[board")));
     }
 
     // Job 3's other boosters: the level menu's lottery prizes (each seed stops the spinner on another), used on
