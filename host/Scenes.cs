@@ -210,6 +210,9 @@ static class Scenes
         lm.trackPrefabUp = board("TrackUp");
         lm.trackPrefabLeft = board("TrackLeft");
         lm.doubleRainbow = board("DoubleRainbow");
+        // The statues by their type (1 to 6, sizes 1x2 to 6x3), each the one blank placeholder.
+        var statue = board("Statue");
+        lm.hiddenObjectPrefab = new[] { statue, statue, statue, statue, statue, statue };
         // The item prefab's sprite of each colour (art is blank here).
         var item = lm.itemPrefab.GetComponent<Item>();
         if (item.items.Length == 0)

@@ -222,6 +222,30 @@ public class BoardTests
         Assert.Equal(4, after.Count("g"));
     }
 
+    // A returning player's save at level n whose tutorial has come to guide g (at its first step; the
+    // tutorial's last guide, BattleTransportGate, is still to come, so the tutorial runs).
+    static string Guided(int n, GuideType g) => LevelFlowTests.At(n, p => p["GuideData"] = string.Concat(Enumerable.Range(0, 29)
+        .Where(i => i != (int)GuideType.BattleTransportGate).Select(i => (char)(64 + i) + (i == (int)g ? " " : ""))));
+
+    // Level 7 hides two statues under grass, found when the grass over them goes. The target counts
+    // down as each is found, and finding them wins. The tutorial's steps guide the first moves: only
+    // the arrowed item moves.
+    [Fact]
+    public void UncoveredStatuesWinLevelSeven()
+    {
+        const string Again = "wait 300\nclick btn_enter\nwait 600\n";
+        var level = Again + "click btn_cottage\nwait 600\nscreen\n";
+        string Run7(string script) => HostRun.Run(script, Guided(7, GuideType.BattleStatus));
+        var b = Board.Last(Run7(level));
+        string Up(int r, int c) => "drag " + b.X[c] + " " + b.Y[r] + " " + b.X[c] + " " + b.Y[r - 1] + "\nwait 400\nscreen\n";
+        var o = Run7(level + Up(3, 4) + Up(2, 4) + Up(3, 4) + "wait 300\nscreen\n");   // not arrowed, then the two arrowed
+        Assert.Equal(new[] { "Playing HIDDEN 2", "Playing HIDDEN 2", "Playing HIDDEN 1", "PreWinAnimations HIDDEN 0", "Win HIDDEN 0" },
+            Board.All(o).Select(x => Regex.Replace(x.Head, @"^\[board 8x8\] | moves \d+ coins \d+ targets", "")));
+        Assert.Contains("[UIGuideCenter]", o);
+        Assert.Contains("TargetLabel1: 1\n", o);
+        Assert.Contains("[UILevelFinish]", o.Substring(o.LastIndexOf("[UIGameBar]")));
+    }
+
     [Fact]
     public void TheDebugKeysChangeTheLevelAsUpdateSays()
     {
