@@ -284,6 +284,11 @@ public class Item : MonoBehaviour
                     other.DestroyItem();
                 }
             }
+            TakeIngredient();
+            if (other != null)
+            {
+                other.TakeIngredient();
+            }
             lm.FindMatches(false);
         }
         switchItem = null;
@@ -367,10 +372,11 @@ public class Item : MonoBehaviour
 
     // force: through ice and chains (a worm, a double rainbow). fromMatch: the piece goes in a
     // match, which also hits the boxes beside it. iceOnly: only breaks power layers of ice.
-    // silent: no bomb sound. A piece with a NextType turns into it instead of going.
+    // silent: no bomb sound. A piece with a NextType turns into it instead of going. An ingredient
+    // goes only at its column's CupExit.
     public void DestroyItem(bool force = false, bool fromMatch = false, bool iceOnly = false, bool silent = false, int power = 1)
     {
-        if (destroying)
+        if (destroying || (currentType == ItemsTypes.INGREDIENT && !square.HasFlag(SquareMask.CupExit)))
         {
             return;
         }
@@ -662,6 +668,23 @@ public class Item : MonoBehaviour
         falling = false;
         multifalling = false;
         justCreated = false;
+        if (TakeIngredient())
+        {
+            LevelManager.Instance.FindMatches(false);
+        }
+    }
+
+    // An ingredient on its column's CupExit leaves the board for the target and frees its square
+    // at once (LevelManager does not wait for it to go), so the items above can fall.
+    bool TakeIngredient()
+    {
+        if (currentType != ItemsTypes.INGREDIENT || !square.HasFlag(SquareMask.CupExit))
+        {
+            return false;
+        }
+        DestroyItem();
+        square.item = null;
+        return true;
     }
 
     public void CleanTargetExit()

@@ -287,7 +287,9 @@ public class Square : MonoBehaviour
         newItem.transform.SetParent(lm.GameField);
         newItem.Init(this, newColor, falling);
         // A falling item comes as a butterfly or a battery by the level's drop percent, while
-        // fewer than the level's most of that kind are on the board.
+        // fewer than the level's most of that kind are on the board; in a column with a CupExit, as
+        // an ingredient by DropPercent, while fewer than ScreenMaxDropItems and than the
+        // ingredients still to bring down are on the board.
         if (falling)
         {
             if (Random.Range(0, 100) < lm.ButterflyPercent && CountOnBoard(ItemsTypes.BUTTERFLY) < lm.ButterflyDropMax)
@@ -297,6 +299,11 @@ public class Square : MonoBehaviour
             else if (Random.Range(0, 100) < lm.BatteryPercent && CountOnBoard(ItemsTypes.BATTERY) < lm.BatteryDropMax)
             {
                 newItem.NextType = ItemsTypes.BATTERY;
+            }
+            else if (lm.HasTarget(Target.INGREDIENT) && lm.CanDropCupCol[col] && Random.Range(0, 100) < lm.DropPercent
+                && CountOnBoard(ItemsTypes.INGREDIENT) < Mathf.Min(lm.ScreenMaxDropItems, lm.ingrCountTarget[lm.GetTargetIndex(Target.INGREDIENT)]))
+            {
+                newItem.NextType = ItemsTypes.INGREDIENT;
             }
             if (newItem.NextType != ItemsTypes.NONE)
             {

@@ -48,7 +48,7 @@ public class BoardTests
         }
 
         public string this[int r, int c] { get { return Cell[r][c]; } }
-        public int Colour(int r, int c) { var m = Regex.Match(Cell[r][c], @"\d"); return m.Success ? m.Value[0] - '0' : -1; }
+        public int Colour(int r, int c) { var m = Regex.Match(Cell[r][c], @"\d(?!c)"); return m.Success ? m.Value[0] - '0' : -1; }
         bool Movable(int r, int c) { return Regex.IsMatch(Cell[r][c], @"^[gG]?\d"); }
         public int Count(string s) { return Cell.Sum(row => row.Count(x => x.Contains(s))); }
 
@@ -244,6 +244,31 @@ public class BoardTests
         Assert.Contains("[UIGuideCenter]", o);
         Assert.Contains("TargetLabel1: 1\n", o);
         Assert.Contains("[UILevelFinish]", o.Substring(o.LastIndexOf("[UIGameBar]")));
+    }
+
+    // Level 9 drops ingredients (c), each taken when it comes down to the bottom row. The target counts
+    // down as each is taken, and taking them wins. The tutorial's steps guide the first move.
+    [Fact]
+    public void IngredientsBroughtDownWinLevelNine()
+    {
+        HostRun.InProcess(run =>
+        {
+            var b = Board.Last(run("wait 300\nclick btn_enter\nwait 600\nclick btn_cottage\nwait 60\nclick btn_start\nwait 600\nclick btn_next\nwait 60\nscreen\n"));
+            b = Board.Last(run("drag " + b.X[6] + " " + b.Y[6] + " " + b.X[5] + " " + b.Y[6] + "\nwait 400\nclick btn_next\nwait 30\nscreen\n"));
+            var seen = new List<string>();
+            for (int move = 0; move < 30 && b.Head.Contains("Playing"); move++)
+            {
+                seen.Add(Regex.Match(b.Head, @"INGREDIENT \d").Value);
+                // The swap that clears the most squares below an ingredient (or its own), then beside them, then the lowest.
+                bool Under((int r, int c) p, int side) => Enumerable.Range(0, p.r + 1).Any(r => Enumerable.Range(p.c - side, 2 * side + 1).Any(c => c >= 0 && c < b.X.Length && b[r, c].EndsWith("c")));
+                var swap = b.Swaps().Where(s => s.lines.Count > 0).OrderByDescending(s => s.lines.Sum(l => l.Count(p => Under(p, 0))))
+                    .ThenByDescending(s => s.lines.Sum(l => l.Count(p => Under(p, 1)))).ThenByDescending(s => s.lines.Max(l => l.Max(p => p.r))).First();
+                b = Board.Last(run(swap.drag + "wait 300\nscreen\n"));
+            }
+            Assert.Equal(new[] { "INGREDIENT 2", "INGREDIENT 1" }, seen.Distinct());
+            Assert.Contains("targets INGREDIENT 0", b.Head);
+            Assert.Contains("[UILevelFinish]", run("wait 600\nscreen\n"));
+        }, null, Guided(9, GuideType.BattleIngredient));
     }
 
     [Fact]

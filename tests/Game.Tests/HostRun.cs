@@ -49,13 +49,15 @@ public static class HostRun
     public static string LastErrors;
 
     // The start run in this process (the host's GameHost, loaded from its build), for what only code
-    // sees or does here (the game's clock, a paid purchase, a board set up): `run` runs script lines
-    // and returns what they printed.
-    public static void InProcess(Action<Func<string, string>> test, string server = null)
+    // sees or does here (the game's clock, a paid purchase, a board set up, each move chosen on the
+    // board the last printed), with Run's seed, in a new save folder or the one given: `run` runs
+    // script lines and returns what they printed.
+    public static void InProcess(Action<Func<string, string>> test, string server = null, string save = null)
     {
         var host = System.Reflection.Assembly.LoadFrom(Path.Combine(Root, "host", "bin", "Debug", "net10.0", "Host.dll")).GetType("GameHost");
-        Environment.SetEnvironmentVariable("GAME_DATA", NewSave());
+        Environment.SetEnvironmentVariable("GAME_DATA", save ?? NewSave());
         Environment.SetEnvironmentVariable("GAME_SERVER", server);
+        Environment.SetEnvironmentVariable("GAME_SEED", "7");
         try
         {
             UnityEngine.Engine.Reset();
@@ -75,6 +77,7 @@ public static class HostRun
             UnityEngine.Engine.Reset();
             Environment.SetEnvironmentVariable("GAME_DATA", null);
             Environment.SetEnvironmentVariable("GAME_SERVER", null);
+            Environment.SetEnvironmentVariable("GAME_SEED", null);
         }
     }
 
