@@ -30,6 +30,7 @@ namespace admob
             rewardedVideoEventHandler = null;
             pending.Clear();
             RewardedVideoLoaded = false;
+            Pump();
         }
 
         public void loadRewardedVideo(string unitId) { Schedule(0, "onAdLoaded"); }
@@ -48,6 +49,12 @@ namespace admob
         void Schedule(float seconds, string eventName)
         {
             pending.Add(new KeyValuePair<float, string>(seconds, eventName));
+            Pump();
+        }
+
+        // The object whose Update delivers the events; made by the start's first init (or call), so it marks that start.
+        void Pump()
+        {
             if (pump == null)
             {
                 GameObject go = new GameObject("AdmobEvents");
