@@ -205,12 +205,17 @@ public class Gift : BasicActivity
     {
         if (currentActivity >= 0
             || currentActivity == -99
-            || currentActivity == -98)
+            || currentActivity == -98
+            || currentActivity == -97)
         {
             var timepassed = Utility.GetCurrentServerTime() - giftTimeStart;
             if (timepassed >= (currentActivityTime * 60 * 1000))
             {
                 EndGift(false);
+                if (currentActivity < -1)
+                {
+                    TimeManager.Instance.PushTimeEvent(UpdateActivity);
+                }
                 return;
             }
             else
@@ -482,6 +487,7 @@ public class Progression : BasicActivity
         if (activityTimeLeft <= 0)
         {
             EndActivity();
+            TimeManager.Instance.RemoveTimeEvent(UpdateActivity);
         }
     }
     

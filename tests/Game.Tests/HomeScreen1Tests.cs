@@ -195,6 +195,15 @@ public class HomeScreen1Tests
         Assert.Matches("lb_timeleft: 01:59:\\d\\d", gift);
         Assert.Contains("btn_activity", After(o, "UIMain"));
         Assert.Equal("600", Shown(o, "lb_gold"));
+        // A gift's wait that ended while the game was closed lets the next gift come at level 21.
+        o = HostRun.Run(Again + PlayAndWin + "screen\n", Veteran(p =>
+        {
+            p["COTTAGE"] = Level(p, 20);
+            p["CURACTIVITY"] = "-97";
+            p["ACTIVITYTIMESTART"] = (Now - 2 * 86400000L).ToString();
+            p["ACTIVITYTIME"] = "1440";
+        }));
+        Assert.Contains("lb_timeleft: 01:59:", After(o, "UIActivity"));
     }
 
     [Fact]
