@@ -166,7 +166,7 @@ internal class FBRewardVideo
 
     void LoadVideo()
     {
-        rewardVideoAd.loadRewardedVideo(AdvertiseManager.Instance.admobIds[UnityEngine.Random.Range(0, 3)]);
+        rewardVideoAd.loadRewardedVideo(AdvertiseManager.Instance.admobIds[UnityEngine.Random.Range(0, AdvertiseManager.Instance.admobIds.Length)]);
     }
 
     public void LoadAd()
@@ -175,6 +175,7 @@ internal class FBRewardVideo
         {
             return;
         }
+        mFbLoadStatu = FbLoadStatu.Loading;
         LoadVideo();
     }
 
