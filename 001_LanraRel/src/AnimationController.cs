@@ -127,6 +127,10 @@ public class AnimationController : MonoBehaviour
     public float GetAnimationDuration()
     {
         TrackEntry track = mAnimation.state.GetCurrent(1);
+        if (track == null)
+        {
+            return 0f;
+        }
         return track.AnimationEnd;
     }
 
