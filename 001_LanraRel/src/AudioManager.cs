@@ -164,7 +164,7 @@ public class AudioManager : MonoBehaviour
     {
         GameObject soundDevice = new GameObject("SoundDevice_Dynamic");
         soundDevice.transform.parent = emitter;
-        soundDevice.transform.position = Vector3.zero;
+        soundDevice.transform.localPosition = Vector3.zero;
         soundDevice.transform.localScale = Vector3.one;
         SoundDevice device = soundDevice.AddComponent(typeof(SoundDevice)) as SoundDevice;
         for (int i = 0; i < count; i++)
@@ -237,7 +237,7 @@ public class AudioManager : MonoBehaviour
         {
             mAuidoLoopList.Sort(GameAudioLoopCompare);
         }
-        for (int i = 0; i < mAuidoLoopList.Count; i++)
+        for (int i = mAuidoLoopList.Count - 1; i >= 0; i--)
         {
             if (name.Equals(mAuidoLoopList[i].GetClipName()))
             {
@@ -514,7 +514,7 @@ public class AudioManager : MonoBehaviour
 
     public void HideBg()
     {
-        SetBgVolume(0.2f);
+        SetBgVolume(bBgmEnabled ? 0.2f : 0f);
         hideBgCount++;
     }
 
@@ -526,7 +526,7 @@ public class AudioManager : MonoBehaviour
             if (AdvertiseManager.Instance != null && AdvertiseManager.Instance.IsPlaying())
                 return;
 
-            SetBgVolume(1f);
+            SetBgVolume(bBgmEnabled ? 1f : 0f);
         }
     }
 

@@ -70,6 +70,13 @@ public class StartTests
             Assert.NotNull(LevelManager.Instance);
             Assert.Equal(("LevelBGM_1", true), (bg.clip?.name, bg.isPlaying));
         });
+        // Music turned off stays silent after a level's win sound has lowered and restored it.
+        HostRun.InProcess(run =>
+        {
+            run(ToTown + "click btn_option\nwait 30\nclick btn_music\nwait 5\nclick btn_close\nwait 30\n"
+                + "click btn_next\nwait 30\nclick btn_random\nwait 30\ntype input_level 4\nclick btn_start\nwait 600\nkey W\nwait 600\n");
+            Assert.Equal(0f, AudioManager.Instance.mBgAudio.volume);
+        });
     }
 
     [Fact]
