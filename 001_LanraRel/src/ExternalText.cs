@@ -63,7 +63,7 @@ public class ExternalText
 
         for (int i = 0; i < nodes.Count; i++)
         {
-            if (nodes[i].Attributes[language] == null)
+            if (nodes[i].Attributes == null || nodes[i].Attributes[language] == null)
             {
             }
             else
@@ -78,7 +78,7 @@ public class ExternalText
                 else
                 {
                 }
-                contentIndexMapping.Add(index, i);
+                contentIndexMapping.Add(index, contents.Count);
                 contents.Add(content);
             }
         }
