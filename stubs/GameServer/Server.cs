@@ -1,5 +1,5 @@
 // The game server's plain stand-in, not a rebuilt server: listens on 127.0.0.1 for the HTTP POSTs
-// the game's HttpChannel sends (request lines ended by "\n", a Content-Length, "Connection: close"),
+// the game's HttpChannel sends (request lines ended by "\r\n", a Content-Length, "Connection: close"),
 // takes each body apart with Codec, lets Store answer the message and sends the reply back with a
 // Content-Length, closing the connection as the game's TcpSocket reads up to the close.
 using System;
@@ -92,7 +92,7 @@ namespace GameServer
             Respond(stream, "200 OK", Codec.EncodeReplies(reply == null ? new Message[0] : new[] { reply }));
         }
 
-        // The header ends at a blank line: "\n\n" (as the game writes it) or "\r\n\r\n".
+        // The header ends at a blank line: "\r\n\r\n" (as the game writes it) or "\n\n".
         static int HeadEnd(byte[] b, int len)
         {
             if (len >= 2 && b[len - 1] == '\n' && (b[len - 2] == '\n' || (len >= 4 && b[len - 2] == '\r' && b[len - 3] == '\n')))

@@ -47,7 +47,7 @@ public class ServerTests
             {
                 var s = client.GetStream();
                 var head = new StringBuilder();
-                while (!head.ToString().EndsWith("\n\n")) head.Append((char)s.ReadByte());
+                while (!head.ToString().EndsWith("\r\n\r\n")) head.Append((char)s.ReadByte());
                 int len = int.Parse(head.ToString().Split('\n').First(l => l.StartsWith("Content-Length: ")).Substring(16));
                 var body = new byte[len];
                 for (int got = 0; got < len; ) got += s.Read(body, got, len - got);

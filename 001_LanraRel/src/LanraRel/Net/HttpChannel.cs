@@ -132,18 +132,18 @@ namespace LanraRel.Net
 
                 // http header
                 if (!String.IsNullOrEmpty(mAddr))
-                    streamWriter.WriteUTF8("\nHost: " + mAddr);
+                    streamWriter.WriteUTF8("\r\nHost: " + mAddr);
 
                 for (int i = 0; i < mHeader.Count; i++)
                 {
                     string dkey = (string)mHeader.GetKey(i);
                     string dvalue = (string)mHeader.GetByIndex(i);
-                    streamWriter.WriteUTF8("\n" + dkey + ": " + dvalue);
+                    streamWriter.WriteUTF8("\r\n" + dkey + ": " + dvalue);
                 }
 
                 // data
-                streamWriter.WriteUTF8("\nContent-Length: " + data.Length);
-                streamWriter.WriteUTF8("\nConnection: close\n\n");
+                streamWriter.WriteUTF8("\r\nContent-Length: " + data.Length);
+                streamWriter.WriteUTF8("\r\nConnection: close\r\n\r\n");
                 streamWriter.WriteBytes(data);
 
                 byte[] buffer = streamWriter.GetBuffer();
@@ -160,20 +160,22 @@ namespace LanraRel.Net
             string[] result = data[0].Split(URL_RESP_SPLIT_SPACE, StringSplitOptions.RemoveEmptyEntries);
 
             int flag = int.Parse(result[1]);
-            string desc = result[2];
+            string desc = result.Length > 2 ? result[2] : String.Empty;
 
             // code OK
             if (flag == 200)
             {
-                int len = 0;
+                int len = -1;
                 for (int i = 1; i < data.Length; i++)
                 {
-                    if (data[i].IndexOf("Content-Length: ") != -1)
+                    if (data[i].StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
                     {
-                        len = int.Parse(data[i].Substring("Content-Length: ".Length));
+                        len = int.Parse(data[i].Substring("Content-Length:".Length).Trim());
                         break;
                     }
                 }
+                if (len < 0)
+                    len = recByte.Length - BodyOffset(recByte);
                 byte[] desByte = new byte[len];
                 Array.Copy(recByte, recByte.Length - len, desByte, 0, len);
                 return desByte;
@@ -183,6 +185,16 @@ namespace LanraRel.Net
                 NetUtility.LogWarning("Server is out of service");
                 return null;
             }
+        }
+
+        private static int BodyOffset(byte[] data)
+        {
+            for (int i = 0; i + 3 < data.Length; i++)
+            {
+                if (data[i] == 13 && data[i + 1] == 10 && data[i + 2] == 13 && data[i + 3] == 10)
+                    return i + 4;
+            }
+            return data.Length;
         }
 
         private string[] AnalyzeData(byte[] data)
