@@ -15,7 +15,7 @@ namespace LanraRel.Net
         {            
             mMessageGroup = new MessageGroup(recvMessageCB);
             mThread = new NetThread(); 
-            mThread.Start(Run);           
+
         }
 
         public static NetChannel CreateChannel(NetSocketType socketType, Action<NetMessage> recvMessageCB, Action<string, NetSocketErr> errCB = null)
@@ -36,6 +36,7 @@ namespace LanraRel.Net
             }
 
             newChannel.mErrorCallBack = errCB;
+            newChannel.mThread.Start(newChannel.Run);
 
             return newChannel;
         }
