@@ -52,8 +52,9 @@ namespace LanraRel.Net
 
                     ThreadSleep(lastTime);
                 }
-                catch
+                catch (Exception e)
                 {
+                    NetUtility.LogError(e.ToString());
                     ThreadSleep(lastTime);
                     continue;
                 }
