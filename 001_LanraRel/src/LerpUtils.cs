@@ -29,7 +29,7 @@ public class LerpUtils : MonoBehaviour {
         factor += Time.deltaTime;
         if (factor > time)
         {
-            factor -= time;
+            factor %= time;
             if (!reverse)
             {
                 SetTime(time * .5f);
@@ -40,7 +40,7 @@ public class LerpUtils : MonoBehaviour {
             }
         }
         // With time 1 and four objects the interval is 0.25, so a factor of 0.6 lights objlist[2].
-        int index = (int)(factor / interval);
+        int index = (int)(factor / interval) % objlist.Count;
         if (cur != null && cur != objlist[index])
         {
             AudioManager.Instance.PlayWavByName(SoundDefine.TREASUREBOXLOTTERY, false);
@@ -87,6 +87,8 @@ public class LerpUtils : MonoBehaviour {
 
     public void Reset()
     {
+        CancelInvoke();
+        reverse = false;
         this.enabled = true;
         starttime = 1f;
         time = starttime;
