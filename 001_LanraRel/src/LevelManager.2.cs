@@ -516,6 +516,7 @@ public partial class LevelManager : MonoBehaviour
 			yield return new WaitForSeconds(1);
 		}
 
+		bool remainMovesAdded = false;
 		while(Limit > 0 || bombSquares.Count > 0 || rainbowSquares.Count > 0)
 		{
 			while(rainbowRunCount > 0 || rainbowGatherCount > 0 || RainbowEnergy >= 100)
@@ -523,9 +524,10 @@ public partial class LevelManager : MonoBehaviour
 				yield return 1;
 			}
 
-			if (limitType == LIMIT.MOVES)
+			if (limitType == LIMIT.MOVES && !remainMovesAdded)
 			{
 				ProxyManager.dailyMissionProxy.AddRemainMoves(Limit);
+				remainMovesAdded = true;
 			}
 		
 			List<Item> items = GetRandomItems(limitType == LIMIT.MOVES ? Limit : Limit / 5 + 1, 0);
