@@ -384,11 +384,13 @@ public partial class LevelManager : MonoBehaviour
 		if (checkButterfly)
 		{
 			yield return StartCoroutine(FallingDown(true));
+			isfallingdown = true;
 		}
 		while(trackMoveCount>0 && !skipTrack)
 		{
 			TrackMove();
 			yield return StartCoroutine(FallingDown(true));
+			isfallingdown = true;
 			yield return new WaitForSeconds (0.5f);
 		}
 
@@ -486,6 +488,7 @@ public partial class LevelManager : MonoBehaviour
 		if (updatecar)
 		{
 			yield return StartCoroutine(FallingDown(true));
+			isfallingdown = true;
 		}
 		yield return new WaitForFixedUpdate ();
 		while (rainbowGatherCount > 0)
