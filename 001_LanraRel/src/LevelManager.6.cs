@@ -541,6 +541,7 @@ public partial class LevelManager : MonoBehaviour
 		string gold_buyMove = ProxyManager.baseValue.continue_cost;
 		List<int> goldCost = new List<int>();
 		Utility.ParseIntString(gold_buyMove, ref goldCost, ',', true);
+		int rewardIndex = continueCount;
 		if (ProxyManager.bagProxy.HasBagItem(13))
 		{
 			ProxyManager.bagProxy.RemoveBagItem(13, 1);
@@ -574,7 +575,7 @@ public partial class LevelManager : MonoBehaviour
 		AnalyticsManager.Instance.NewDesignEvent(string.Format("PayContinue:{0}",ProxyManager.cottageProxy.cottage.current));
 
 		string[] continue_rewards = ProxyManager.baseValue.continue_reward.Split(';');
-		string reward = continue_rewards[continueCount-1];
+		string reward = continue_rewards[rewardIndex];
 		string[] moves = reward.Split(',');
 		foreach (string move in moves)
 		{

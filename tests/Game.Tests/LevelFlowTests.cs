@@ -191,6 +191,10 @@ public class LevelFlowTests
         Assert.Contains("lb_cost: [#004] 600", After(o, "UILevelFailed"));
         Assert.Matches(@"\] Playing moves 5 [^\[]*\dp", After(o, "UIGameBar"));
         Assert.Contains("lb_gold: 100", After(o, "UIMain"));
+        // The third continue, at the last price, gives the last reward booster (a rainbow).
+        o = HostRun.Run(lose.Substring(0, lose.IndexOf("click btn_back")) + "key L\n" + Move(o) + "wait 100\nclick btn_confirm\nwait 200\nscreen\n",
+            At(8, p => p["PLAYER"] = HostRun.Edit<Data.Player>(p["PLAYER"], x => x.gold = 2000)));
+        Assert.Matches(@"\] Playing moves 5 [^\[]*\*", After(o, "UIGameBar"));
         // On a timed level (2) the continue gives seconds instead.
         var timed = Again + "click btn_cottage\nwait 60\nclick btn_start\nwait 600\nscreen\n";
         o = HostRun.Run(timed, At(2));
