@@ -67,7 +67,7 @@ public partial class LevelManager : MonoBehaviour
         }
         set
         {
-            if (_limit > value && value > 0)
+            if (_limit > value && value >= 0)
             {
                 levelmoveuse += _limit - value;
             }
@@ -133,7 +133,7 @@ public partial class LevelManager : MonoBehaviour
         get
         {
             int curIndex = worm.Count;
-            if (curIndex == 1)
+            if (curIndex <= 1)
             {
                 return null;
             }
