@@ -44,7 +44,7 @@ public class MissionTemplateProxy : FrontTemplateProxy<UNetPkg.MissionTemplate>
     /// <returns></returns>
     public UNetPkg.MissionTemplate GetRandom(int exceptionCount)
     {
-        int index = Random.Range(0, mData.Count - 1 - exceptionCount);
+        int index = Random.Range(0, mData.Count - exceptionCount);
         UNetPkg.MissionTemplate selected = mData[index];
         mData[index] = mData[mData.Count - 1 - exceptionCount];
         mData[mData.Count - 1 - exceptionCount] = selected;
