@@ -13,7 +13,7 @@ class MsgSyncPlayerUp : MsgUpBase {
 		using(ByteStreamWriter writer = new ByteStreamWriter()){
 			
 			string model  = (SystemInfo.deviceModel+"/"+SystemInfo.operatingSystem);
-			if(SystemInfo.deviceModel.Length > 32){
+			if(model.Length > 32){
 				
 				model = model.Substring(0,30);
 			}
