@@ -55,6 +55,8 @@ public class OutLog : MonoBehaviour
     }
     void OnDestroy()
     {
+        if (OutLog.mInstance != this) return;
+        Application.logMessageReceivedThreaded -= HandleLog;
         if (m_writer != null)
         {
             m_writer.Close();
@@ -68,6 +70,7 @@ public class OutLog : MonoBehaviour
     {
         lock (mWriteTxt)
         {
+            if (m_writer == null) return;
             // The list is cleared under the same lock, so each queued line is written once.
             if (mWriteTxt.Count > 0)
             {
@@ -213,9 +216,12 @@ public class OutLog : MonoBehaviour
         if (m_logOnScreen)
         {
             m_strBuff.Length = 0;
-            for (int i = 0, count = mLines.Count; i < count; i++)
+            lock (mLines)
             {
-                m_strBuff.Append(mLines[i]).Append("\n");
+                for (int i = 0, count = mLines.Count; i < count; i++)
+                {
+                    m_strBuff.Append(mLines[i]).Append("\n");
+                }
             }
             GUI.color = Color.red;
             GUILayout.Label(m_strBuff.ToString());
