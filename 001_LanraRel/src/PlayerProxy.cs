@@ -494,11 +494,12 @@ public class PlayerProxy : PureMVC.Patterns.Proxy ,IDataSyncable
         AudioManager.Instance.SwitchSFX(this.player.sfxOn);
         Screen.sleepTimeout = (ProxyManager.playerProxy.player.autoLockOn) ? SleepTimeout.SystemSetting : SleepTimeout.NeverSleep;
 
+        int n = parts.Length;
         this.createDay = int.Parse(parts[1]);
-        this.playerName = parts[2];
-        this.isShare = bool.Parse(parts[3]);
-        this.goldBuy = int.Parse(parts[4]);
-        this.lastQuitDay = int.Parse(parts[5]);
+        this.playerName = string.Join(",", parts, 2, n - 5);
+        this.isShare = bool.Parse(parts[n - 3]);
+        this.goldBuy = int.Parse(parts[n - 2]);
+        this.lastQuitDay = int.Parse(parts[n - 1]);
 
         this.CheckTime();
 		CheckFlag ();
@@ -833,14 +834,14 @@ public class VersionProxy : Proxy, IDataSyncable
             return;
         }
 
-        if (string.Compare(this.verison, "2.0") >= 0)
+        if (CompareVersion(this.verison, "2.0") >= 0)
         {
             return;
         }
 		var temp = ProxyManager.baseValue.version_update_reward;
 		int splitIndex = temp.IndexOf('?');
 		string compareVersion = temp.Substring (0, splitIndex);
-		if (string.Compare (Application.version, compareVersion) >= 0) 
+		if (CompareVersion (Application.version, compareVersion) >= 0) 
 		{
 			Mail mail = new Mail (Mail_Type.UpdateReward);
 			mail.param1 = ProxyManager.baseValue.version_update_reward.Substring (splitIndex + 1);
@@ -851,6 +852,27 @@ public class VersionProxy : Proxy, IDataSyncable
         ProxyManager.guideDataProxy.SkipGuide();
 
         this.verison = Application.version;
+    }
+
+    private static int CompareVersion(string a, string b)
+    {
+        string[] pa = (a ?? string.Empty).Split('.');
+        string[] pb = (b ?? string.Empty).Split('.');
+        for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+        {
+            int x = 0, y = 0;
+            string sa = i < pa.Length ? pa[i] : "0";
+            string sb = i < pb.Length ? pb[i] : "0";
+            if (int.TryParse(sa, out x) && int.TryParse(sb, out y))
+            {
+                if (x != y) return x < y ? -1 : 1;
+            }
+            else if (string.Compare(sa, sb) != 0)
+            {
+                return string.Compare(sa, sb);
+            }
+        }
+        return 0;
     }
 
     public void SetCottageFail()

@@ -207,18 +207,20 @@ public class NetworkTests
             {
                 p["COTTAGE"] = HostRun.Edit<Data.Cottage>(p["COTTAGE"], c => c.current = 8);
                 p["PLAYER"] = HostRun.Edit<Data.Player>(p["PLAYER"], x => { x.gold = 1234; x.gem = 5; });
+                p["PlayerName"] = "Al,ice";
             });
             Run(s, Again, "cloud", save);
             Assert.Equal(8, s.Store.Devices["cloud"].Level);
             Assert.Equal(1, Count(s, 10012)); // from level 5 the start asks for the ad id
             // The panel shows when the home screen opens after the save came: here, back from the level screen.
             const string Offer = ToTown + "click btn_next\nwait 60\nclick btn_cottage\nwait 60\nclick btn_close\nwait 60\nscreen\n";
-            var o = Run(s, Offer + "click btn_confirm\nwait 600\nclick btn_enter\nwait 600\nscreen\n", "cloud");
+            var o = Run(s, Offer + "click btn_confirm\nwait 600\nclick btn_enter\nwait 600\nscreen\nclick btn_option\nwait 30\nscreen\n", "cloud");
             var offer = After(o.Substring(0, o.LastIndexOf("[UIMain]")), "UIDataRecover");
             Assert.Contains("lb_cottage: 8\n  lb_gold: 1234\n  lb_gem: 5", offer);
             Assert.Equal(5, offer.Split("lb_count:").Length - 1);
             Assert.Contains("lb_gold: 1234", After(o, "UIMain"));
             Assert.Contains("lb_level: 8", After(o, "UIMain"));
+            Assert.Contains("lb_playerName: Al,ice", After(o, "UIOption"));
             o = Run(s, Offer + "click btn_cancel\nwait 60\nscreen\n", "cloud");
             Assert.Contains("lb_level: 1", After(o, "UIMain"));
             Assert.Equal(1, Count(s, 10006));
