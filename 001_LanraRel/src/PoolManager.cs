@@ -45,7 +45,7 @@ public class PoolManager : MonoBehaviour
 		
 		for (int i = autoHideParticles.Count - 1; i >= 0; i--)
 		{
-			GameObject.Destroy(autoHideParticles[i]);
+			if (autoHideParticles[i] != null) GameObject.Destroy(autoHideParticles[i].gameObject);
 		}
 		autoHideParticles.Clear();
 	}
@@ -75,7 +75,7 @@ public class PoolManager : MonoBehaviour
 	{
 		for (int i = 0; i < autoHideParticles.Count; i++)
 		{
-			if (!autoHideParticles[i].bActivate)
+			if (!autoHideParticles[i].bActivate && autoHideParticles[i].name.IndexOf(name) == 0)
 			{
 				autoHideParticles[i].transform.parent = parent;
 				return autoHideParticles[i].gameObject;
