@@ -109,7 +109,7 @@ public class TimeManager : MonoBehaviour
 			nextDayleft *= -1;
 			while(nextDayleft > 86400000L)
 				nextDayleft -= 86400000L;
-			nextDayleft = 86400000L - nextDayleft + 48 * 60 * 1000;
+			nextDayleft = 86400000L - nextDayleft;
 		}
 	}
 	
@@ -136,7 +136,8 @@ public class TimeManager : MonoBehaviour
 			updateTimeEvent[i].Invoke(interval);
 		}
 		timeInterval = 0;
-		UpdateDay(interval);
+		if (updateTimeEvent.Contains(UpdateDay) == false)
+			UpdateDay(interval);
 	}
 	
 	private void ProcessApplicationPause()
