@@ -101,6 +101,8 @@ public class UI2DParticle : MonoBehaviour
 
 		mLifeMax = mParticleSystem.GetStartLifeTime();
 		mLifeElapse = 0;
+		mSpeedOverForce = Vector2.zero;
+		mSpriteAnimDelta = 0;
 		// Speed times direction, plus the velocity from the system's GetVOL.
 		mStartSpeed = mParticleSystem.GetStartVelocity() * mParticleSystem.GetStartSpeedDir()  + mParticleSystem.GetVOL();
 
@@ -112,7 +114,7 @@ public class UI2DParticle : MonoBehaviour
 	void SetOverLifeValue()
 	{
 		// For example, 0.5 seconds elapsed of a 2 second life gives 0.25.
-		float rateInLife = mLifeElapse / mLifeMax;
+		float rateInLife = mLifeMax > 0 ? mLifeElapse / mLifeMax : 0;
 		mSpeedOverForce += mParticleSystem.GetFOL(rateInLife);
 		mColorOverLife = mParticleSystem.GetCOL(rateInLife);
 		mSizeOverLife = mParticleSystem.GetSOL(rateInLife);
@@ -140,7 +142,7 @@ public class UI2DParticle : MonoBehaviour
 			mSpriteAnimDelta += deltaTime;
 			// At 10 fps the frame interval is 0.1 seconds. Subtracting it keeps the leftover time,
 			// so slow frames don't lose animation time.
-			float spriteDeltaTime = 1f / mParticleSystem.GetSpriteAnimFPS(mLifeElapse / mLifeMax);
+			float spriteDeltaTime = 1f / mParticleSystem.GetSpriteAnimFPS(mLifeMax > 0 ? mLifeElapse / mLifeMax : 0);
 			if (mSpriteAnimDelta >= spriteDeltaTime) {
 				mSpriteAnimDelta -= spriteDeltaTime;
 				mSpriteAnimIndex++;
