@@ -273,7 +273,8 @@ public class UI2DParticleSystem : MonoBehaviour
 			UnityEngine.Random.seed	= System.DateTime.Now.Millisecond;
 			mGO					= gameObject;
 			mTrans				= transform;
-			mPanelTrans			= (mWorldTrans != null) ? mWorldTrans : GetComponentInParent<UIPanel>().transform;
+			UIPanel parentPanel	= GetComponentInParent<UIPanel>();
+			mPanelTrans			= (mWorldTrans != null) ? mWorldTrans : (parentPanel != null ? parentPanel.transform : null);
 			if (mPanelTrans == null)
 			{
 				Debug.LogError("ParticleSystem Need UIPanel Parent.");
@@ -392,11 +393,11 @@ public class UI2DParticleSystem : MonoBehaviour
 			particle.Play();
 		}
 
-		// Checks every burst entry each frame; an entry whose time mRunTime has reached spawns its
-		// paired count, stopping early when CreateParticle returns null.
+		// Checks every burst entry each frame; an entry whose time the cycle position has just passed
+		// this frame spawns its paired count, stopping early when CreateParticle returns null.
 		for (int ii = 0; ii < Emitter_Bursts_Time.Count; ++ii)
 		{
-			if (mRunTime >= Emitter_Bursts_Time[ii])
+			if (emitter_Rate >= Emitter_Bursts_Time[ii] && emitter_Rate - Time.deltaTime < Emitter_Bursts_Time[ii])
 			{
 				for (int jj = 0; jj < Emitter_Bursts_Count[ii]; ++jj)
 				{
@@ -451,7 +452,7 @@ public class UI2DParticleSystem : MonoBehaviour
 		// starts at the emitter's own position.
 		p_Trans.parent		= mTrans;
 		p_Trans.localPosition	= Vector3.zero;
-		p_Trans.localRotation	= new Quaternion(0, 0, 0, 0);
+		p_Trans.localRotation	= Quaternion.identity;
 		p_Trans.localScale		= Vector3.one;
 		p_go.hideFlags			= HideFlags.DontSave;
 		
@@ -487,11 +488,11 @@ public class UI2DParticleSystem : MonoBehaviour
 			// Select birth emitter
 			if (BirthEmitter0 != null)
 			{
-				return CreateSubParticleSystem(BirthEmitter0.mGO, parent, ref mBirth0ActivePool, ref mBirth0InactivePool);
+				return CreateSubParticleSystem(BirthEmitter0.gameObject, parent, ref mBirth0ActivePool, ref mBirth0InactivePool);
 			}
 			else if (BirthEmitter1 != null)
 			{
-				return CreateSubParticleSystem(BirthEmitter1.mGO, parent, ref mBirth1ActivePool, ref mBirth1InactivePool);
+				return CreateSubParticleSystem(BirthEmitter1.gameObject, parent, ref mBirth1ActivePool, ref mBirth1InactivePool);
 			}
 			else
 			{
@@ -503,11 +504,11 @@ public class UI2DParticleSystem : MonoBehaviour
 			// Select death emitter
 			if (DeathEmitter0 != null)
 			{
-				return CreateSubParticleSystem(DeathEmitter0.mGO, parent, ref mDeath0ActivePool, ref mDeath0InactivePool);
+				return CreateSubParticleSystem(DeathEmitter0.gameObject, parent, ref mDeath0ActivePool, ref mDeath0InactivePool);
 			}
 			else if (DeathEmitter1 != null)
 			{
-				return CreateSubParticleSystem(DeathEmitter1.mGO, parent, ref mDeath1ActivePool, ref mDeath1InactivePool);
+				return CreateSubParticleSystem(DeathEmitter1.gameObject, parent, ref mDeath1ActivePool, ref mDeath1InactivePool);
 			}
 			else
 			{
@@ -525,7 +526,7 @@ public class UI2DParticleSystem : MonoBehaviour
 		GameObject	p_go;
 		if ( inactivelist.Count > 0 )
 		{
-			p_go	= inactivelist[0].mGO;
+			p_go	= inactivelist[0].gameObject;
 			inactivelist.RemoveAt( 0 );
 		}
 		else
