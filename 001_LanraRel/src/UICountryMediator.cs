@@ -200,6 +200,11 @@ public class UICountryMediator : BaseCommMediator<UICountry>
             }
         }
         
+        for (int i = rewards.Length; i < itemrewards.Count; ++i)
+        {
+            itemrewards[i].gameObject.SetActive(false);
+        }
+
         ui.obj_max.SetActive(false);
 
         string[] cap = template.gold_capacity.Split(',');
