@@ -147,7 +147,7 @@ public class UIDecorationMediator : BaseCommMediator<UIDecoration>
         if (c.item3dId > 0)
         {
             UNetPkg.Item3DTemplate curitem = ProxyManager.item3DTemplateProxy.GetTemplateById(c.item3dId);
-            price = itemtpl.buy_price;
+            price = itemtpl.buy_price - curitem.buy_price;
             if (price < 0)
                 price = 0;
         }

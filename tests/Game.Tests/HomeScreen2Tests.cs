@@ -175,7 +175,7 @@ public class HomeScreen2Tests
         Assert.Contains("btn_unlock", statue);
         Assert.Contains("lb_gold: 4600", s[3]);
         Assert.Contains("btn_buy", After(s[3], "UIDecoration"));
-        Assert.Contains("lb_gold: 3800", s[4]);
+        Assert.Contains("lb_gold: 4100", s[4]);                        // the statue less the fountain it replaces
         Assert.Contains("ground1: stage 2 decoration statue(Clone)", s[4]);
         Assert.Contains("lb_petcost: 100", After(s[4], "UICountry"));    // the statue halves the pet's price
     }
