@@ -39,7 +39,10 @@ public class UIEnterGameMediator : BaseCommMediator<UIEnterGame>
 
     private void OnStart()
     {
-        ProxyManager.cottageProxy.Current = int.Parse(getUI.input_level.label.text);
+        int level;
+        if (!int.TryParse(getUI.input_level.label.text, out level))
+            return;
+        ProxyManager.cottageProxy.Current = level;
         UIPanelManager.Instance.CloseUI(getUI.GetUIName(), false);
         StateManager.Instance.SetNextState(GAME_STATE.GAME_STATE_LOADING, GAME_STATE.GAME_STATE_GAME);
     }
