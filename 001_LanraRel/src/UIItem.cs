@@ -252,6 +252,7 @@ public class UIItem : MonoBehaviour
             {
                 obj_select.SetActive(false);
                 obj_countbg.SetActive(true);
+                sp_bg.spriteName = "item_frame01";
             }
             useAvailable = false;
             if (obj_free)
