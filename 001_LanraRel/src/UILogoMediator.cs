@@ -53,6 +53,7 @@ public class UILogoMediator : BaseCommMediator<UILogo>
 			break;
 		case Notify.Notify_NpcDialog:
 			getUI.lb_npc.text = (string)notification.Body ;
+			typeFinished = false;
 			getUI.typer.ResetToBeginning();
 			break;
 		case Notify.Notify_SkipAnim:

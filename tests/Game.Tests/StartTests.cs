@@ -38,6 +38,9 @@ public class StartTests
         Assert.Contains("[UIEntry]", held[2]);
         Assert.Contains("design:StoryFinish", HostRun.LastErrors);
         Assert.DoesNotContain("design:StorySkip", HostRun.LastErrors);
+        // A tap while the first line is typed does not move the story on.
+        var tapped = HostRun.Run("wait 300\nclick btn_en\nwait 10\nclick btn_block\nwait 45\nscreen\n");
+        Assert.Contains("lb_npc: Welcome to the", After(tapped, "UILogo"));
 
         var skip = HostRun.Run("wait 300\nclick btn_en\nwait 20\nclick btn_skip\nwait 2\nscreen\nwait 60\nscreen\n");
         Assert.Contains("[UIEntry]", After(skip, "UILogo"));
