@@ -139,7 +139,7 @@ public class UIMain : UIDialogBase {
                 Vector3 vrbg = UIPanelManager.Instance.uicamera.WorldToScreenPoint(new Vector3(bgpos.x, bgpos.y, bgpos.z));
                 if (UICamera.currentCamera != null)
                 {
-                    obj_collect.transform.position = UICamera.currentCamera.ScreenToWorldPoint(vr);
+                    obj_collect.transform.position = UICamera.currentCamera.ScreenToWorldPoint(vrbg);
                     obj_collect.transform.localPosition += offset;
                 }
                 
