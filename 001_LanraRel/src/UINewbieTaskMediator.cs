@@ -42,6 +42,7 @@ public class UINewbieTaskMediator : BaseCommMediator<UINewbieTask>
 		this.AddNotifies<Notify>();
 		AddNotify("TaskComplete");
 		AddNotify("TaskRewardGet");
+		AddNotify("TaskRewardGetSeven");
 	}
 
 	public override void HandleNotification(PureMVC.Interfaces.INotification notification)
