@@ -171,6 +171,7 @@ public abstract class UIPanelBase : MonoBehaviour
             while (node != null)
             {
                 node.Value.Open();
+                mSubPanels.AddFirst(node.Value);
                 node = node.Next;
                 mSubInactivePanels.RemoveFirst();
             }
@@ -253,6 +254,10 @@ public abstract class UIPanelBase : MonoBehaviour
                 node.Value.Destroy(false);
                 mSubPanels.Remove(node);
             }
+        }
+        if (mSubInactivePanels != null)
+        {
+            mSubInactivePanels.Remove(subUI);
         }
     }
 
@@ -480,11 +485,11 @@ public abstract class UIPanelBase : MonoBehaviour
         mRootPanel.depth = new_depth;
         if (mSubPanels != null)
         {
-            int i = 0;
+            int i = mSubPanels.Count + 1;
             var itor = mSubPanels.GetEnumerator();
             while (itor.MoveNext())
             {
-                i++;
+                i--;
                 itor.Current.UpdatePanelDepth(new_depth + i * mPanelDepthStep);
             }
         }
