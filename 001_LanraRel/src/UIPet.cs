@@ -56,8 +56,8 @@ public class UIPet : MonoBehaviour {
             sp_icon.MakePixelPerfect();
         }
         obj_lock.SetActive(true);
-        lb_desc.text = pet.des;
-        lb_name.text = pet.name;
+        lb_desc.text = Utility.GetString(pet.des);
+        lb_name.text = Utility.GetString(pet.name);
         price.lb_cost.text = string.Empty;
         petid = _petid;
 
@@ -130,6 +130,10 @@ public class UIPet : MonoBehaviour {
             sp_icon.MakePixelPerfect();
         } else if (sp2d_icon != null) {
         } else {
+            if (pet2d_icon != null && petid != _pet.petId) {
+                Destroy(pet2d_icon.gameObject);
+                pet2d_icon = null;
+            }
             if (pet2d_icon == null) {
                 GameObject obj_spine = Instantiate(Resources.Load("Prefabs/Spine/" + pt.icon)) as GameObject;
                 obj_spine.transform.SetParent(trans_spine);
