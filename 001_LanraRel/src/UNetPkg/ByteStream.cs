@@ -63,6 +63,7 @@ namespace UNetPkg
                 byte[] dst = new byte[(destlen > num) ? destlen : num];
                 Array.Copy(this.buff, 0, dst, 0, this.buff.Length);
                 this.buff = dst;
+                this.Capacity = dst.Length;
             }
         }
 
