@@ -89,6 +89,7 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 		AddNotify(GameNotify.ProgressionTimeEnd);
 		AddNotify(GameNotify.TaskComplete);
 		AddNotify(GameNotify.TaskRewardGet);
+		AddNotify(GameNotify.TaskRewardGetSeven);
 		AddNotify(GameNotify.SupplyGet);
 		AddNotify(GameNotify.MailRead);
 		AddNotify(GameNotify.AdCDChange);
