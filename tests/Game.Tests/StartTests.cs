@@ -38,6 +38,9 @@ public class StartTests
         Assert.Contains("[UIEntry]", held[2]);
         Assert.Contains("design:StoryFinish", HostRun.LastErrors);
         Assert.DoesNotContain("design:StorySkip", HostRun.LastErrors);
+        // A tap while the first line is typed does not move the story on.
+        var tapped = HostRun.Run("wait 300\nclick btn_en\nwait 10\nclick btn_block\nwait 45\nscreen\n");
+        Assert.Contains("lb_npc: Welcome to the", After(tapped, "UILogo"));
 
         var skip = HostRun.Run("wait 300\nclick btn_en\nwait 20\nclick btn_skip\nwait 2\nscreen\nwait 60\nscreen\n");
         Assert.Contains("[UIEntry]", After(skip, "UILogo"));
@@ -69,6 +72,13 @@ public class StartTests
             run("click btn_next\nwait 30\nclick btn_random\nwait 30\ntype input_level 4\nclick btn_start\nwait 600\n");
             Assert.NotNull(LevelManager.Instance);
             Assert.Equal(("LevelBGM_1", true), (bg.clip?.name, bg.isPlaying));
+        });
+        // Music turned off stays silent after a level's win sound has lowered and restored it.
+        HostRun.InProcess(run =>
+        {
+            run(ToTown + "click btn_option\nwait 30\nclick btn_music\nwait 5\nclick btn_close\nwait 30\n"
+                + "click btn_next\nwait 30\nclick btn_random\nwait 30\ntype input_level 4\nclick btn_start\nwait 600\nkey W\nwait 600\n");
+            Assert.Equal(0f, AudioManager.Instance.mBgAudio.volume);
         });
     }
 
