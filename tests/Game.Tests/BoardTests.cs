@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 7's jobs: the level board, played from the start through the host program (town → pre-level
+// The level board, played from the start through the host program (town → pre-level
 // screen → start for level 1; the home screen's level jump for levels 4, 6, 12 and 14, the boards of
 // levels 1-3 and a stuck one without the first levels' guides). Their opening colours are fixed in
 // the level files; the moves are picked on the board the host prints.

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the visual components, each group run on the engine stand-in through the game's own code.
+// The visual components, each group run on the engine stand-in through the game's own code.
 public class ComponentTests
 {
     // An object as a scene holds it: components, blank fields filled, the scene's values, then woken.

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 8, job 6 (flyers), run from the start through the host program.
+// The flyers, run from the start through the host program.
 public class FlyerTests
 {
     // Level 20 is the box board with butterflies: every falling item comes as one while fewer than 3 are on the board.

@@ -6,7 +6,7 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 5's jobs: the home screen's shop, lives, options, daily missions, sign-in, newbie tasks, gift,
+// The home screen's shop, lives, options, daily missions, sign-in, newbie tasks, gift,
 // mail, town ad, pops, push and log, each run from the start through the host program.
 public class HomeScreen1Tests
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.Json;
 using Xunit;
 
-// Issue 6's jobs: the town map, countries, upgrade, decoration, pets, dungeon, rank, collection event,
+// The town map, countries, upgrade, decoration, pets, dungeon, rank, collection event,
 // tutorial and level jump, each run from the start through the host program.
 public class HomeScreen2Tests
 {

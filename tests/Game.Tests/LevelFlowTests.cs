@@ -5,7 +5,7 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 8's jobs: the screens around a level, each run from the start through the host program.
+// The screens around a level, each run from the start through the host program.
 public class LevelFlowTests
 {
     const string ToTown = "wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\nclick btn_next\nwait 30\n";

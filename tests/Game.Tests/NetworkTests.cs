@@ -7,7 +7,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Issue 4's jobs: the game's messages answered by the game server stand-in, started here on a free
+// The game's messages answered by the game server stand-in, started here on a free
 // loopback port; each run from the start through the host program with GAME_SERVER pointing at it.
 public class NetworkTests
 {

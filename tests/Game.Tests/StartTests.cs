@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// Issue 3's jobs, each run from the start through the host program.
+// The first screens and the way into town, each run from the start through the host program.
 public class StartTests
 {
     const string ToEntry = "wait 300\nclick btn_en\nwait 300\n";
