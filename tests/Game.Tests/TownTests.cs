@@ -7,7 +7,7 @@ using Xunit;
 
 // The town map, countries, upgrade, decoration, pets, dungeon, rank, collection event,
 // tutorial and level jump, each run from the start through the host program.
-public class HomeScreen2Tests
+public class TownTests
 {
     const string ToTown = "wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\n";
     const string Again = "wait 300\nclick btn_enter\nwait 600\n";

@@ -8,7 +8,7 @@ using Xunit;
 
 // The home screen's shop, lives, options, daily missions, sign-in, newbie tasks, gift,
 // mail, town ad, pops, push and log, each run from the start through the host program.
-public class HomeScreen1Tests
+public class HomeScreenTests
 {
     const string ToTown = "wait 300\nclick btn_en\nwait 300\nclick btn_enter\nwait 600\n";
     const string Again = "wait 300\nclick btn_enter\nwait 600\n";
