@@ -23,10 +23,10 @@ namespace UnityEngine
             foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
                 for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
                 {
-                    var r = Path.Combine(d.FullName, "001_LanraRel", "Resources");
-                    if (Directory.Exists(r)) return r;
+                    var r = Path.Combine(d.FullName, "Resources");
+                    if (Directory.Exists(r) && File.Exists(Path.Combine(d.FullName, "Game.csproj"))) return r;
                 }
-            return Path.Combine(Directory.GetCurrentDirectory(), "001_LanraRel", "Resources");
+            return Path.Combine(Directory.GetCurrentDirectory(), "Resources");
         }
     }
 
