@@ -13,18 +13,18 @@ public partial class LevelManager:MonoBehaviour
             return;
         }
         int inter = Random.Range(0, colorLimit);
-        int clltz = -1;
-        int chhyk = -1;
+        int firstCollectColor = -1;
+        int secondCollectColor = -1;
 
         if (target == Target.COLLECT)
         {
-            clltz = (int)collectItems[0] - 1;
+            firstCollectColor = (int)collectItems[0] - 1;
         }
         if (target2 == Target.COLLECT)
         {
-            chhyk = (int)collectItems[1] - 1;
+            secondCollectColor = (int)collectItems[1] - 1;
         }
-        while (inter == clltz || inter == chhyk)
+        while (inter == firstCollectColor || inter == secondCollectColor)
         {
             inter = Random.Range(0, colorLimit);
         }

@@ -33,14 +33,14 @@ public partial class LevelManager : MonoBehaviour
 
 	public void LoadDataFromLocal(int currentLevel)
 	{
-		TextAsset binsceneAttptr1 =
+		TextAsset levelAsset =
 			Resources.Load("Levels/" + currentLevel) as TextAsset;
-		if (binsceneAttptr1 == null)
+		if (levelAsset == null)
 		{
-			binsceneAttptr1 =
+			levelAsset =
 				Resources.Load("Levels/" + currentLevel) as TextAsset;
 		}
-		ProcessNewGameData(binsceneAttptr1);
+		ProcessNewGameData(levelAsset);
 	}
 
 	void ProcessNewGameData(TextAsset binFile)

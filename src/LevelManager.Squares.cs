@@ -631,13 +631,13 @@ public partial class LevelManager : MonoBehaviour
 	/// </summary>
 	private void CreateHiddenObject(int col, int row, int type)
 	{
-		GameObject hidkiPrefab = Instantiate(hiddenObjectPrefab[type - 1], firstSquarePosition + new Vector2(col * squareWidth, -row * squareHeight), Quaternion.identity);
+		GameObject hiddenObject = Instantiate(hiddenObjectPrefab[type - 1], firstSquarePosition + new Vector2(col * squareWidth, -row * squareHeight), Quaternion.identity);
         // The object is parented to GameField, not to the square. Because SetParent keeps the
         // world position by default, it stays where Instantiate put it.
-        hidkiPrefab.transform.SetParent(GameField);
-		hidkiPrefab.GetComponent<HiddenObject>().SetCurrentType(type, row, col);
+        hiddenObject.transform.SetParent(GameField);
+		hiddenObject.GetComponent<HiddenObject>().SetCurrentType(type, row, col);
 		// The object is told its type and cell and then added to hiddenObjsList, so every hidden
 		// object created here can be found through that list.
-		hiddenObjsList.Add(hidkiPrefab.GetComponent<HiddenObject>());
+		hiddenObjsList.Add(hiddenObject.GetComponent<HiddenObject>());
 	}
 }
