@@ -181,7 +181,7 @@ public class ActivityProxy : PureMVC.Patterns.Proxy, IDataSyncable
     public void GetActivityOnline()
     {
 
-        NetManager.Instance.SendData(0,20001,new MsgGetActivityUp().ToByte());
+        NetManager.Instance.SendData(0,PROTO_CODE.GET_ACTIVITY,new MsgGetActivityUp().ToByte());
     }
     public void ProcessActivityGet(int acttype,long timeleft)
     {

@@ -376,7 +376,7 @@ public class AdvertiseManager : MonoBehaviour
 
     public void AskAdvertise()
     {
-        NetManager.Instance.SendData(0, 10012, new MsgGetAdUp().ToByte());
+        NetManager.Instance.SendData(0, PROTO_CODE.GET_AD_ID, new MsgGetAdUp().ToByte());
     }
 
     public bool IsAdAvailable(string ad_mark, bool pop = false)

@@ -120,7 +120,7 @@ public class CottageProxy : Proxy, IDataSyncable
                 p.IncreaseProgression();
             }
             MessageDispatcher.PostMessage(RSMessageType.NEW_COTTAGE);
-            NetManager.Instance.SendData(0, 10008, new MsgSyncSendScoreUp().ToByte());
+            NetManager.Instance.SendData(0, PROTO_CODE.SEND_RANK_SCORE, new MsgSyncSendScoreUp().ToByte());
         }
         else if (curType == BATTLE_TYPE.Dungeon)
         {

@@ -88,7 +88,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 
             ProxyManager.playerProxy.RemoveFlag(1);
             AnalyticsManager.Instance.NewDesignEvent(GA_DesignEvent.PayOnCottage, ProxyManager.cottageProxy.Current);
-            NetManager.Instance.SendData(0, 10003, new MsgSyncPlayerPayUp(info.sku).ToByte());
+            NetManager.Instance.SendData(0, PROTO_CODE.SYNC_PLAYER, new MsgSyncPlayerPayUp(info.sku).ToByte());
         }
 
         return PurchaseProcessingResult.Complete;

@@ -161,6 +161,6 @@ public class MailProxy : Proxy, IDataSyncable
     public void GetAnouncement()
     {
         MsgAnounceUp msg = new MsgAnounceUp();
-        NetManager.Instance.SendData(0, 20002, msg.ToByte());
+        NetManager.Instance.SendData(0, PROTO_CODE.GET_ANOUNCE, msg.ToByte());
     }
 }

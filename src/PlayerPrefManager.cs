@@ -162,7 +162,7 @@ public class PlayerPrefManager : MonoBehaviour
 	
 	public void FindExitSave()
 	{
-		NetManager.Instance.SendData(0, 10002, new MsgGetUserInfoUp().ToByte());
+		NetManager.Instance.SendData(0, PROTO_CODE.GET_USERINFO, new MsgGetUserInfoUp().ToByte());
 	}
 	
 	public void SetUserInfo(ByteStreamReader bsr)
@@ -227,7 +227,7 @@ public class PlayerPrefManager : MonoBehaviour
 	public void CancelSave()
 	{
 		needCheckSave = false;
-		NetManager.Instance.SendData(0, 10006, new MsgCancelSaveUp().ToByte());
+		NetManager.Instance.SendData(0, PROTO_CODE.CANCEL_SAVE, new MsgCancelSaveUp().ToByte());
 		info = null;
 		SaveGameData();
 	}

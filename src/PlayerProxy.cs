@@ -435,13 +435,13 @@ public class PlayerProxy : PureMVC.Patterns.Proxy ,IDataSyncable
     public void CheckSendDeviceInfo()
     {
         var msg = new MsgSyncPlayerUp();
-        NetManager.Instance.SendData(0, 10003, msg.ToByte());
+        NetManager.Instance.SendData(0, PROTO_CODE.SYNC_PLAYER, msg.ToByte());
     }
 
     public void RegisterDeviceInfo()
     {
         var msg = new MsgRegistUp();
-        NetManager.Instance.SendData(0, 10001, msg.ToByte());
+        NetManager.Instance.SendData(0, PROTO_CODE.REGIST, msg.ToByte());
     }
 
     public void ProcessDeviceInfoSend()

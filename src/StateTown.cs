@@ -105,7 +105,7 @@ public class StateTown : BasicState
 
                     // Requests a supply only when the mail proxy holds no Supply mail.
                     if( ProxyManager.mailProxy.GetMail( Mail_Type.Supply ) == null )
-                        NetManager.Instance.SendData(0, 10005, new MsgSupplyUp().ToByte());
+                        NetManager.Instance.SendData(0, PROTO_CODE.SUPPLY, new MsgSupplyUp().ToByte());
 
                 }
                 break;

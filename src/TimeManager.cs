@@ -56,7 +56,7 @@ public class TimeManager : MonoBehaviour
 	{
 		MsgSyncTimeUp msg = new MsgSyncTimeUp();
 
-		NetManager.Instance.SendData(0, 10004, msg.ToByte());
+		NetManager.Instance.SendData(0, PROTO_CODE.SYNC_TIME, msg.ToByte());
 	}
 	public void PushTimeEvent(UpdateFunc _update)
 	{

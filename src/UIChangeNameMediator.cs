@@ -48,7 +48,7 @@ public class UIChangeNameMediator : BaseCommMediator<UIChangeName>
             return;
         }
         ProxyManager.playerProxy.ChangeName(finalname);
-        NetManager.Instance.SendData(0, 10007, new MsgChangeNameUp().ToByte());
+        NetManager.Instance.SendData(0, PROTO_CODE.CHANGE_NAME, new MsgChangeNameUp().ToByte());
         UIPanelManager.Instance.CloseUI(viewUI.GetUIName(), false);
     }
 

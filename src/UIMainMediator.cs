@@ -764,7 +764,7 @@ public class UIMainMediator : BaseCommMediator<UIMain>
 	}
 	void OnRank()
 	{
-		NetManager.Instance.SendData(0, 10009, new MsgSyncGetRankUp().ToByte());
+		NetManager.Instance.SendData(0, PROTO_CODE.GET_RANK, new MsgSyncGetRankUp().ToByte());
 	}
 	void OnDungeon()
 	{

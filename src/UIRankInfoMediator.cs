@@ -68,7 +68,7 @@ public class UIRankInfoMediator : BaseCommMediator<UIRankInfo>
 
     void OnJoin()
     {
-        NetManager.Instance.SendData(0, 20004, new MsgJoinScoreRankUp().ToByte());
+        NetManager.Instance.SendData(0, PROTO_CODE.JOIN_SCORE, new MsgJoinScoreRankUp().ToByte());
     }
 
     public class Notify
