@@ -13,7 +13,7 @@ public class MessageLayerTests
         new GameObject("StateManager").AddComponent<StateManager>();
         Engine.Frame();
         var pack = typeof(MessageCenter).GetMethod("PackageMessage", BindingFlags.NonPublic | BindingFlags.Static);
-        byte[] plain = (byte[])pack.Invoke(null, new object[] { new Message(10007, new byte[] { 1, 2, 3, 250 }) });
+        byte[] plain = (byte[])pack.Invoke(null, new object[] { new Message(PROTO_CODE.CHANGE_NAME, new byte[] { 1, 2, 3, 250 }) });
 
         var args = new object[] { plain, null };
         typeof(MessageCenter).GetMethod("CompressString", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);

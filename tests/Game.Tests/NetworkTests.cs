@@ -67,7 +67,7 @@ public class NetworkTests
         {
             var o = Run(s, ToTown + "screen\npause\nwait 60\n", "first");
             Assert.Contains("lb_level: 1", After(o, "UIMain"));
-            Assert.Equal(new[] { 10002, 10001, 10003 }, s.Store.Received.Where(c => c == 10002 || c == 10001 || c == 10003));
+            Assert.Equal(new[] { PROTO_CODE.GET_USERINFO, PROTO_CODE.REGIST, PROTO_CODE.SYNC_PLAYER }, s.Store.Received.Where(c => c == PROTO_CODE.GET_USERINFO || c == PROTO_CODE.REGIST || c == PROTO_CODE.SYNC_PLAYER));
             Device d = s.Store.Devices["first"];
             Assert.True(d.Registered);
             Assert.Equal(1, d.Level);
@@ -82,7 +82,7 @@ public class NetworkTests
         {
             long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             Assert.InRange(TimeManager.Instance.ServerTime, now - 60000, now + 60000);
-            Assert.Equal(1, Count(s, 10004));
+            Assert.Equal(1, Count(s, PROTO_CODE.SYNC_TIME));
         }));
     }
 
@@ -95,12 +95,12 @@ public class NetworkTests
             var o = Run(s, ToTown + "click btn_mail\nwait 30\nscreen\n", "supply", save);
             Assert.Contains("lb_desc: Supplies", After(o, "UIMail"));
             Run(s, Again, "supply", save);
-            Assert.Equal(1, Count(s, 10005));
+            Assert.Equal(1, Count(s, PROTO_CODE.SUPPLY));
             // Claimed, it is not handed out again to the same device.
             Run(s, Again + "click btn_mail\nwait 30\n" + Claim + "quit\n", "supply", save);
             o = Run(s, Again + "click btn_mail\nwait 30\nscreen\n", "supply", save);
             Assert.DoesNotContain("lb_desc: Supplies", After(o, "UIMail"));
-            Assert.Equal(2, Count(s, 10005));                                   // asked again, answered with none
+            Assert.Equal(2, Count(s, PROTO_CODE.SUPPLY));                      // asked again, answered with none
         });
     }
 
@@ -113,7 +113,7 @@ public class NetworkTests
                 + "click btn_confirm\nwait 10\ntype input_name Alice\nclick btn_go\nwait 60\nscreen\n", "name");
             Assert.Contains("your name have sensitive words", After(o, "UIConfirmBox"));
             Assert.Contains("lb_playerName: Alice", After(o, "UIOption"));
-            Assert.Equal(1, Count(s, 10007));
+            Assert.Equal(1, Count(s, PROTO_CODE.CHANGE_NAME));
             Assert.Equal("Alice", s.Store.Devices["name"].Name);
         });
     }
@@ -131,7 +131,7 @@ public class NetworkTests
             Assert.DoesNotContain("btn_join", After(o, "UIRankInfo"));
             Device me = s.Store.Devices["rank"];
             Assert.True(me.Joined);
-            Assert.Equal(1, Count(s, 10008));
+            Assert.Equal(1, Count(s, PROTO_CODE.SEND_RANK_SCORE));
             o = Run(s, Again + "click btn_rank\nwait 60\nscreen\n", "rank", save);
             Assert.Matches(@"lb_name: Player\d+\n  lb_score: " + me.Score + @"\n", After(o, "UIRank"));
             Assert.Contains("lb_name: Rival", After(o, "UIRank"));
@@ -162,7 +162,7 @@ public class NetworkTests
             var o = Run(s, ToTown + "click btn_mail\nwait 30\nscreen\n" + Claim + "click obj_mail(Clone)/btn_get\nwait 30\nscreen\n", "day", save);
             Assert.Contains("Welcome back! The stand-in server says hello.", After(o.Substring(0, o.IndexOf("[UISupply]")), "UIMail"));
             Assert.Contains("lb_start: News from the team.\n  lb_end: Have fun! - The Team", After(o, "UISupply"));
-            Assert.Equal(new[] { 1, 1 }, new[] { Count(s, 20001), Count(s, 20002) });
+            Assert.Equal(new[] { 1, 1 }, new[] { Count(s, PROTO_CODE.GET_ACTIVITY), Count(s, PROTO_CODE.GET_ANOUNCE) });
             // The next start is a day later, at level 22, where the shop's online gift may start.
             Change(save, p =>
             {
@@ -171,7 +171,7 @@ public class NetworkTests
                 p["GIFT2LEVEL"] = p["GIFT3LEVEL"] = "-1";
             });
             o = Run(s, Again + "screen\n", "day", save);
-            Assert.Equal(new[] { 3, 3 }, new[] { Count(s, 20001), Count(s, 20002) });
+            Assert.Equal(new[] { 3, 3 }, new[] { Count(s, PROTO_CODE.GET_ACTIVITY), Count(s, PROTO_CODE.GET_ANOUNCE) });
             Assert.Contains("btn_activity", After(o, "UIMain"));
             Assert.Matches(@"lb_activitytime: \d", After(o, "UIMain"));
             settings.announcements.Clear();
@@ -211,7 +211,7 @@ public class NetworkTests
             });
             Run(s, Again, "cloud", save);
             Assert.Equal(8, s.Store.Devices["cloud"].Level);
-            Assert.Equal(1, Count(s, 10012)); // from level 5 the start asks for the ad id
+            Assert.Equal(1, Count(s, PROTO_CODE.GET_AD_ID)); // from level 5 the start asks for the ad id
             // The panel shows when the home screen opens after the save came: here, back from the level screen.
             const string Offer = ToTown + "click btn_next\nwait 60\nclick btn_cottage\nwait 60\nclick btn_close\nwait 60\nscreen\n";
             var o = Run(s, Offer + "click btn_confirm\nwait 600\nclick btn_enter\nwait 600\nscreen\nclick btn_option\nwait 30\nscreen\n", "cloud");
@@ -223,7 +223,7 @@ public class NetworkTests
             Assert.Contains("lb_playerName: Al,ice", After(o, "UIOption"));
             o = Run(s, Offer + "click btn_cancel\nwait 60\nscreen\n", "cloud");
             Assert.Contains("lb_level: 1", After(o, "UIMain"));
-            Assert.Equal(1, Count(s, 10006));
+            Assert.Equal(1, Count(s, PROTO_CODE.CANCEL_SAVE));
             Assert.Null(s.Store.Devices["cloud"].Save);
         });
     }
@@ -236,7 +236,7 @@ public class NetworkTests
         {
             WithServer(s => InProcess(s, ToTown + "click btn_buyGold\nwait 30\nclick obj_shop(Clone)/btn_buy\nwait 60", o =>
             {
-                Assert.Equal(1, Count(s, 10003));
+                Assert.Equal(1, Count(s, PROTO_CODE.SYNC_PLAYER));
                 Assert.Equal(new[] { "com.solviren.balls.12000coin" }, s.Store.Devices.Values.SelectMany(d => d.Purchases));
             }));
         }
