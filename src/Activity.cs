@@ -84,7 +84,7 @@ public class Gift : BasicActivity
 
     public void EndGift(bool isBuy = false)
     {
-        if (currentActivity == 7)
+        if (currentActivity == ConstDefine.FirstActivity)
         {
             currentActivity = -99;
             giftTimeStart = Utility.GetCurrentServerTime();
@@ -111,7 +111,7 @@ public class Gift : BasicActivity
             currentActivity = -1;
 
         }
-        else if (currentActivity == 8)
+        else if (currentActivity == ConstDefine.SecondActiviy)
         {
             currentActivity = -98;
             giftTimeStart = Utility.GetCurrentServerTime();
@@ -137,7 +137,7 @@ public class Gift : BasicActivity
             }
             currentActivity = -1;
         }
-        else if (currentActivity == 10)
+        else if (currentActivity == ConstDefine.PoorActivity)
         {
             giftTimeStart = Utility.GetCurrentServerTime();
             if (isBuy)
@@ -172,7 +172,7 @@ public class Gift : BasicActivity
 
         currentActivity = aciid;
         giftTimeStart = Utility.GetCurrentServerTime();
-        if (aciid == 10)
+        if (aciid == ConstDefine.PoorActivity)
         {
             activityTimeLeft = ConstDefine.POOR_LAST * 60 * 1000;
             currentActivityTime = ConstDefine.POOR_LAST;
@@ -187,11 +187,11 @@ public class Gift : BasicActivity
         GameManager.GetSingleton().SendNotification("GiftStart");
         GameManager.GetSingleton().SendNotification("GiftTimeChange");
 
-        if (aciid == 8)
+        if (aciid == ConstDefine.SecondActiviy)
         {
             gift2Level = -1;
         }
-        else if (aciid == 9)
+        else if (aciid == ConstDefine.ThirdActivity)
         {
             gift3Level = -1;
         }

@@ -172,7 +172,7 @@ public class BasicPet
 			LevelManager.Instance.RemoveFlag( 16 );
 			break;
 		case PET_SKILL.STOP_STEP:
-			LevelManager.Instance.RemoveFlag( 4096 );
+			LevelManager.Instance.RemoveFlag( SquareMask.TIMECHANGE );
 			break;
 		case PET_SKILL.COMMON_ELIMATE_BOMB:
 			LevelManager.Instance.RemoveFlag( 1024 );
@@ -187,7 +187,7 @@ public class BasicPet
 			LevelManager.Instance.RemoveFlag( 512 );
 			break;
 		case PET_SKILL.CONTINUS_ELIMATE_RAINBOW:
-			LevelManager.Instance.RemoveFlag( 128 );
+			LevelManager.Instance.RemoveFlag( ItemMask.PET_RAINBOWFLY );
 			break;
 		}
 		GameManager.GetSingleton().SendNotification("PetSkillEnd");
@@ -288,7 +288,7 @@ public class BasicPet
 				}
 			case PET_SKILL.STOP_STEP:
 				{
-					LevelManager.Instance.SetFlag( 4096 );
+					LevelManager.Instance.SetFlag( SquareMask.TIMECHANGE );
 					break;
 				}
 			case PET_SKILL.COMMON_ELIMATE_BOMB:
@@ -318,7 +318,7 @@ public class BasicPet
 				}
 			case PET_SKILL.CONTINUS_ELIMATE_RAINBOW:
 				{
-					LevelManager.Instance.SetFlag( 128 );
+					LevelManager.Instance.SetFlag( ItemMask.PET_RAINBOWFLY );
 					break;
 				}
         }

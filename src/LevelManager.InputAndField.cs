@@ -319,11 +319,11 @@ public partial class LevelManager : MonoBehaviour {
         // Under flag 4096, negative changes leave Limit unchanged. With a time limit they raise
         // roundOver instead, unless the win animations have started. For example, val -1 with the
         // flag set leaves Limit as it was and invokes roundOver.
-        if (!(val < 0 && HasFlag(4096)))
+        if (!(val < 0 && HasFlag(SquareMask.TIMECHANGE)))
         {
             Limit += val;
         }
-        if (limitType == LIMIT.TIME && HasFlag(4096) && val < 0 && gameStatus != GameState.PreWinAnimations) {
+        if (limitType == LIMIT.TIME && HasFlag(SquareMask.TIMECHANGE) && val < 0 && gameStatus != GameState.PreWinAnimations) {
             roundOver?.Invoke();
         }
     }

@@ -378,7 +378,7 @@ public partial class LevelManager : MonoBehaviour
 				// Sorting order 0 puts the track below blocks, which use orders 2 and 3. Track
 				// squares for non-WORM targets never call CreateObstacles.
 				track.GetComponent<SpriteRenderer>().sortingOrder = 0;
-                SetFlag(64);
+                SetFlag(SquareMask.Track);
 				component.obj_track = track.GetComponent<SpriteRenderer>();
 			}
 		}
@@ -427,7 +427,7 @@ public partial class LevelManager : MonoBehaviour
 				track.transform.SetParent(newSquare.transform);
 				track.transform.localPosition = new Vector3(0, 0, -0.01f);
 				track.GetComponent<SpriteRenderer>().sortingOrder = 0;
-                SetFlag(64);
+                SetFlag(SquareMask.Track);
                 component.obj_track = track.GetComponent<SpriteRenderer>();
 			}
 		}
@@ -477,7 +477,7 @@ public partial class LevelManager : MonoBehaviour
 				track.transform.SetParent(newSquare.transform);
 				track.transform.localPosition = new Vector3(0, 0, -0.01f);
 				track.GetComponent<SpriteRenderer>().sortingOrder = 0;
-                SetFlag(64);
+                SetFlag(SquareMask.Track);
                 component.obj_track = track.GetComponent<SpriteRenderer>();
 			}
 		}
@@ -525,7 +525,7 @@ public partial class LevelManager : MonoBehaviour
 				track.transform.SetParent(newSquare.transform);
 				track.transform.localPosition = new Vector3(0, 0, -0.01f);
 				track.GetComponent<SpriteRenderer>().sortingOrder = 0;
-                SetFlag(64);
+                SetFlag(SquareMask.Track);
                 component.obj_track = track.GetComponent<SpriteRenderer>();
 			}
 		}

@@ -343,14 +343,14 @@ public class PlayerProxy : PureMVC.Patterns.Proxy ,IDataSyncable
 
     public void CheckFlag()
     {
-        if (this.HasFlag(1))
+        if (this.HasFlag(PLAYER_MASK.PLAYER_MASK_POOR))
         {
-			ProxyManager.activityProxy.GetActivityT<Gift>(Activity_Type.Gift).StartGift(10, false);
+			ProxyManager.activityProxy.GetActivityT<Gift>(Activity_Type.Gift).StartGift(ConstDefine.PoorActivity, false);
         }
         else if (this.goldBuy == 0 && ProxyManager.cottageProxy.Current > 45 && ProxyManager.activityProxy.GetActivityT<Gift>(Activity_Type.Gift).gift3Level == -1)
         {
-            this.SetFlag(1);
-			ProxyManager.activityProxy.GetActivityT<Gift>(Activity_Type.Gift).StartGift(10, false);
+            this.SetFlag(PLAYER_MASK.PLAYER_MASK_POOR);
+			ProxyManager.activityProxy.GetActivityT<Gift>(Activity_Type.Gift).StartGift(ConstDefine.PoorActivity, false);
         }
     }
     #endregion

@@ -76,18 +76,18 @@ public class UIActivityMediator : BaseCommMediator<UIActivity>
         int curTemplateId = curGift.currentActivity;
         switch (curTemplateId)
         {
-            case 7:
+            case ConstDefine.FirstActivity:
                 viewUI.lb_discount.text = "40";
                 break;
-            case 8:
+            case ConstDefine.SecondActiviy:
                 viewUI.lb_discount.text = "40";
                 break;
-            case 9:
+            case ConstDefine.ThirdActivity:
                 viewUI.lb_discount.text = "30";
                 break;
         }
 
-        var tempReward = ProxyManager.shopTemplateProxy.GetTemplateById((int)curTemplateId);
+        var tempReward = ProxyManager.shopTemplateProxy.GetTemplateById(curTemplateId);
         viewUI.lb_coin.text = tempReward.coin.ToString();
         string[] items = tempReward.pack.Split(',');
 

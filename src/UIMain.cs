@@ -181,15 +181,15 @@ public class UIMain : UIDialogBase {
             //检查新手礼包
             else if (ProxyManager.cottageProxy.FirstMeet(ConstDefine.FIRST_GIFT))
             {
-				ProxyManager.activityProxy.StartActivity(7,true);
+				ProxyManager.activityProxy.StartActivity(ConstDefine.FirstActivity,true);
             }
             else if (ProxyManager.cottageProxy.FirstMeet(gift.gift2Level))
             {
-				ProxyManager.activityProxy.StartActivity(8,true);
+				ProxyManager.activityProxy.StartActivity(ConstDefine.SecondActiviy,true);
             }
             else if (ProxyManager.cottageProxy.FirstMeet(gift.gift3Level))
             {
-				ProxyManager.activityProxy.StartActivity(9,true);
+				ProxyManager.activityProxy.StartActivity(ConstDefine.ThirdActivity,true);
             }            
             
 			ProxyManager.activityProxy.CheckActivityStart ();

@@ -282,7 +282,7 @@ public class UIPopCenter : MonoBehaviour {
         hasItem = false;
         for (int i = 0; i < itemrewards.Count; i++)
         {
-            if (itemrewards[i].mitemid == 9)
+            if (itemrewards[i].mitemid == ItemDefine.GOLD)
             {
                 hasGold = true;
             }
@@ -308,7 +308,7 @@ public class UIPopCenter : MonoBehaviour {
 
         for (int i = 0; i < itemrewards.Count; i++)
         {
-            if (itemrewards[i].mitemid == 9)
+            if (itemrewards[i].mitemid == ItemDefine.GOLD)
             {
                 // 生成飞金币
                 Instance.GenerateFlyGold(itemrewards[i].transform, tw_gold.transform, null, i * itemFly.posUtil.delay);
