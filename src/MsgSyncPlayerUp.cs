@@ -20,7 +20,7 @@ class MsgSyncPlayerUp : MsgUpBase {
 			writer.WriteUTF8WithLength(model);
 			string registTime = DateTime.Now.ToShortDateString()+"/"+DateTime.Now.ToShortTimeString();
 			writer.WriteUTF8WithLength(registTime);
-			writer.WriteInt((int)ProxyManager.cottageProxy.Current);
+			writer.WriteInt(ProxyManager.cottageProxy.Current);
 			writer.WriteInt(ProxyManager.playerProxy.player.gold);
 			writer.WriteUTF8WithLength(Application.version);
 			

@@ -66,8 +66,8 @@ public class UICountryUpgradeMediator : BaseCommMediator<UICountryUpgrade>
             tempcap.Clear();
             Utility.ParseIntString(template.gold_collect_speed, ref tempcap, ',');
             int curspeed = tempcap[country.level];
-            ui.progress_capacity.value = curcap / (float)ConstDefine.COUNTRY_MAX_CAPACITY;
-            ui.progress_speed.value = curspeed / (float)ConstDefine.COUNTRY_MAX_SPEED;
+            ui.progress_capacity.value = curcap / ConstDefine.COUNTRY_MAX_CAPACITY;
+            ui.progress_speed.value = curspeed / ConstDefine.COUNTRY_MAX_SPEED;
 
             ui.progress_next_cap.value = 0f;
             ui.progress_next_speed.value = 0f;
@@ -123,10 +123,10 @@ public class UICountryUpgradeMediator : BaseCommMediator<UICountryUpgrade>
             int curpeed = temp[country.level];
             int nextspeed = temp[country.level + 1];
             int maxspeed = temp[temp.Count - 1];
-            ui.progress_capacity.value = curcap / (float)ConstDefine.COUNTRY_MAX_CAPACITY;
-            ui.progress_speed.value = curpeed / (float)ConstDefine.COUNTRY_MAX_SPEED;
-            ui.progress_next_cap.value = nextcap / (float)ConstDefine.COUNTRY_MAX_CAPACITY;
-            ui.progress_next_speed.value = nextspeed / (float)ConstDefine.COUNTRY_MAX_SPEED;
+            ui.progress_capacity.value = curcap / ConstDefine.COUNTRY_MAX_CAPACITY;
+            ui.progress_speed.value = curpeed / ConstDefine.COUNTRY_MAX_SPEED;
+            ui.progress_next_cap.value = nextcap / ConstDefine.COUNTRY_MAX_CAPACITY;
+            ui.progress_next_speed.value = nextspeed / ConstDefine.COUNTRY_MAX_SPEED;
 
             ui.lb_addcap.formatText(curcap, nextcap - curcap);
             ui.lb_addspeed.formatText(curpeed, nextspeed - curpeed);
