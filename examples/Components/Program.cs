@@ -26,7 +26,7 @@ static class Program
         return c;
     }
 
-    static string V(Vector3 v) => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", v.x + 0f, v.y + 0f, v.z + 0f);
+    static string Show(Vector3 v) => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", v.x + 0f, v.y + 0f, v.z + 0f);
 
     static void Main()
     {
@@ -97,14 +97,14 @@ static class Program
             Console.WriteLine("At " + Time.time.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " s, " + when + ":");
             var m = water.GetComponent<Renderer>().material;
             Console.WriteLine("  Animate360 offsets: " + string.Join(" ", new[] { "_Texture1", "_Texture2", "_BumpMap1", "_BumpMap2", "_DistortionMap" }
-                .Select(n => n + V(m.GetTextureOffset(n)).Replace(", 0)", ")"))));
-            Console.WriteLine("  MouseOrbitImproved camera: position " + V(orbit.transform.position) + ", rotation " + V(orbit.transform.eulerAngles));
-            Console.WriteLine("  SpinWithMouse object: rotation " + V(spin.transform.localEulerAngles));
+                .Select(n => n + Show(m.GetTextureOffset(n)).Replace(", 0)", ")"))));
+            Console.WriteLine("  MouseOrbitImproved camera: position " + Show(orbit.transform.position) + ", rotation " + Show(orbit.transform.eulerAngles));
+            Console.WriteLine("  SpinWithMouse object: rotation " + Show(spin.transform.localEulerAngles));
             var alive = particles.GetComponentsInChildren<UI2DParticle>();
             Console.WriteLine("  UI2DParticleSystem: " + (particles.IsPlaying ? "emitting" : "stopped") + ", " + alive.Length + " particles alive"
                 + (alive.Length > 0 ? ", the highest at y " + alive.Max(p => p.transform.localPosition.y).ToString("0") : ""));
             Console.WriteLine("  AutoDestroy object: " + (autoDestroy == null ? "destroyed" : autoDestroy.gameObject.activeSelf ? "shown" : "hidden"));
-            Console.WriteLine("  ITweenRotation: rotation " + V(door.transform.eulerAngles) + ", completeEvent " + door.GetComponent<Receiver>().got
+            Console.WriteLine("  ITweenRotation: rotation " + Show(door.transform.eulerAngles) + ", completeEvent " + door.GetComponent<Receiver>().got
                 + " (its target goes under the key \"scale\", which RotateTo does not read)");
             Console.WriteLine("  ITweenValue: completeEvent " + dial.GetComponent<Receiver>().got + " (ValueTo needs from, to and onupdate, which it does not pass)");
         }

@@ -235,10 +235,10 @@ public class BoardTests
     {
         const string Again = "wait 300\nclick btn_enter\nwait 600\n";
         var level = Again + "click btn_cottage\nwait 600\nscreen\n";
-        string Run7(string script) => HostRun.Run(script, Guided(7, GuideType.BattleStatus));
-        var b = Board.Last(Run7(level));
+        string RunLevel7(string script) => HostRun.Run(script, Guided(7, GuideType.BattleStatus));
+        var b = Board.Last(RunLevel7(level));
         string Up(int r, int c) => "drag " + b.X[c] + " " + b.Y[r] + " " + b.X[c] + " " + b.Y[r - 1] + "\nwait 400\nscreen\n";
-        var o = Run7(level + Up(3, 4) + Up(2, 4) + Up(3, 4) + "wait 300\nscreen\n");   // not arrowed, then the two arrowed
+        var o = RunLevel7(level + Up(3, 4) + Up(2, 4) + Up(3, 4) + "wait 300\nscreen\n");   // not arrowed, then the two arrowed
         Assert.Equal(new[] { "Playing HIDDEN 2", "Playing HIDDEN 2", "Playing HIDDEN 1", "PreWinAnimations HIDDEN 0", "Win HIDDEN 0" },
             Board.All(o).Select(x => Regex.Replace(x.Head, @"^\[board 8x8\] | moves \d+ coins \d+ targets", "")));
         Assert.Contains("[UIGuideCenter]", o);

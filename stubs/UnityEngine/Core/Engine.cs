@@ -14,16 +14,16 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> comps = new List<Component>();
         internal static readonly List<(Object o, double due)> pendingDestroys = new List<(Object, double)>();
-        internal static readonly List<Inv> invokes = new List<Inv>();
+        internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
         static readonly List<Routine> routines = new List<Routine>();
         static bool inFrame;
         static double fixedSteps;
 
-        internal class Inv { public MonoBehaviour b; public string name; public double due; }
+        internal class PendingInvoke { public MonoBehaviour b; public string name; public double due; }
         internal class Routine
         {
             public MonoBehaviour owner; public IEnumerator e; public string name;
-            public int wait, frame; public double until; public AsyncOperation op; public Routine eOn; public bool done;
+            public int wait, frame; public double until; public AsyncOperation op; public Routine waitingOn; public bool done;
             public readonly List<Routine> waiters = new List<Routine>();
         }
         const int WFrame = 0, WSec = 1, WFixed = 2, WEnd = 3, WRoutine = 4, WOp = 5;
@@ -41,11 +41,11 @@ namespace UnityEngine
                 RunSceneOps();
                 RunStarts();
                 fixedSteps += Time.timeScale;
-                for (int n = 0; fixedSteps >= 0.9999 && n < 8; n++) { fixedSteps -= 1; Broadcast(M.FixedUpdate); Resume(WFixed); }
-                Broadcast(M.Update);
+                for (int n = 0; fixedSteps >= 0.9999 && n < 8; n++) { fixedSteps -= 1; Broadcast(LifeMessage.FixedUpdate); Resume(WFixed); }
+                Broadcast(LifeMessage.Update);
                 RunInvokes();
                 Resume(WFrame);
-                Broadcast(M.LateUpdate);
+                Broadcast(LifeMessage.LateUpdate);
                 Resume(WEnd);
                 RunDestroys();
             }
@@ -85,7 +85,7 @@ namespace UnityEngine
         }
 
         // ---- messages
-        enum M { Awake, OnEnable, OnDisable, Start, Update, LateUpdate, FixedUpdate, OnDestroy }
+        enum LifeMessage { Awake, OnEnable, OnDisable, Start, Update, LateUpdate, FixedUpdate, OnDestroy }
         static readonly Dictionary<Type, MethodInfo[]> life = new Dictionary<Type, MethodInfo[]>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
@@ -113,10 +113,10 @@ namespace UnityEngine
             if (Invoke(c, m, args) is IEnumerator e && c is MonoBehaviour mb) StartRoutine(mb, e, m.Name);
         }
 
-        static void Call(Component c, M msg)
+        static void Call(Component c, LifeMessage msg)
         {
             if (!life.TryGetValue(c.GetType(), out var ms))
-                life[c.GetType()] = ms = Enum.GetNames(typeof(M)).Select(n => FindMethod(c.GetType(), n, 0)).ToArray();
+                life[c.GetType()] = ms = Enum.GetNames(typeof(LifeMessage)).Select(n => FindMethod(c.GetType(), n, 0)).ToArray();
             var m = ms[(int)msg];
             if (m != null) Fire(c, m, null);
         }
@@ -148,15 +148,15 @@ namespace UnityEngine
         static void Wake(Component c)
         {
             if (c.eDead) return;
-            if (!c.eAwoken) { c.eAwoken = true; Call(c, M.Awake); }
-            if (!c.eDead && !c.eEnabled && On(c) && c.eGo.activeInHierarchy) { c.eEnabled = true; Call(c, M.OnEnable); }
+            if (!c.eAwoken) { c.eAwoken = true; Call(c, LifeMessage.Awake); }
+            if (!c.eDead && !c.eEnabled && On(c) && c.eGo.activeInHierarchy) { c.eEnabled = true; Call(c, LifeMessage.OnEnable); }
         }
 
         internal static void EnabledChanged(Behaviour b)
         {
             if (b.eGo == null || b.eDead || !b.eAwoken || !b.eGo.activeInHierarchy) return;
-            if (b.eOn && !b.eEnabled) { b.eEnabled = true; Call(b, M.OnEnable); }
-            else if (!b.eOn && b.eEnabled) { b.eEnabled = false; Call(b, M.OnDisable); }
+            if (b.eOn && !b.eEnabled) { b.eEnabled = true; Call(b, LifeMessage.OnEnable); }
+            else if (!b.eOn && b.eEnabled) { b.eEnabled = false; Call(b, LifeMessage.OnDisable); }
         }
 
         internal static void ActiveChanged(GameObject go, bool was)
@@ -177,7 +177,7 @@ namespace UnityEngine
             foreach (var c in go.eComps.ToArray())
             {
                 stopped.Add(c);
-                if (c.eEnabled) { c.eEnabled = false; Call(c, M.OnDisable); }
+                if (c.eEnabled) { c.eEnabled = false; Call(c, LifeMessage.OnDisable); }
             }
             foreach (var ch in go.transform.eChildren.ToArray()) if (ch.eGo.eSelf) Deactivate(ch.eGo, stopped);
         }
@@ -188,12 +188,12 @@ namespace UnityEngine
             {
                 bool any = false;
                 foreach (var c in comps.ToArray())
-                    if (!c.eStarted && c.eAwoken && !c.eDead && On(c) && c.eGo.activeInHierarchy) { c.eStarted = true; any = true; Call(c, M.Start); }
+                    if (!c.eStarted && c.eAwoken && !c.eDead && On(c) && c.eGo.activeInHierarchy) { c.eStarted = true; any = true; Call(c, LifeMessage.Start); }
                 if (!any) break;
             }
         }
 
-        static void Broadcast(M msg)
+        static void Broadcast(LifeMessage msg)
         {
             foreach (var c in comps.ToArray())
                 if (c.eStarted && !c.eDead && On(c) && c.eGo.activeInHierarchy) Call(c, msg);
@@ -220,8 +220,8 @@ namespace UnityEngine
             }
             else if (o is Component c) cs.Add(c);
             else { o.eDead = true; return; }
-            foreach (var c in cs) if (c.eEnabled && !c.eDead) { c.eEnabled = false; Call(c, M.OnDisable); }
-            foreach (var c in cs) if (c.eAwoken && !c.eDead) Call(c, M.OnDestroy);
+            foreach (var c in cs) if (c.eEnabled && !c.eDead) { c.eEnabled = false; Call(c, LifeMessage.OnDisable); }
+            foreach (var c in cs) if (c.eAwoken && !c.eDead) Call(c, LifeMessage.OnDestroy);
             var set = new HashSet<Component>(cs);
             StopRoutines(r => set.Contains(r.owner));
             invokes.RemoveAll(i => set.Contains(i.b));
@@ -300,7 +300,7 @@ namespace UnityEngine
                 if (!more)
                 {
                     r.done = true;
-                    foreach (var w in r.waiters.ToArray()) if (!w.done && w.wait == WRoutine && w.eOn == r) Step(w);
+                    foreach (var w in r.waiters.ToArray()) if (!w.done && w.wait == WRoutine && w.waitingOn == r) Step(w);
                     return;
                 }
                 object y = r.e.Current;
@@ -308,7 +308,7 @@ namespace UnityEngine
                 if (y is Coroutine c)
                 {
                     if (c.r.done) continue;
-                    r.wait = WRoutine; r.eOn = c.r; c.r.waiters.Add(r);
+                    r.wait = WRoutine; r.waitingOn = c.r; c.r.waiters.Add(r);
                     return;
                 }
                 r.frame = inFrame ? Time.frameCount : Time.frameCount - 1;

@@ -37,7 +37,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopRoutines(r => r == routine.r); }
         public void StopAllCoroutines() { Engine.StopRoutines(r => r.owner == this); }
 
-        public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Inv { b = this, name = methodName, due = Time.time + time }); }
+        public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.PendingInvoke { b = this, name = methodName, due = Time.time + time }); }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.b == this); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.b == this && i.name == methodName); }
         public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.b == this && i.name == methodName); }

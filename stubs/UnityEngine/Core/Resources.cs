@@ -158,12 +158,12 @@ namespace UnityEngine
                 for (int y = 0; y < h; y++) z.Write(new byte[1 + w * 3], 0, 1 + w * 3);
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            Chunk(png, "IHDR", Be(w).Concat(Be(h)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray());
+            Chunk(png, "IHDR", BigEndian(w).Concat(BigEndian(h)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray());
             Chunk(png, "IDAT", raw.ToArray());
             Chunk(png, "IEND", new byte[0]);
             return png.ToArray();
         }
-        static byte[] Be(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
+        static byte[] BigEndian(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
         static void Chunk(Stream s, string type, byte[] data)
         {
             var body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
@@ -173,9 +173,9 @@ namespace UnityEngine
                 crc ^= b;
                 for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
             }
-            s.Write(Be(data.Length), 0, 4);
+            s.Write(BigEndian(data.Length), 0, 4);
             s.Write(body, 0, body.Length);
-            s.Write(Be((int)~crc), 0, 4);
+            s.Write(BigEndian((int)~crc), 0, 4);
         }
     }
 }

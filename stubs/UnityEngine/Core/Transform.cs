@@ -105,7 +105,7 @@ namespace UnityEngine
 
     internal static class Geo
     {
-        static float D(float a, float b) { return b == 0f ? 0f : a / b; }
-        internal static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(D(a.x, b.x), D(a.y, b.y), D(a.z, b.z)); }
+        static float SafeDiv(float a, float b) { return b == 0f ? 0f : a / b; }
+        internal static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(SafeDiv(a.x, b.x), SafeDiv(a.y, b.y), SafeDiv(a.z, b.z)); }
     }
 }

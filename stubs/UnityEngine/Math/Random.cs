@@ -4,13 +4,13 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static int s;
+        static int currentSeed;
         static System.Random rng = new System.Random(0);
 
         public static int seed
         {
-            get => s;
-            set { s = value; rng = new System.Random(value); }
+            get => currentSeed;
+            set { currentSeed = value; rng = new System.Random(value); }
         }
 
         public static void InitState(int value) => seed = value;
