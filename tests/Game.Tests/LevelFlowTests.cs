@@ -260,7 +260,7 @@ public class LevelFlowTests
         Assert.Matches(@"^\[board 9x9\] Playing moves 25 .* except [02-4]\n", o.Substring(o.LastIndexOf("[board")));
     }
 
-    // Job 3's other boosters: the level menu's lottery prizes (each seed stops the spinner on another), used on
+    // The other boosters: the level menu's lottery prizes (each seed stops the spinner on another), used on
     // the board. The rearrange moves the pieces; the colour clear waits for a tap, then the tapped colour goes;
     // each line clear takes a row, and the rows above it fall into its place.
     [Fact]
