@@ -111,10 +111,16 @@ public class UI2DParticle : MonoBehaviour
 		mStartSize = mParticleSystem.GetStartSize();
 	}
 
+	// The share of its life the particle has lived: 0.5 seconds elapsed of a 2 second life gives
+	// 0.25. A life of 0 (kept alive until stopped) stays at 0, so the curves hold their start values.
+	float RateInLife()
+	{
+		return mLifeMax > 0 ? mLifeElapse / mLifeMax : 0;
+	}
+
 	void SetOverLifeValue()
 	{
-		// For example, 0.5 seconds elapsed of a 2 second life gives 0.25.
-		float rateInLife = mLifeMax > 0 ? mLifeElapse / mLifeMax : 0;
+		float rateInLife = RateInLife();
 		mSpeedOverForce += mParticleSystem.GetFOL(rateInLife);
 		mColorOverLife = mParticleSystem.GetCOL(rateInLife);
 		mSizeOverLife = mParticleSystem.GetSOL(rateInLife);
@@ -142,7 +148,7 @@ public class UI2DParticle : MonoBehaviour
 			mSpriteAnimDelta += deltaTime;
 			// At 10 fps the frame interval is 0.1 seconds. Subtracting it keeps the leftover time,
 			// so slow frames don't lose animation time.
-			float spriteDeltaTime = 1f / mParticleSystem.GetSpriteAnimFPS(mLifeMax > 0 ? mLifeElapse / mLifeMax : 0);
+			float spriteDeltaTime = 1f / mParticleSystem.GetSpriteAnimFPS(RateInLife());
 			if (mSpriteAnimDelta >= spriteDeltaTime) {
 				mSpriteAnimDelta -= spriteDeltaTime;
 				mSpriteAnimIndex++;
