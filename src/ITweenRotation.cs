@@ -1,7 +1,7 @@
 /*
  * Starts one iTween rotation in Start. It passes the chosen easing, the speed and time when they
- * are positive, and targetScale under the scale key. When the rotation finishes, completeEvent is
- * sent to this game object.
+ * are positive, and targetScale, the Euler angles to turn to, under the rotation key. When the
+ * rotation finishes, completeEvent is sent to this game object.
  */
 using UnityEngine;
 using System.Collections;
@@ -40,7 +40,7 @@ public class ITweenRotation : MonoBehaviour {
         }
         ht.Add("oncompletetarget", this.gameObject);
         ht.Add("oncomplete", completeEvent);
-        ht.Add("scale", targetScale);
+        ht.Add("rotation", targetScale);
 
         iTween.RotateTo(this.gameObject, ht);
     }

@@ -104,8 +104,7 @@ static class Program
             Console.WriteLine("  UI2DParticleSystem: " + (particles.IsPlaying ? "emitting" : "stopped") + ", " + alive.Length + " particles alive"
                 + (alive.Length > 0 ? ", the highest at y " + alive.Max(p => p.transform.localPosition.y).ToString("0") : ""));
             Console.WriteLine("  AutoDestroy object: " + (autoDestroy == null ? "destroyed" : autoDestroy.gameObject.activeSelf ? "shown" : "hidden"));
-            Console.WriteLine("  ITweenRotation: rotation " + Show(door.transform.eulerAngles) + ", completeEvent " + door.GetComponent<Receiver>().got
-                + " (its target goes under the key \"scale\", which RotateTo does not read)");
+            Console.WriteLine("  ITweenRotation: rotation " + Show(door.transform.eulerAngles) + ", completeEvent " + door.GetComponent<Receiver>().got);
             Console.WriteLine("  ITweenValue: completeEvent " + dial.GetComponent<Receiver>().got + " (ValueTo needs from, to and onupdate, which it does not pass)");
         }
     }

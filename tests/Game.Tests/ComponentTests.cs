@@ -73,11 +73,13 @@ public class ComponentTests
         scale.time = 0.3f;
         scale.ProcessTweenWork();
         fly.ProcessTweenWork();
+        var door = Put<ITweenRotation>(r => { r.time = 0.5f; r.targetScale = new Vector3(0, 90, 0); });
         Engine.Run(12);
         Assert.Equal(Vector3.zero, fly.transform.position);
         Engine.Run(60);
         Assert.Equal(new Vector3(100, 50, 0), fly.transform.position);
         Assert.Equal(new Vector3(2, 2, 2), fly.transform.localScale);
+        Assert.Equal(new Vector3(0, 90, 0), door.transform.eulerAngles);
         Assert.False(fly.gameObject.activeSelf);   // TweenEvent.OnGemMoveEnd ended the fly
         Assert.True(effect == null);
     }
