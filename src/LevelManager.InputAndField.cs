@@ -269,7 +269,7 @@ public partial class LevelManager : MonoBehaviour {
                                 }
                                 SelectItem = null;
                             } else if (item.dragThis && item.switchItem == null && item.deltaPos.magnitude < 0.1f) {
-                                SelectItem = hit.gameObject;
+                                SelectItem = item.gameObject;
                                 selectObject.transform.position = SelectItem.transform.position;
                                 selectObject.SetActive(true);
                             } else {
