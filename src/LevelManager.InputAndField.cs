@@ -149,13 +149,13 @@ public partial class LevelManager : MonoBehaviour {
                                 // A normal piece clears every piece of its colour and a nut clears
                                 // nuts. Drag is blocked and the state goes back to Playing before
                                 // FindMatchDelay runs the follow-up match pass.
-                                if (square.item.currentType == ItemsTypes.NONE) {
+                                if (square.item != null && square.item.currentType == ItemsTypes.NONE) {
                                     DragBlocked = true;
                                     gameStatus = GameState.Playing;
                                     DestroyColor(square.item.color);
                                     StartCoroutine(FindMatchDelay());
                                 }
-                                if (square.item.currentType == ItemsTypes.NUT) {
+                                if (square.item != null && square.item.currentType == ItemsTypes.NUT) {
                                     DragBlocked = true;
                                     gameStatus = GameState.Playing;
                                     DestroyNut();
