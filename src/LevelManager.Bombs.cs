@@ -379,6 +379,10 @@ public partial class LevelManager:MonoBehaviour
             {
                 nextSquare = GetSquare(c + 1, r);
             }
+            else
+            {
+                nextSquare = null;
+            }
         }
         return depth;
     }
