@@ -952,6 +952,6 @@ public class UIStartGameMediator : BaseCommMediator<UIStartGame>
             pool.Add(bagitems[i].mitemid);
         }
 
-        return pool[UnityEngine.Random.Range(0, pool.Count)];
+        return pool.Count > 0 ? pool[UnityEngine.Random.Range(0, pool.Count)] : -1;
     }
 }

@@ -211,6 +211,11 @@ public class LevelFlowTests
         Assert.Contains("btn_ad\n", screens[1]);
         Assert.DoesNotContain("btn_ad", screens[2]);
         Assert.Matches(@"\d[+pqr]|\*", o.Substring(o.LastIndexOf("[board")));
+        // While every slot is still locked (the item guide not passed), the ad has no booster to give.
+        o = HostRun.Run(Again + "click btn_cottage\nwait 60\nclick btn_ad\nwait 300\nclick btn_start\nwait 600\nscreen\n",
+            At(11, p => p["GuideData"] = p["GuideData"].ToString().Replace("I", "")));
+        Assert.DoesNotContain("Exception", HostRun.LastErrors);
+        Assert.Contains("] Playing moves 25 ", o);
     }
 
     [Fact]
